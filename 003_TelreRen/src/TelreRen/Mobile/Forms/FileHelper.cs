@@ -1,0 +1,44 @@
+using System;
+using System.Threading.Tasks;
+using PCLStorage;
+
+namespace TelreRen.Mobile.Forms
+{
+    public class FileHelper
+    {
+        public FileHelper()
+        {
+        }
+
+        /// <summary>
+        /// Deletes a downloaded file from the folder named by its content type; a file that is
+        /// already gone is skipped without error.
+        /// </summary>
+        public async static Task CleanUpFile(Datei datei)
+        {
+            var rootFolder = FileSystem.Current.LocalStorage;
+            // GetFolderAsync is called without first checking that the folder exists, unlike
+            // CleanUpFolder.
+            var folder = await rootFolder.GetFolderAsync(datei.ContentTyp);
+			if((await folder.CheckExistsAsync(datei.Name)) == ExistenceCheckResult.FileExists)
+            {
+                var file = await folder.GetFileAsync(datei.Name);
+                await file.DeleteAsync();
+            }
+        }
+
+        /// <summary>
+        /// Deletes a whole folder under local storage, but only if it exists, so calling it twice
+        /// is harmless.
+        /// </summary>
+        public async static Task CleanUpFolder(string folderName)
+        {
+            var rootFolder = FileSystem.Current.LocalStorage;
+            if ((await rootFolder.CheckExistsAsync(folderName)) == ExistenceCheckResult.FolderExists)
+            {
+                var folder = await rootFolder.GetFolderAsync(folderName);
+                await folder.DeleteAsync();
+            }
+        }
+    }
+}

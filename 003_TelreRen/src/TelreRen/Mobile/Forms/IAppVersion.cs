@@ -1,0 +1,8 @@
+namespace TelreRen.Mobile.Forms
+{
+    public interface IAppVersion
+    {
+        string GetVersion();
+        int GetBuild();
+    }
+}

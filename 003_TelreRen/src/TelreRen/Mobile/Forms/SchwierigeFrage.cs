@@ -1,0 +1,12 @@
+using SQLite.Net.Attributes;
+
+namespace TelreRen.Mobile.Forms
+{
+    /// <summary>
+    /// Holds only a question number.
+    /// </summary>
+    public class SchwierigeFrage
+    {
+        public int Nr { get; set; }
+    }
+}

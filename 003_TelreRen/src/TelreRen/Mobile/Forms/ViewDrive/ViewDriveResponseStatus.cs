@@ -1,0 +1,3 @@
+namespace TelreRen.Mobile.Forms.ViewDrive
+{
+}
