@@ -1,0 +1,110 @@
+// stand-in for the Xamarin.Forms platform: alerts, action sheets and prompts, answered by the driver
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+
+namespace FormsStandIn
+{
+    /// <summary>One open dialog: its texts, buttons, the prompt's text (null if none) and how it is answered.</summary>
+    public class Dialog
+    {
+        public string Title, Message, Input;
+        public List<string> Buttons = new List<string>();
+        /// <summary>Answer given by back (Android dismiss).</summary>
+        public string CancelButton;
+        internal Action<string, string> Answer;
+
+        public override string ToString() =>
+            "dialog: " + string.Join(" / ", new[] { Title, Message }.Where(s => !string.IsNullOrEmpty(s)))
+            + (Input != null ? " <input \"" + Input + "\">" : "") + " " + string.Join(" ", Buttons.Select(b => "[" + b + "]"));
+    }
+
+    /// <summary>The open dialogs, newest last. Page.DisplayAlert/ActionSheet/Prompt land here, and so may plug-in dialogs.</summary>
+    public static class Dialogs
+    {
+        static readonly List<Dialog> _open = new List<Dialog>();
+        static readonly List<string> _notes = new List<string>();
+        static readonly object Key = new object();
+
+        public static Dialog Top { get { lock (_open) return _open.LastOrDefault(); } }
+        public static bool AnyOpen { get { lock (_open) return _open.Count > 0; } }
+
+        /// <summary>Shows a dialog; the task gives the text of the button pressed.</summary>
+        public static Task<string> Show(string title, string message, params string[] buttons)
+        {
+            var done = new TaskCompletionSource<string>(TaskCreationOptions.RunContinuationsAsynchronously);
+            var b = buttons.Where(x => !string.IsNullOrEmpty(x)).ToList();
+            Open(new Dialog { Title = title, Message = message, Buttons = b, CancelButton = b.LastOrDefault(), Answer = (pressed, _) => done.TrySetResult(pressed) });
+            return done.Task;
+        }
+
+        /// <summary>Shows a prompt; the task gives the text entered when <paramref name="accept"/> is pressed, else null.</summary>
+        public static Task<string> Prompt(string title, string message, string accept, string cancel, string text = "")
+        {
+            var done = new TaskCompletionSource<string>(TaskCreationOptions.RunContinuationsAsynchronously);
+            Open(new Dialog { Title = title, Message = message, Input = text ?? "", Buttons = { accept, cancel }, CancelButton = cancel,
+                Answer = (pressed, input) => done.TrySetResult(pressed == accept ? input : null) });
+            return done.Task;
+        }
+
+        /// <summary>A short message (toast, snackbar, progress text): printed once by the next print.</summary>
+        public static void Note(string text)
+        {
+            lock (_notes) _notes.Add(text);
+        }
+
+        public static List<string> TakeNotes()
+        {
+            lock (_notes) { var n = _notes.ToList(); _notes.Clear(); return n; }
+        }
+
+        static void Open(Dialog d)
+        {
+            lock (_open) _open.Add(d);
+        }
+
+        /// <summary>Presses a button of the top dialog (by text, else by 1-based number); a prompt takes <paramref name="input"/>.</summary>
+        public static bool Answer(string button, string input = null)
+        {
+            var d = Top;
+            if (d == null) return false;
+            var pressed = d.Buttons.FirstOrDefault(b => string.Equals(b, button, StringComparison.OrdinalIgnoreCase))
+                ?? d.Buttons.FirstOrDefault(b => b.StartsWith(button ?? "", StringComparison.OrdinalIgnoreCase));
+            if (pressed == null && int.TryParse(button, out int n) && n >= 1 && n <= d.Buttons.Count) pressed = d.Buttons[n - 1];
+            if (pressed == null) return false;
+            Close(d, pressed, input ?? d.Input);
+            return true;
+        }
+
+        /// <summary>Dismisses the top dialog as the back key does.</summary>
+        public static bool Dismiss()
+        {
+            var d = Top;
+            if (d == null) return false;
+            Close(d, d.CancelButton, d.Input);
+            return true;
+        }
+
+        static void Close(Dialog d, string pressed, string input)
+        {
+            lock (_open) _open.Remove(d);
+            d.Answer(pressed, input);
+        }
+
+        internal static void Attach()
+        {
+            MessagingCenter.Subscribe<Page, AlertArguments>(Key, Page.AlertSignalName, (p, a) =>
+                Open(new Dialog { Title = a.Title, Message = a.Message, Buttons = new[] { a.Accept, a.Cancel }.Where(x => x != null).ToList(),
+                    CancelButton = a.Cancel, Answer = (pressed, _) => a.SetResult(pressed != null && pressed == a.Accept) }));
+            MessagingCenter.Subscribe<Page, ActionSheetArguments>(Key, Page.ActionSheetSignalName, (p, a) =>
+                Open(new Dialog { Title = a.Title, Buttons = new[] { a.Destruction }.Concat(a.Buttons ?? new string[0]).Concat(new[] { a.Cancel }).Where(x => x != null).ToList(),
+                    CancelButton = a.Cancel, Answer = (pressed, _) => a.SetResult(pressed) }));
+            MessagingCenter.Subscribe<Page, PromptArguments>(Key, Page.PromptSignalName, (p, a) =>
+                Open(new Dialog { Title = a.Title, Message = a.Message, Input = a.InitialValue ?? "", Buttons = { a.Accept, a.Cancel }, CancelButton = a.Cancel,
+                    Answer = (pressed, input) => a.SetResult(pressed == a.Accept ? input : null) }));
+        }
+    }
+}
