@@ -3,15 +3,8 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using ClientDataAcess.Requests;
 using ServiceModel.Hilfsklassen;
-using ServiceModel.Operations.FahrschuelerService;
-using ServiceModel.Requests.Fahrschlueler;
-using ServiceModel.Requests.Fahrschulservice;
 using ServiceModel.Requests.SyncService;
-using ServiceModel.Requests.Userservice;
-using ServiceModel.Responses.FahrschuelerService;
-using ServiceModel.Responses.UserService;
 using ServiceStack;
-using EinstellungenResponse = ServiceModel.Responses.SyncService.EinstellungenResponse;
 
 namespace Servicestack_SyncClient
 {
@@ -144,7 +137,7 @@ namespace Servicestack_SyncClient
         {
             using (var client = _createClient(BaseUrl))
             {
-                return await client.PostAsync(new RegisterFahrschulGeraetRequest { Email = email, Guid = "", Kennwort = kennwort});
+                return await client.PostAsync(new RegisterFahrschulGeraetRequest { Email = email, Guid = guid, Kennwort = kennwort});
             }
         }
         #endregion
