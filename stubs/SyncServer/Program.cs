@@ -321,7 +321,7 @@ namespace SyncServer
                 case "/syn/kennwortreset":
                     var code = (Str(b, "Lizenzcode") ?? "").Trim();
                     var pw = (Str(b, "Kennwort") ?? "").Trim();
-                    var known = state.Learners.FirstOrDefault(x => x.Lizenz != "" && x.Lizenz.Equals(code, StringComparison.OrdinalIgnoreCase));
+                    var known = state.Learners.FirstOrDefault(x => !string.IsNullOrEmpty(x.Lizenz) && x.Lizenz.Equals(code, StringComparison.OrdinalIgnoreCase));
                     if (known == null || pw == "") return Ans("nicht gefunden", Refused);
                     known.Password = pw;
                     return Ans("Ok", known.Email);
