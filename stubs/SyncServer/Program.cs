@@ -315,14 +315,17 @@ namespace SyncServer
             {
                 case "/syn/registerfahrschulgeraet":
                     return Ans("Ungültig", "Im Lizenzpool ist keine Lizenz frei.");
-                case "/syn/kennwortanfrage":
                 case "/syn/lizenzverlaengern":
                     return Ans("Ungültig", Refused);
+                case "/syn/kennwortanfrage":
                 case "/syn/kennwortreset":
+                    // Password reset: the code only identifies a learner added through /admin/learner; it grants nothing.
                     var code = (Str(b, "Lizenzcode") ?? "").Trim();
                     var pw = (Str(b, "Kennwort") ?? "").Trim();
                     var known = state.Learners.FirstOrDefault(x => !string.IsNullOrEmpty(x.Lizenz) && x.Lizenz.Equals(code, StringComparison.OrdinalIgnoreCase));
-                    if (known == null || pw == "") return Ans("nicht gefunden", Refused);
+                    if (known == null) return Ans("Ungültig", Refused);
+                    if (path == "/syn/kennwortanfrage") return Ans("OK", known.Email);
+                    if (pw == "") return Ans("nicht gefunden", Refused);
                     known.Password = pw;
                     return Ans("Ok", known.Email);
             }
