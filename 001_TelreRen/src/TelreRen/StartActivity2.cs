@@ -162,12 +162,12 @@ namespace TelreRen
 			Tools.create_mtts ();
 			// Both databases must be in place before the database setup below; if either copy
 			// fails, OnCreate stops here and the screen does not continue its setup.
-			result = copy_from_asset_to_file ("Katalog_042018v2.jet", "Katalog_042018v2.sqlite","9581b60aa497fc2e35d449b8a0652659");
+			result = copy_from_asset_to_file ("Katalog_042018v2.jet", "Katalog_042018v2.sqlite","78521fb0ae1cf7cbc6c44623a9ab3f83");
 
 			if (!result)
 				return;
 
-			result = copy_from_asset_to_file ("fenvizaschueler.jet","fenvizaschueler.sqlite","2185a90adbbb93171c46df214b7bae8c");
+			result = copy_from_asset_to_file ("fenvizaschueler.jet","fenvizaschueler.sqlite","b61015655d23dbaa9cfd3287e478419f");
 			if (!result)
 				return;
 			
