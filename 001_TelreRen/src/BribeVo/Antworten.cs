@@ -1,8 +1,7 @@
 using System;
-using TelreRen.ServiceModel.Hilfsklassen;
+using ServiceModel.Hilfsklassen;
 using SQLite;
 using Newtonsoft.Json;
-using TelreRen.ServiceModel.Enums;
 
 namespace BribeVo
 {
@@ -43,6 +42,7 @@ namespace BribeVo
 
 
         public DateTime Datum { get; set; }
+        [Column("SylevexNr")]
         public Int32 DegenerNr { get; set; }
         public Int32 IstRichtig { get; set; }
         public Int32? Antwort1 { get; set; }
@@ -102,7 +102,7 @@ namespace BribeVo
         /// Same mapping from the service-model BasisAntwort, except that this overload does not
         /// copy KastenNr.
         /// </summary>
-        public void fromBasisAntwort(TelreRen.ServiceModel.Hilfsklassen.BasisAntwort b)
+        public void fromBasisAntwort(ServiceModel.Hilfsklassen.BasisAntwort b)
         {
             this.ID = b.ID == null ? 0 : (Int32)b.ID;
             this.Datum = b.Datum;

@@ -1,5 +1,5 @@
 using SQLite;
-using TelreRen.ServiceModel.Hilfsklassen;
+using ServiceModel.Hilfsklassen;
 
 namespace BribeVo
 {

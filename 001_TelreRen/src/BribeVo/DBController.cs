@@ -2,12 +2,9 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Collections.Generic;
-using Android.Views;
 
 using SQLite;
-using Android.Database;
 using System.Text;
-using Android.Util;
 using System.Security.Cryptography;
 using ServiceModel.Hilfsklassen;
 
@@ -417,7 +414,7 @@ namespace BribeVo
         /// Reads topics from the cached Thema table, so it needs UpdateThemenTabelle to have run
         /// for the current selection.
         /// </summary>
-        public static List<GewaehlteKlasse> GetSelectedClassesFaster(bool includeThemen)
+        public static List<GewaehlteKlasse> GetSelectedClassesFaster(bool includeThemen = false)
         {
             conn = GetConnection();
             schueler = GetSchueler();
@@ -1313,7 +1310,7 @@ from Thema t  where Fahrerlaubnisklasse_ID = ? and istGrundstoff = 0 order by so
             return list;
         }
 
-        public static List<Frage> GetVideoFragen(List<GewaehlteKlasse> klassen)
+        public static List<Frage> GetVideoFragen(List<GewaehlteKlasse> klassen = null)
         {
             conn = GetConnection();
             schueler = GetSchueler();
@@ -1614,7 +1611,7 @@ from Thema t  where Fahrerlaubnisklasse_ID = ? and istGrundstoff = 0 order by so
                 IstRichtig = frage.IstRichtig,
                 Datum = DateTime.Now,
                 SchuelerAntwort_Antwort_ID = schueler.ID,
-                SylevexNr = frage.Nr,
+                DegenerNr = frage.Nr,
                 Antwort1 = null,
                 Antwort2 = null,
                 Antwort3 = null,
@@ -2206,7 +2203,7 @@ from Thema t  where Fahrerlaubnisklasse_ID = ? and istGrundstoff = 0 order by so
 				// SQLite can only append columns, so new properties are added at the end of the
 				// table with the declaration sqlite-net would use. Existing rows get NULL or the
 				// column default, which is why UpdateDatabase backfills values.
-				var addCol = "alter table \"" + map.TableName + "\" add column " + Orm.SqlDecl(p, conn.StoreDateTimeAsTicks);
+				var addCol = "alter table \"" + map.TableName + "\" add column " + Orm.SqlDecl(p, conn.StoreDateTimeAsTicks, conn.StoreTimeSpanAsTicks);
 				conn.Execute(addCol);
 			}
 		}

@@ -3,12 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json;
 using SQLite;
-using Android.App;
-using Android.OS;
-using Android.Content.PM;
-using Android.Widget;
 
-using Android.Content;
 using System.Xml.Linq;
 
 namespace BribeVo
@@ -209,7 +204,7 @@ namespace BribeVo
             AlleFragen = new List<Frage>();
 
             _schueler = DBController.GetSchueler();
-            _klassen = DBController.GetSelectedClassesFaster(showVorpruefung: false);
+            _klassen = DBController.GetSelectedClassesFaster(includeThemen: false);
 
             VersionId = _schueler.VersionId;
 

@@ -1,6 +1,5 @@
 using System;
 using BribeVo;
-using BribeVo.Service;
 using System.Collections.Generic;
 using SQLite;
 

@@ -13,8 +13,8 @@ namespace BribeVo
 	public class Sync
 	{
 		// Funktion zum Erstellen einer Client Verbindung zum Server
-		private static string ServerUrl = "https://server.example:44309/";
-		private static string ServerUrlRegisterSchueler = "https://server.example/";
+		private static string ServerUrl = Environment.GetEnvironmentVariable("TELREREN_SYNC_URL") ?? "https://server.example:44309/";
+		private static string ServerUrlRegisterSchueler = Environment.GetEnvironmentVariable("TELREREN_REGISTER_URL") ?? "https://server.example/";
 		public static Func<string, IServiceClient> CreateClient { get; set;}
 		public static Func<string, IServiceClient> CreateRegisterClient { get; set;}
 
@@ -410,10 +410,10 @@ namespace BribeVo
 			SyncResult sr = new SyncResult();
 			List<Antworten> ausstehendeAntworten = DBController.GetAllAntwortenForSync();
 
-			List<BasisAntwort> basisAntwortList = new List<BasisAntwort>();
+			List<ServiceModel.Hilfsklassen.BasisAntwort> basisAntwortList = new List<ServiceModel.Hilfsklassen.BasisAntwort>();
 			foreach (Antworten antwort in ausstehendeAntworten)
 			{
-				basisAntwortList.Add(new BasisAntwort(null, antwort.Datum, antwort.DegenerNr.ToString(), antwort.IstRichtig == 1 ? true : false, antwort.Antwort1 == 1 ? true : false, antwort.Antwort2 == 1 ? true : false, antwort.Antwort3 == 1 ? true : false, antwort.AntwortWert1, 
+				basisAntwortList.Add(new ServiceModel.Hilfsklassen.BasisAntwort(null, antwort.Datum, antwort.DegenerNr.ToString(), antwort.IstRichtig == 1 ? true : false, antwort.Antwort1 == 1 ? true : false, antwort.Antwort2 == 1 ? true : false, antwort.Antwort3 == 1 ? true : false, antwort.AntwortWert1, 
 				                                      antwort.AntwortWert2, null, antwort.Klasse));
 			}
 
@@ -989,7 +989,9 @@ namespace BribeVo
 				schueler.LastSyncedDate = DateTime.Now;
 				schueler.SyncFehlerAnzahl = 0;
                 DBController.UpdateSchueler(schueler);
+#if HAS_ANDROID
 				BugReportingHelper.SetupReporting();
+#endif
 				if (!justUpload)
 				{
 					p.SetSyncProgressText("Synchronisation erfolgreich");

@@ -71,14 +71,14 @@ namespace BribeVo
 		/*
          * LoadFragenInTheme
          */
-		public void LoadFragenInThemenForKlasse (List<GewaehlteKlasse> klassen, String filter)
+		public void LoadFragenInThemenForKlasse (List<GewaehlteKlasse> klassen, String filter = null)
 		{
 			Fragen = DBController.GetFragenInThemaForKlasse (this.ID, klassen, filter);
 			// AnzFragen follows the list just loaded, so an empty result gives 0.
 			AnzFragen = Fragen.Count;
 		}
 
-		public void LoadFragenInThemenForKlasse (GewaehlteKlasse klasse, String filter)
+		public void LoadFragenInThemenForKlasse (GewaehlteKlasse klasse, String filter = null)
 		{
 			Fragen = DBController.GetFragenInThemaForKlasse (this.ID, klasse, filter);
 			AnzFragen = Fragen.Count;
