@@ -4,7 +4,7 @@ using ICSharpCode.SharpZipLib.Zip;
 using MR.Gestures;
 using Newtonsoft.Json;
 using PCLStorage;
-using SQLite.Net.Attributes;
+using SQLite;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,4 +1,4 @@
-using SQLite.Net.Attributes;
+using SQLite;
 
 namespace TelreRen.Mobile.Forms
 {
@@ -7,7 +7,7 @@ namespace TelreRen.Mobile.Forms
         /// <summary>
         /// No AutoIncrement, so the ID must be set before inserting.
         /// </summary>
-        [SQLite.Net.Attributes.PrimaryKey]
+        [SQLite.PrimaryKey]
         public int ID { get; set; }
         public string Name { get; set; }
         public long SchuelerAusbildungsklasse_Ausbildungsklasse_ID { get; set; }

@@ -1,5 +1,5 @@
 using System;
-using SQLite.Net.Attributes;
+using SQLite;
 
 namespace TelreRen.Mobile.Forms
 {
@@ -10,7 +10,7 @@ namespace TelreRen.Mobile.Forms
         /// <summary>
         /// Assigned by the SQLite AutoIncrement key, hence the private setter.
         /// </summary>
-        [SQLite.Net.Attributes.PrimaryKey,AutoIncrement]
+        [SQLite.PrimaryKey,AutoIncrement]
         public int? ID { get; private set; }
         public int Bogen_ID { get; set; }
         public int? Status { get; set; }

@@ -1,8 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using SQLite.Net;
-using SQLite.Net.Async;
+using SQLite;
 using System.Threading.Tasks;
 using PCLStorage;
 using Xamarin.Forms;
@@ -86,7 +85,7 @@ namespace TelreRen.Mobile.Forms
         public static async Task UpdateDatabase()
         {
             asyncConn = await GetAsyncConnection();
-            if (await PCLStorage.FileSystem.Current.LocalStorage.CheckExistsAsync(katalogDBFilename) == ExistenceCheckResult.Exists)
+            if (await PCLStorage.FileSystem.Current.LocalStorage.CheckExistsAsync(katalogDBFilename) == ExistenceCheckResult.FileExists)
             {
                 List<FrageStatusMenge> frageStatusListe = await asyncConn.QueryAsync<FrageStatusMenge>("select distinct 1 as KastenNr, 0 as istBeantwortet , Nr as DegenerNr , null as istRichtigBeantwortet " +
                     "from fenvizakatalog.Fragen " +
@@ -102,11 +101,11 @@ namespace TelreRen.Mobile.Forms
         public static async Task SetupTableAfterUpdate()
         {
             asyncConn = await GetAsyncConnection();
-            await asyncConn.CreateTablesAsync(typeof(ETeacherVideo));
-            await asyncConn.CreateTablesAsync(typeof(ETeacherVideoTeilnahme));
-            await asyncConn.CreateTablesAsync(typeof(BogenStatus));
-            await asyncConn.CreateTablesAsync(typeof(SchwierigeFrage));
-            await asyncConn.CreateTablesAsync(typeof(FrageStatusMenge));
+            await asyncConn.CreateTableAsync<ETeacherVideo>();
+            await asyncConn.CreateTableAsync<ETeacherVideoTeilnahme>();
+            await asyncConn.CreateTableAsync<BogenStatus>();
+            await asyncConn.CreateTableAsync<SchwierigeFrage>();
+            await asyncConn.CreateTableAsync<FrageStatusMenge>();
 
             // feststellen ob es die tabelle SchuelerFrageMarkiert noch gibt
             string s = "select name from sqlite_master where type='table' and name='SchuelerFrageMarkiert'";
@@ -145,9 +144,9 @@ namespace TelreRen.Mobile.Forms
                 try
                 {
                     conn = GetConnection();
-                    conn.MigrateTable<Schueler>();
-                    conn.MigrateTable<FrageStatusMenge>();
-                    conn.MigrateTable<Thema>();
+                    conn.CreateTable<Schueler>();
+                    conn.CreateTable<FrageStatusMenge>();
+                    conn.CreateTable<Thema>();
                     ok = true;
                 }
                 catch (SQLiteException ex)
@@ -943,7 +942,7 @@ namespace TelreRen.Mobile.Forms
         {
             asyncConn = await GetAsyncConnection();
 
-            await asyncConn.InsertOrReplaceAllAsync(etacherVideos);
+            await asyncConn.InsertAllAsync(etacherVideos, "OR REPLACE");
         }
 
         public static async Task<List<ETeacherVideo>> GetETeacherVideos()
@@ -1278,7 +1277,7 @@ namespace TelreRen.Mobile.Forms
             }
             foreach (Antwort a in frage.Antworten)
             {
-                if (a.Typ == AnswerType.Option)
+                if (a.Typ == AnswerType.MultiSelect)
                 {
                     switch (a.AntwortNummer)
                     {
@@ -3668,7 +3667,7 @@ namespace TelreRen.Mobile.Forms
         {
             asyncConn = await GetAsyncConnection();
 
-            await asyncConn.InsertOrReplaceAllAsync(dateien);
+            await asyncConn.InsertAllAsync(dateien, "OR REPLACE");
         }
 
         public static async Task RemoveFilesFromDB(List<Datei> filesToDelete)

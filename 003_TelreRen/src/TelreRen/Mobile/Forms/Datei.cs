@@ -1,5 +1,5 @@
 using System;
-using SQLite.Net.Attributes;
+using SQLite;
 
 namespace TelreRen.Mobile.Forms
 {
@@ -8,7 +8,7 @@ namespace TelreRen.Mobile.Forms
         /// <summary>
         /// The file name is the key, so there is one row per name.
         /// </summary>
-        [SQLite.Net.Attributes.PrimaryKey]
+        [SQLite.PrimaryKey]
         public string Name { get; set; }
 
         public string Version { get; set; }

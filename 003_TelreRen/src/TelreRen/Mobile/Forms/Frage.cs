@@ -7,7 +7,7 @@ using PCLStorage;
 using System.Threading.Tasks;
 using System.IO;
 using System.Collections;
-using SQLite.Net.Attributes;
+using SQLite;
 using System.Globalization;
 
 namespace TelreRen.Mobile.Forms
@@ -612,7 +612,7 @@ namespace TelreRen.Mobile.Forms
             {                
                 IstRichtig = this.IstRichtig,
                 Datum = DateTime.Now,
-                SylevexNr = this.Nr,
+                DegenerNr = this.Nr,
                 Antwort1 = null,
                 Antwort2 = null,
                 Antwort3 = null,

@@ -1,5 +1,5 @@
 using System;
-using SQLite.Net.Attributes;
+using SQLite;
 
 namespace TelreRen.Mobile.Forms
 {
@@ -10,7 +10,7 @@ namespace TelreRen.Mobile.Forms
 	public class FrageStatusMenge
 	{
 		[PrimaryKey]
-        public int SylevexNr { get; set; }
+        public int DegenerNr { get; set; }
         public int KastenNr { get; set; }
         public int istBeantwortet { get; set; }
         public int? istRichtigBeantwortet { get; set; }

@@ -1,6 +1,5 @@
 using System.Threading.Tasks;
-using SQLite.Net;
-using SQLite.Net.Async;
+using SQLite;
 
 namespace TelreRen.Mobile.Forms
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using SQLite.Net.Attributes;
+using SQLite;
 using Xamarin.Forms;
 using System.Threading.Tasks;
 

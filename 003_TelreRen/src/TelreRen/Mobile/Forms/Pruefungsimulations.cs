@@ -1,6 +1,6 @@
 using Newtonsoft.Json;
 using System;
-using SQLite.Net.Attributes;
+using SQLite;
 
 namespace TelreRen.Mobile.Forms
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Threading.Tasks;
-using SQLite.Net.Attributes;
+using SQLite;
 using Xamarin.Forms;
 
 namespace TelreRen.Mobile.Forms

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Threading.Tasks;
-using SQLite.Net.Attributes;
+using SQLite;
 
 namespace TelreRen.Mobile.Forms
 {

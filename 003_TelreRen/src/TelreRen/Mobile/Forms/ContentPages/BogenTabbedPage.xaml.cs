@@ -6,7 +6,7 @@ using Xamarin.Forms.PlatformConfiguration;
 namespace TelreRen.Mobile.Forms.ContentPages
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class BogenTabbedPage : TabbedPage
+    public partial class BogenTabbedPage : Xamarin.Forms.TabbedPage
     {
         /// <summary>
         /// Safe-area inset and translated title come from the XAML markup, not from this

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using TelreRen.Mobile.Forms.ViewModels;
 using TelreRen.Mobile.Forms.ContentViews;
 using TelreRen.Mobile.Forms.ContentPages;
 using TelreRen.Mobile.Forms.Helpers;

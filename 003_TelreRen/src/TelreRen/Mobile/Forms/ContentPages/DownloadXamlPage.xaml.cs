@@ -8,8 +8,6 @@ using Acr.UserDialogs;
 using TelreRen.Mobile.Forms.Helpers;
 using FFImageLoading.Forms;
 using FFImageLoading;
-using FFImageLoading.Helpers;
-using FFImageLoading.Work;
 
 namespace TelreRen.Mobile.Forms.ContentPages
 {

@@ -1,4 +1,5 @@
 using Acr.UserDialogs;
+using TelreRen.Mobile.Forms.Helpers;
 using TelreRen.Mobile.Forms.Resx;
 using Plugin.StoreReview;
 using System;

@@ -6,6 +6,9 @@ namespace TelreRen.Mobile.Forms.ContentPages
 {
 	public partial class FarbauswahlXamlPage : ContentPage
 	{
+		Picker Farbprofilpicker;
+		Label RightRichtigColorLabel, FarRightRichtigColorLabel, RightFalschColorLabel, FarRightFalschColorLabel;
+
 		void InitializeComponent()
 		{
 			var resources = new ResourceDictionary();
@@ -89,7 +92,9 @@ namespace TelreRen.Mobile.Forms.ContentPages
 				Light = Application.Current.Resources["TextPrimaryColor"],
 				Dark = Application.Current.Resources["TextPrimaryColorDark"]
 			};
-			return ((IMarkupExtension<BindingBase>)themeBinding).ProvideValue(null);
+			var services = new Xamarin.Forms.Xaml.Internals.XamlServiceProvider();
+			services.Add(typeof(IProvideValueTarget), new Xamarin.Forms.Xaml.Internals.SimpleValueTargetProvider(new object[] { themeBinding }, Label.TextColorProperty, null));
+			return ((IMarkupExtension<BindingBase>)themeBinding).ProvideValue(services);
 		}
 
 		static Style LabelStyle(int column, LayoutOptions horizontalOptions, TextAlignment? textAlignment = null, Thickness? margin = null)

@@ -25,7 +25,7 @@ namespace TelreRen.Mobile.Forms.ContentPages
             {
                 FragenGroup gruppe;
                 string displayKlasse = "";
-                if (pruefungsFragen.Art == PruefungsFragenArt.Grundstoff)
+                if (pruefungsFragen.Art == FragenType.Grundstoff)
                 {
                     gruppe = new FragenGroup(AppResources.Grundstoff);
                     displayKlasse = AppResources.Grundstoff;

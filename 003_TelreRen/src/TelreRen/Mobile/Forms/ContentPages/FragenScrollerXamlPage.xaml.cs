@@ -135,7 +135,7 @@ namespace TelreRen.Mobile.Forms.ContentPages
 
             foreach (var antwort in frage.Antworten)
             {
-                if (antwort.Typ == AnswerType.MultipleChoiceOrMultipleSelection)
+                if (antwort.Typ == AnswerType.MultiSelect)
                 {
                     if (antwort.IsSelected)
                         isBeantwortet = true;
@@ -945,7 +945,7 @@ namespace TelreRen.Mobile.Forms.ContentPages
 
                 foreach (var antwort in frage.Antworten)
                 {
-                    if (antwort.Typ == AnswerType.MultipleChoiceOrMultipleSelection)
+                    if (antwort.Typ == AnswerType.MultiSelect)
                         antwort.IsSelected = antwort.IstRichtigeAntwort;
                     else if (antwort.Typ == AnswerType.Text)
                         antwort.EnteredText = antwort.CorrectAnswerText;

@@ -184,7 +184,7 @@ namespace TelreRen.Mobile.Forms.ContentPages
                 else
                 {
                     UserDialogs.Instance.ShowLoading(AppResources.LadeThemen);
-                    ThemenGruppenList themenGruppen = await ThemenGruppenList.GetThemenGruppen("FilterAlleFragen");
+                    var themenGruppen = await ThemenGruppenList.GetThemenGruppen("FilterAlleFragen");
                     LernenNachThemenXamlPage lernenNachThemenXamlPage = new LernenNachThemenXamlPage(themenGruppen, null, null, "FilterAlleFragen", false);
                     await Navigation.PushAsync(lernenNachThemenXamlPage);
                     UserDialogs.Instance.HideLoading();
@@ -306,7 +306,7 @@ namespace TelreRen.Mobile.Forms.ContentPages
                 else
                 {
                     UserDialogs.Instance.ShowLoading(AppResources.LadeThemen);
-                    ThemenGruppenList themenGruppen = await ThemenGruppenList.GetFehlerpunkteThemenGruppen("FilterAlleFragen");
+                    var themenGruppen = await ThemenGruppenList.GetFehlerpunkteThemenGruppen("FilterAlleFragen");
                     LernenNachThemenXamlPage lernenNachThemenXamlPage = new LernenNachThemenXamlPage(themenGruppen, null, null, "FilterAlleFragen", true);
                     await Navigation.PushAsync(lernenNachThemenXamlPage);
                     UserDialogs.Instance.HideLoading();

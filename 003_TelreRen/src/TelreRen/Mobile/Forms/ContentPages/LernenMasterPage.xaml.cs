@@ -7,7 +7,6 @@ using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Plugin.Connectivity;
-using TelreRen.Mobile.Forms.Datenbank;
 using Plugin.Messaging;
 using Plugin.StoreReview;
 using TelreRen.Mobile.Forms.ContentPages;

@@ -35,7 +35,7 @@ namespace TelreRen.Mobile.Forms.ContentPages
 				if (args.Item == null)
 					return;
 
-				((ListView)sender).SelectedItem = null;
+				((Xamarin.Forms.ListView)sender).SelectedItem = null;
 
 				// An exact type match, so subclasses of ThemenGruppe are not opened.
 				if (args.Item.GetType().Equals(typeof(ThemenGruppe)))

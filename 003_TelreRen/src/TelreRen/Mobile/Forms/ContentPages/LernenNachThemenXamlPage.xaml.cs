@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Acr.UserDialogs;
 using TelreRen.Mobile.Forms.Helpers;
 using TelreRen.Mobile.Forms.Resx;
-using Splat;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using System.Threading.Tasks;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Acr.UserDialogs;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using TelreRen.Mobile.Forms.AppModel;
 using TelreRen.Mobile.Forms.ContentViews;
 using TelreRen.Mobile.Forms.Extensions;
 using TelreRen.Mobile.Forms.Helpers;
@@ -46,7 +45,7 @@ namespace TelreRen.Mobile.Forms.ContentPages
             // same run cannot open twice.
             if (this.AcquireTapLock())
             {
-                Pruefungsimulations simulation;
+                PruefungsSimulation simulation;
 
                 if (args.Item == null)
                     return;

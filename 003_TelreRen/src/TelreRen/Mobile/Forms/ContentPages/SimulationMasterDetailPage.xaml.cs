@@ -6,8 +6,8 @@ using Xamarin.Forms.Xaml;
 
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using NavigationPage = Xamarin.Forms.NavigationPage;
 
-using TelreRen.Mobile.Forms.Services.Impl;
 
 using Acr.UserDialogs;
 
@@ -16,7 +16,7 @@ using TelreRen.Mobile.Forms.Resx;
 namespace TelreRen.Mobile.Forms.ContentPages
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class SimulationMasterDetailPage : MasterDetailPage
+    public partial class SimulationMasterDetailPage : Xamarin.Forms.MasterDetailPage
     {
         /// <summary>
         /// Exam being shown; InitDetailPage and InitMasterPage read it, so it must be set before

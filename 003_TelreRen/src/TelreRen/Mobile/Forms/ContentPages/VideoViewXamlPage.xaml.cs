@@ -1,5 +1,4 @@
 using TelreRen.Mobile.Forms.ContentViews;
-using TelreRen.Mobile.Forms.Domain.Models;
 using TelreRen.Mobile.Forms.Helpers;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -4,7 +4,6 @@ using Xamarin.Forms.Internals;
 
 namespace TelreRen.Mobile.Forms.ContentViews
 {
-    [XamlFilePath("ContentViews/FrageMasterMenu.xaml")]
     public partial class FrageMasterMenu : ViewCell
     {
         /// <summary>

@@ -4,7 +4,6 @@ using Xamarin.Forms.Internals;
 
 namespace TelreRen.Mobile.Forms.ContentViews
 {
-    [XamlFilePath("ContentViews/FrageRTLMasterMenu.xaml")]
     public partial class FrageRTLMasterMenu : ViewCell
     {
         /// <summary>

@@ -1,5 +1,4 @@
 using System;
-using TelreRen.Mobile.Forms.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

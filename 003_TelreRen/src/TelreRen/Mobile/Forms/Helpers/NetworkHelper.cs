@@ -18,14 +18,14 @@ namespace TelreRen.Mobile.Forms.Helpers
 
         public static bool IsSyncAllowedAndPossible()
         {
-            if (CrossConnectivity.Current.IsConnected == false || Settings.Instance.SyncMode == SyncModes.Deactivated)
+            if (CrossConnectivity.Current.IsConnected == false || Settings.Instance.SyncMode == SyncModes.Never)
             {
                 return false;
             }
             var connections = CrossConnectivity.Current.ConnectionTypes;
 
             // WiFi wins over cellular, so a device with both counts as WiFi.
-            if (CrossConnectivity.Current.IsConnected && connections.Contains(ConnectionType.WiFi) && Settings.Instance.SyncMode != SyncModes.Deactivated)
+            if (CrossConnectivity.Current.IsConnected && connections.Contains(ConnectionType.WiFi) && Settings.Instance.SyncMode != SyncModes.Never)
             {
                 return true;
             }

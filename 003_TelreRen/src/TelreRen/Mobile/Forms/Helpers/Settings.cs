@@ -1,6 +1,5 @@
 using Plugin.Settings.Abstractions;
 using Plugin.Settings;
-using Splat;
 using System.ComponentModel;
 using System;
 
@@ -46,7 +45,7 @@ namespace TelreRen.Mobile.Forms.Helpers
         /// <summary>
         /// The enum is stored as int. Renumbering SyncModes would change what stored values mean.
         /// </summary>
-        private static readonly int SyncModeDefault = (int)Helpers.SyncModes.OnlyWLAN;
+        private static readonly int SyncModeDefault = (int)Helpers.SyncModes.JustWLan;
 
         private const string FarbauswahlKey = "BrimeZa.Forms.Farbauswahl";
         private static readonly string FarbauswahlDefault = "Profil1";

@@ -21,9 +21,9 @@ namespace TelreRen.Mobile.Forms.Helpers
     {
         #region UrlVariables
 
-        static string ServerUrl = "https://mobilesync.service.example/";
-        static string ServerUrlRegisterSchueler = "https://schueler.service.example/";
-        static string FileListServerUrl = "https://mobilesync.service.example/";
+        static string ServerUrl = Environment.GetEnvironmentVariable("TELREREN_FORMS_SYNC_URL") ?? "https://mobilesync.service.example/";
+        static string ServerUrlRegisterSchueler = Environment.GetEnvironmentVariable("TELREREN_FORMS_SCHUELER_URL") ?? "https://schueler.service.example/";
+        static string FileListServerUrl = Environment.GetEnvironmentVariable("TELREREN_FORMS_SYNC_URL") ?? "https://mobilesync.service.example/";
 
         #endregion
 
@@ -189,7 +189,7 @@ namespace TelreRen.Mobile.Forms.Helpers
 
             if (handler.SupportsAutomaticDecompression)
             {
-                handler.AutomaticDecompression = DecompressionMethods.Gzip | DecompressionMethods.Deflate;
+                handler.AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate;
             }
 
             var cookies = new CookieContainer();
@@ -422,7 +422,7 @@ namespace TelreRen.Mobile.Forms.Helpers
             }
         }
 
-        public static async Task SyncSettings(int revision)
+        public static async Task SyncSettings(int revision = -1)
         {
             try
             {
@@ -679,7 +679,7 @@ namespace TelreRen.Mobile.Forms.Helpers
                 };
             }
 
-            var ToUpload = new Einstellungen();
+            var ToUpload = new ServiceModel.Hilfsklassen.Einstellungen();
 
             if (ForceRevisionNr > -1)
             {
