@@ -8,10 +8,10 @@ namespace TelreRen.Mobile.Forms
         DateTime datum;
 
         /// <summary>
-        /// Assigned by the SQLite AutoIncrement key, hence the private setter.
+        /// Assigned by the SQLite AutoIncrement key.
         /// </summary>
         [SQLite.PrimaryKey,AutoIncrement]
-        public int? ID { get; private set; }
+        public int? ID { get; set; }
         public int Bogen_ID { get; set; }
         public int? Status { get; set; }
         public int Version_ID { get; set; }

@@ -20,15 +20,15 @@ namespace TelreRen.Mobile.Forms
     {
         #region Eigenschaften
         [PrimaryKey]
-        public int ID { get; private set; }
-        public int Art { get; private set; }
+        public int ID { get; set; }
+        public int Art { get; set; }
         public string Bild { get; set; }
-        public int Antwort1 { get; private set; }
-        public int Antwort2 { get; private set; }
-        public int Antwort3 { get; private set; }
-        public string AntwortWert1 { get; private set; }
-        public string AntwortWert2 { get; private set; }
-        public string Kommentar { get; private set; }
+        public int Antwort1 { get; set; }
+        public int Antwort2 { get; set; }
+        public int Antwort3 { get; set; }
+        public string AntwortWert1 { get; set; }
+        public string AntwortWert2 { get; set; }
+        public string Kommentar { get; set; }
         /// <summary>
         /// Seed for the answer shuffle; 0 means none has been picked yet. Keeping the seed keeps
         /// the same answer order when the answers are rebuilt.
@@ -37,18 +37,18 @@ namespace TelreRen.Mobile.Forms
         public bool IstGeloest;
         public bool translated;
         public int Nr { get; set; }
-        public string AnnexNr { get; private set; }
-        public string AmtlNr { get; private set; }
+        public string AnnexNr { get; set; }
+        public string AmtlNr { get; set; }
         public int GewFehler { get; set; }
-        public int AnzahlVarianten { get; private set; }
-        public int IstVariante { get; private set; }
-        public string Mutterfrage { get; private set; }
-        public int Grundstoff { get; private set; }
-        public string Klassen { get; private set; }
-        public int? Thema_ID { get; private set; }
-        public int PruefungsimulationFrage_Frage_ID { get; private set; }
-        public int PruefungsimulationFrage1_Frage_ID { get; private set; }
-        public string Sprache { get; private set; }
+        public int AnzahlVarianten { get; set; }
+        public int IstVariante { get; set; }
+        public string Mutterfrage { get; set; }
+        public int Grundstoff { get; set; }
+        public string Klassen { get; set; }
+        public int? Thema_ID { get; set; }
+        public int PruefungsimulationFrage_Frage_ID { get; set; }
+        public int PruefungsimulationFrage1_Frage_ID { get; set; }
+        public string Sprache { get; set; }
 
         private string _fragetext;
 
@@ -118,7 +118,7 @@ namespace TelreRen.Mobile.Forms
         public int IstBeantwortet { get; set; }
         public int IstRichtig { get; set; }
         public int KastenNr { get; set; }
-        public int MutterfrageId { get; private set; }
+        public int MutterfrageId { get; set; }
 
         private ItemObservableCollection<Antwort> _antworten;
         
@@ -137,10 +137,10 @@ namespace TelreRen.Mobile.Forms
         public List<Verweis> Verweise { get; set; }
         public int Version_ID { get; set; }
 
-        public string SourceVideo { get; private set; }
-        public string Bild_Start { get; private set; }
-        public string Bild_End { get; private set; }
-        public int Anzahl_Beantwortungen { get; private set; }
+        public string SourceVideo { get; set; }
+        public string Bild_Start { get; set; }
+        public string Bild_End { get; set; }
+        public int Anzahl_Beantwortungen { get; set; }
 
         private int _numVideoPlayed;
 

@@ -13,7 +13,7 @@ namespace TelreRen.Mobile.Forms
         private string filter;
 
         [PrimaryKey]
-        public int ID { get; private set; }
+        public int ID { get; set; }
 
         public string Nr { get; set; }
 
