@@ -1,5 +1,5 @@
 using System;
-using SQLite.Net.Attributes;
+using SQLite;
 
 namespace TelreRen.Mobile.Forms
 {
@@ -8,10 +8,10 @@ namespace TelreRen.Mobile.Forms
         DateTime datum;
 
         /// <summary>
-        /// Assigned by the SQLite AutoIncrement key, hence the private setter.
+        /// Assigned by the SQLite AutoIncrement key.
         /// </summary>
-        [SQLite.Net.Attributes.PrimaryKey,AutoIncrement]
-        public int? ID { get; private set; }
+        [SQLite.PrimaryKey,AutoIncrement]
+        public int? ID { get; set; }
         public int Bogen_ID { get; set; }
         public int? Status { get; set; }
         public int Version_ID { get; set; }

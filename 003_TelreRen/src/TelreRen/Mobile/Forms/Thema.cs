@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Threading.Tasks;
-using SQLite.Net.Attributes;
+using SQLite;
 using Xamarin.Forms;
 
 namespace TelreRen.Mobile.Forms
@@ -13,7 +13,7 @@ namespace TelreRen.Mobile.Forms
         private string filter;
 
         [PrimaryKey]
-        public int ID { get; private set; }
+        public int ID { get; set; }
 
         public string Nr { get; set; }
 
