@@ -15,7 +15,10 @@ namespace FormsStandIn
         public List<string> Buttons = new List<string>();
         /// <summary>Answer given by back (Android dismiss).</summary>
         public string CancelButton;
-        internal Action<string, string> Answer;
+        /// <summary>Called with the button pressed and the prompt's text.</summary>
+        public Action<string, string> Answer;
+        /// <summary>True once closed by its owner (e.g. a progress dialog disposed).</summary>
+        public virtual bool Closed => false;
 
         public override string ToString() =>
             "dialog: " + string.Join(" / ", new[] { Title, Message }.Where(s => !string.IsNullOrEmpty(s)))
@@ -29,8 +32,8 @@ namespace FormsStandIn
         static readonly List<string> _notes = new List<string>();
         static readonly object Key = new object();
 
-        public static Dialog Top { get { lock (_open) return _open.LastOrDefault(); } }
-        public static bool AnyOpen { get { lock (_open) return _open.Count > 0; } }
+        public static Dialog Top { get { lock (_open) { _open.RemoveAll(d => d.Closed); return _open.LastOrDefault(); } } }
+        public static bool AnyOpen => Top != null;
 
         /// <summary>Shows a dialog; the task gives the text of the button pressed.</summary>
         public static Task<string> Show(string title, string message, params string[] buttons)
@@ -61,9 +64,15 @@ namespace FormsStandIn
             lock (_notes) { var n = _notes.ToList(); _notes.Clear(); return n; }
         }
 
-        static void Open(Dialog d)
+        public static void Open(Dialog d)
         {
             lock (_open) _open.Add(d);
+        }
+
+        /// <summary>Closes a dialog without an answer.</summary>
+        public static void Remove(Dialog d)
+        {
+            lock (_open) _open.Remove(d);
         }
 
         /// <summary>Presses a button of the top dialog (by text, else by 1-based number); a prompt takes <paramref name="input"/>.</summary>
