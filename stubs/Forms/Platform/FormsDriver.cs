@@ -125,6 +125,7 @@ namespace FormsStandIn
         /// <summary>Picks item n (1-based) of the named, else the first, list or picker of the page.</summary>
         public string Pick(int n, string name = null)
         {
+            Touch();
             var list = name != null ? Find(name) : Nodes().FirstOrDefault(x => x.El is ListView || x.El is ItemsView || x.El is Picker)
                 ?? throw new InvalidOperationException("no list on the page");
             string done = null;
@@ -245,7 +246,7 @@ namespace FormsStandIn
             switch (n.El)
             {
                 case Label l: return l.Text ?? l.FormattedText?.ToString();
-                case Button b: return "[" + b.Text + "]" + (b.IsEnabled ? "" : " (disabled)");
+                case Button b: return "[" + (string.IsNullOrEmpty(b.Text) ? b.StyleId : b.Text) + "]" + (b.IsEnabled ? "" : " (disabled)");
                 case ImageButton b: return "[" + name.TrimEnd(' ', ':') + "]";
                 case Entry e: return name + (e.IsPassword && !string.IsNullOrEmpty(e.Text) ? "***" : Quote(e.Text, e.Placeholder));
                 case Editor e: return name + Quote(e.Text, e.Placeholder);
@@ -334,6 +335,7 @@ namespace FormsStandIn
         /// <summary>Finds an element by x:Name, else by its exact text, else by the text it contains.</summary>
         Node Find(string key)
         {
+            Touch();
             var nodes = Nodes().ToList();
             var named = new HashSet<object>();
             foreach (var n in nodes)
@@ -346,6 +348,12 @@ namespace FormsStandIn
                     ?? texts.FirstOrDefault(x => x.t.IndexOf(key, StringComparison.OrdinalIgnoreCase) >= 0).n;
             }
             return hit ?? throw new InvalidOperationException("not found: " + key);
+        }
+
+        /// <summary>An open dialog is modal: the page takes no touch until it is answered.</summary>
+        static void Touch()
+        {
+            if (Dialogs.AnyOpen) throw new InvalidOperationException("answer the open dialog first");
         }
 
         static string Own(Node n) => n.Text?.StartsWith("tab ") == true ? ((Page)n.El).Title : Describe(n)?.Trim('[', ']');
