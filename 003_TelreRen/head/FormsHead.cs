@@ -1,6 +1,7 @@
 // the Forms app's head: databases, services and the download handler set up, then App started on the Forms platform stand-in
 using System;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using FormsStandIn;
@@ -18,6 +19,10 @@ namespace TelreRen.Mobile.Forms.Head
         public static FormsDriver Start(string dataFolder = null)
         {
             if (dataFolder != null) DataFolder.Path = dataFolder;
+            // the XAML names each plug-in's own assembly; their stand-ins live in one (stubs/Forms)
+            var plugins = typeof(DataFolder).Assembly;
+            AppDomain.CurrentDomain.AssemblyResolve += (s, e) =>
+                plugins.GetTypes().Any(t => t.Namespace == new AssemblyName(e.Name).Name) ? plugins : null;
             FormsPlatform.Init(Device.Android, DataFolder.Ensure());
             DependencyService.Register<ISQLite, SQLiteService>();
             DependencyService.Register<ILocale, LocaleService>();
@@ -77,6 +82,7 @@ namespace TelreRen.Mobile.Forms.Head
 
             public static bool Known(Acr.UserDialogs.Dialog d) => _all.TryGetValue(d, out _);
             public override bool Closed { get { lock (Acr.UserDialogs.UserDialogs.Open) return !Acr.UserDialogs.UserDialogs.Open.Contains(_d); } }
+            public override bool Waits => _d.Kind != "progress";
             public override string ToString() => "dialog: " + _d;
         }
     }

@@ -19,6 +19,8 @@ namespace FormsStandIn
         public Action<string, string> Answer;
         /// <summary>True once closed by its owner (e.g. a progress dialog disposed).</summary>
         public virtual bool Closed => false;
+        /// <summary>False for a progress dialog: it waits for work, not for the user.</summary>
+        public virtual bool Waits => true;
 
         public override string ToString() =>
             "dialog: " + string.Join(" / ", new[] { Title, Message }.Where(s => !string.IsNullOrEmpty(s)))
@@ -34,6 +36,7 @@ namespace FormsStandIn
 
         public static Dialog Top { get { lock (_open) { _open.RemoveAll(d => d.Closed); return _open.LastOrDefault(); } } }
         public static bool AnyOpen => Top != null;
+        public static bool AnyWaiting { get { lock (_open) return _open.Any(d => !d.Closed && d.Waits); } }
 
         /// <summary>Shows a dialog; the task gives the text of the button pressed.</summary>
         public static Task<string> Show(string title, string message, params string[] buttons)

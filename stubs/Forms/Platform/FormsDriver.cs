@@ -48,10 +48,10 @@ namespace FormsStandIn
         public void Run(Action action)
         {
             var loop = UiLoop.Instance;
-            loop.Run(action, () => Dialogs.AnyOpen);
+            loop.Run(action, () => Dialogs.AnyWaiting);
             bool changed = true;
             for (int i = 0; i < 10 && changed; i++)
-                loop.Run(() => changed = UpdateShown(), () => Dialogs.AnyOpen);
+                loop.Run(() => changed = UpdateShown(), () => Dialogs.AnyWaiting);
         }
 
         /// <summary>Reads commands (one a line) and prints the page after each, until "quit" or the end.</summary>
@@ -89,7 +89,7 @@ namespace FormsStandIn
                     case "menu": result = Menu(); break;
                     case "sleep": Run(() => App.SendSleep()); result = "sleeping"; break;
                     case "resume": Run(() => App.SendResume()); result = "resumed"; break;
-                    case "print": result = null; break;
+                    case "print": Run(null); result = null; break;
                     default: result = "commands: tap <text|name>, type <name> <text>, pick [<name>] <n>, toggle <name>, dialog <button>[ = <text>], back, menu, sleep, resume, print, quit"; break;
                 }
             }
@@ -165,7 +165,7 @@ namespace FormsStandIn
         {
             bool ok = false;
             Run(() => ok = Dialogs.Answer(button, input));
-            return ok ? "pressed " + button : throw new InvalidOperationException("no dialog button: " + button);
+            return ok ? "pressed " + button : throw new InvalidOperationException(Dialogs.AnyOpen ? "no dialog button: " + button : "no dialog is open");
         }
 
         /// <summary>The back key: closes the open dialog, else the top page handles it, else the top modal page is popped.</summary>
@@ -209,7 +209,7 @@ namespace FormsStandIn
             foreach (var leaf in Leaves())
             {
                 sb.AppendLine("== " + leaf.GetType().Name + (string.IsNullOrEmpty(leaf.Title) ? "" : " \"" + leaf.Title + "\"") + (modal > 0 ? " (modal " + modal + ")" : ""));
-                var items = leaf.ToolbarItems.Concat(chain.Where(c => c != leaf).SelectMany(c => c.ToolbarItems)).Select(t => "[" + t.Text + "]").ToList();
+                var items = leaf.ToolbarItems.Concat(chain.Where(c => c != leaf).SelectMany(c => c.ToolbarItems)).Select(t => "[" + (string.IsNullOrEmpty(t.Text) ? t.StyleId : t.Text) + "]").ToList();
                 if (items.Count > 0) sb.AppendLine("toolbar: " + string.Join(" ", items));
                 Write(sb, Walk(leaf, null), 1);
             }
@@ -252,7 +252,7 @@ namespace FormsStandIn
                 case Editor e: return name + Quote(e.Text, e.Placeholder);
                 case SearchBar e: return name + Quote(e.Text, e.Placeholder);
                 case Switch s: return name + (s.IsToggled ? "on" : "off");
-                case CheckBox c: return (c.IsChecked ? "[x] " : "[ ] ") + n.El.StyleId;
+                case CheckBox c: return (c.IsChecked ? "[x]" : "[ ]") + (InItem(n) ? "" : " " + n.El.StyleId);
                 case Picker p: return name + (p.SelectedItem?.ToString() ?? "(" + p.Title + ")") + " (" + p.Items.Count + " choices)";
                 case DatePicker dp: return name + dp.Date.ToShortDateString();
                 case Slider s: return name + s.Value;
@@ -261,12 +261,24 @@ namespace FormsStandIn
                 case ActivityIndicator a: return a.IsRunning ? "(busy)" : null;
                 case WebView w: return "web: " + (w.Source is UrlWebViewSource u ? u.Url : w.Source is HtmlWebViewSource h ? Shorten(h.Html) : "");
                 case ListView _: case ItemsView _: case TableView _: return string.IsNullOrEmpty(n.El.StyleId) ? null : n.El.StyleId + ":";
+                case View v when v.GestureRecognizers.Count > 0 && !n.Kids.SelectMany(Flatten).Any(k => Describe(k) != null): return Tile(v);
                 case TextCell c: return c.Text + (string.IsNullOrEmpty(c.Detail) ? "" : " — " + c.Detail);
                 case SwitchCell c: return c.Text + ": " + (c.On ? "on" : "off");
                 case EntryCell c: return c.Label + ": " + Quote(c.Text, c.Placeholder);
                 default: return null;
             }
         }
+
+        /// <summary>A tappable view without text (e.g. an image tile): its name, else its item's Name, marked when the item is Selected.</summary>
+        static string Tile(View v)
+        {
+            object Prop(string p) => v.BindingContext?.GetType().GetProperty(p)?.GetValue(v.BindingContext);
+            var label = Prop("Name") as string ?? Prop("Bezeichnung") as string ?? (string.IsNullOrEmpty(v.StyleId) ? null : v.StyleId);
+            if (label == null) return null;
+            return (Prop("Selected") is true || Prop("IsSelected") is true ? "[x " : "[") + label + "]";
+        }
+
+        static bool InItem(Node n) => n != null && (n.Index >= 0 || InItem(n.Up));
 
         static string Quote(string text, string placeholder) => string.IsNullOrEmpty(text) ? (string.IsNullOrEmpty(placeholder) ? "\"\"" : "(" + placeholder + ")") : "\"" + text + "\"";
         static string Shorten(string html) => html == null ? "" : System.Text.RegularExpressions.Regex.Replace(html, "<[^>]*>|\\s+", " ").Trim() is var t && t.Length > 300 ? t.Substring(0, 300) + "…" : t;
@@ -328,7 +340,7 @@ namespace FormsStandIn
         {
             var tabs = Chain().OfType<TabbedPage>().SelectMany(t => t.Children.Select(c => new Node { El = c, Text = "tab " + c.Title }));
             var chain = Chain();
-            var bar = chain.SelectMany(p => p.ToolbarItems).Select(t => new Node { El = t, Text = t.Text });
+            var bar = chain.SelectMany(p => p.ToolbarItems).Select(t => new Node { El = t, Text = string.IsNullOrEmpty(t.Text) ? t.StyleId : t.Text });
             return Leaves().SelectMany(p => Flatten(Walk(p, null))).Concat(bar).Concat(tabs).ToList();
         }
 
