@@ -29,13 +29,16 @@ namespace TelreRen.Mobile.Forms.Head
             DependencyService.Register<IAppVersion, AppVersionService>();
             DependencyService.Register<IFileHelper, FileHelperService>();
             DependencyService.Register<IHttpClientHandlerFactory, HttpClientHandlerFactory>();
-            MessagingCenter.Subscribe<DownloadAndUnzipMessage>(typeof(FormsHead), "DownloadAndUnzip", m => DownloadAndUnzip());
-            MessagingCenter.Subscribe<CancelDownloadMessage>(typeof(FormsHead), "CancelDownloadAndUnzip", m => _download?.Cancel());
             Acr.UserDialogs.UserDialogs.Print = ShowAcrDialog;
             // SetupDatabase starts the copy without waiting for it; the copy is awaited first so the migration finds the files
             DBController.CopyDatabaseFiles().Wait();
             DBController.SetupDatabase();
-            return FormsDriver.Start(() => new App(), Device.Android, DataFolder.Path);
+            return FormsDriver.Start(() =>
+            {
+                MessagingCenter.Subscribe<DownloadAndUnzipMessage>(typeof(FormsHead), "DownloadAndUnzip", m => DownloadAndUnzip());
+                MessagingCenter.Subscribe<CancelDownloadMessage>(typeof(FormsHead), "CancelDownloadAndUnzip", m => _download?.Cancel());
+                return new App();
+            }, Device.Android, DataFolder.Path);
         }
 
         /// <summary>The platform's download service: fetches and unpacks the packages, then reports finished or cancelled.</summary>

@@ -106,7 +106,18 @@ namespace FormsStandIn
             d.Answer(pressed, input);
         }
 
-        internal static void Attach()
+        /// <summary>Drops all dialogs and notes and answers the platform's alerts again (after MessagingCenter was cleared).</summary>
+        internal static void Reset()
+        {
+            lock (_open) _open.Clear();
+            TakeNotes();
+            MessagingCenter.Unsubscribe<Page, AlertArguments>(Key, Page.AlertSignalName);
+            MessagingCenter.Unsubscribe<Page, ActionSheetArguments>(Key, Page.ActionSheetSignalName);
+            MessagingCenter.Unsubscribe<Page, PromptArguments>(Key, Page.PromptSignalName);
+            Attach();
+        }
+
+        static void Attach()
         {
             MessagingCenter.Subscribe<Page, AlertArguments>(Key, Page.AlertSignalName, (p, a) =>
                 Open(new Dialog { Title = a.Title, Message = a.Message, Buttons = new[] { a.Accept, a.Cancel }.Where(x => x != null).ToList(),

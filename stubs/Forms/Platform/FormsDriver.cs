@@ -35,10 +35,14 @@ namespace FormsStandIn
             public string Text;
         }
 
-        /// <summary>Sets up the platform, makes the Application on the UI loop and starts it.</summary>
+        /// <summary>Sets up the platform, makes the Application on the UI loop and starts it. A previous app's
+        /// messages, dialogs and queued work are dropped first (subscribe the app's platform handlers in <paramref name="create"/>).</summary>
         public static FormsDriver Start(Func<Application> create, string platform = null, string dataFolder = null)
         {
             FormsPlatform.Init(platform, dataFolder);
+            typeof(MessagingCenter).GetMethod("ClearSubscribers", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
+            Dialogs.Reset();
+            UiLoop.Instance.Reset();
             var d = new FormsDriver();
             d.Run(() => { d.App = create(); d.App.SendStart(); });
             return d;

@@ -42,7 +42,7 @@ namespace FormsStandIn
             Device.SetIdiom(TargetIdiom.Phone);
             Device.SetFlags(new string[0]);
             DependencyService.Register<ISystemResourcesProvider, SystemResources>();
-            Dialogs.Attach();
+            Dialogs.Reset();
         }
 
         public bool IsInvokeRequired => !UiLoop.Instance.OnLoop;

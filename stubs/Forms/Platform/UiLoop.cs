@@ -40,7 +40,18 @@ namespace FormsStandIn
 
         public override SynchronizationContext CreateCopy() => this;
         public override void OperationStarted() => Interlocked.Increment(ref _pending);
-        public override void OperationCompleted() => Interlocked.Decrement(ref _pending);
+        public override void OperationCompleted()
+        {
+            if (Interlocked.Decrement(ref _pending) < 0) Interlocked.Exchange(ref _pending, 0);
+        }
+
+        /// <summary>Drops queued work, timers and the count of running async void handlers (a new app starts).</summary>
+        public void Reset()
+        {
+            lock (_gate) { _queue.Clear(); _timers.Clear(); }
+            lock (Errors) Errors.Clear();
+            _pending = 0;
+        }
 
         public void StartTimer(TimeSpan interval, Func<bool> tick)
         {
