@@ -348,7 +348,7 @@ namespace FormsStandIn
             return Leaves().SelectMany(p => Flatten(Walk(p, null))).Concat(bar).Concat(tabs).ToList();
         }
 
-        /// <summary>Finds an element by x:Name, else by its exact text, else by the text it contains.</summary>
+        /// <summary>Finds an element by x:Name, else by its exact text, else by the text it starts with, else contains.</summary>
         Node Find(string key)
         {
             Touch();
@@ -361,6 +361,7 @@ namespace FormsStandIn
             {
                 var texts = nodes.Select(n => (n, t: Own(n)?.Trim())).Where(x => !string.IsNullOrEmpty(x.t)).ToList();
                 hit = texts.FirstOrDefault(x => string.Equals(x.t, key, StringComparison.OrdinalIgnoreCase)).n
+                    ?? texts.FirstOrDefault(x => x.t.StartsWith(key, StringComparison.OrdinalIgnoreCase)).n
                     ?? texts.FirstOrDefault(x => x.t.IndexOf(key, StringComparison.OrdinalIgnoreCase) >= 0).n;
             }
             return hit ?? throw new InvalidOperationException("not found: " + key);
