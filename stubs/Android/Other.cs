@@ -236,7 +236,7 @@ namespace Android.Text
     public enum InputTypes
     {
         Null = 0, ClassText = 1, ClassNumber = 2, ClassPhone = 3, TextVariationPassword = 128, TextVariationVisiblePassword = 144,
-        TextVariationEmailAddress = 32, TextFlagNoSuggestions = 524288, NumberVariationPassword = 16, TextFlagCapSentences = 16384
+        TextVariationEmailAddress = 32, TextFlagNoSuggestions = 524288, NumberVariationPassword = 16, TextFlagCapSentences = 16384, TextVariationPersonName = 96
     }
     public class TextChangedEventArgs : EventArgs
     {
@@ -265,7 +265,7 @@ namespace Android.Speech.Tts
 {
     public enum QueueMode { Flush = 0, Add = 1 }
     public enum OperationResult { Success = 0, Error = -1 }
-    public enum LanguageAvailableResult { Available = 0, CountryAvailable = 1, MissingData = -1, NotSupported = -2 }
+    public enum LanguageAvailableResult { Available = 0, CountryAvailable = 1, MissingData = -1, NotSupported = -2, Unavailable = -3 }
     // Speech is written to the screen output instead of being spoken.
     public class TextToSpeech : Java.Lang.Object
     {

@@ -38,6 +38,8 @@ namespace Android.Runtime
 
         public static void Start(Assembly app, string dataDir, string resourceDir = null)
         {
+            started = false; Stack.Clear(); Dialogs.Clear(); Notes.Clear(); Receivers.Clear(); res.Clear(); strings.Clear();
+            lock (queue) queue.Clear();
             AppAssembly = app;
             DataDir = Path.GetFullPath(dataDir);
             ResourceDir = resourceDir ?? Path.GetDirectoryName(app.Location);

@@ -58,7 +58,7 @@ namespace Android.Views
         public event EventHandler Click, LongClick;
         public event EventHandler<TouchEventArgs> Touch;
         public event EventHandler<FocusChangeEventArgs> FocusChange;
-        internal bool Tappable => Click != null || Touch != null || this is Android.Widget.CompoundButton;
+        public bool Tappable => Click != null || Touch != null || this is Android.Widget.CompoundButton;
 
         public class TouchEventArgs : EventArgs
         {

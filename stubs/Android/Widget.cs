@@ -23,8 +23,6 @@ namespace Android.Widget
         public void SetGravity(GravityFlags g, int x, int y) { }
     }
 
-    public enum TextViewBufferType { Normal = 0, Spannable = 1, Editable = 2 }
-
     public class TextView : View
     {
         public TextView(Context c) : base(c) { }
@@ -49,7 +47,8 @@ namespace Android.Widget
         public Android.Text.Method.IMovementMethod MovementMethod { get; set; }
         public event EventHandler<TextChangedEventArgs> TextChanged;
         public event EventHandler<AfterTextChangedEventArgs> AfterTextChanged;
-        public void SetText(string t, TextViewBufferType b) => Text = t;
+        public void SetText(string t, BufferType b) => Text = t;
+        public enum BufferType { Normal = 0, Spannable = 1, Editable = 2 }
         public void SetText(string t) => Text = t;
         public void SetText(int resId) => Text = Context.GetString(resId);
         public void SetTextColor(Color c) => CurrentTextColor = c.ToArgb();

@@ -8,6 +8,7 @@ using System.IO;
 using System.Collections.Generic;
 using Android.App;
 using BribeVo;
+using TelreRen.Mobile;
 
 namespace TelreRen
 {

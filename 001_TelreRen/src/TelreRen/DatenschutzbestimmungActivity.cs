@@ -5,6 +5,7 @@ using Android.Content;
 using Android.OS;
 using Android.Runtime;
 using Android.Views;
+using BribeVo;
 using Android.Widget;
 using TelreRen.MyList.MyView;
 using TelreRen.MyList.MyAdapter;

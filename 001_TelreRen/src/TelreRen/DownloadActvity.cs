@@ -80,11 +80,11 @@ namespace TelreRen
 					// A failed download leaves a partial archive behind, so it is removed before
 					// the user can retry.
 					downloadhelper.DeleteMediaArchiveFile (localPath);
-					progressdialog.SetTitle (BribeVo.Tools.get_translation ("Fehler bei Dateidownload"));
-					progressdialog.SetMessage (BribeVo.Tools.get_translation ("tryLater"));
+					progressdialog.SetTitle (Tools.get_translation ("Fehler bei Dateidownload"));
+					progressdialog.SetMessage (Tools.get_translation ("tryLater"));
 					hide_progressbar ();
 				} else {
-					progressdialog.SetTitle (BribeVo.Tools.get_translation ("Entpacke Dateien"));
+					progressdialog.SetTitle (Tools.get_translation ("Entpacke Dateien"));
 
 					ThreadStart ts = new ThreadStart (delegate {
 						try
@@ -100,7 +100,7 @@ namespace TelreRen
 							BribeVo.DBController.UpdateDateiStatus(file);
 							RunOnUiThread(()=> {
 								try {
-									progressdialog.SetMessage (BribeVo.Tools.get_translation ("Dateien verarbeitet"));
+									progressdialog.SetMessage (Tools.get_translation ("Dateien verarbeitet"));
 									// These flags tell other screens that media is present and for
 									// which catalogue version it was fetched; fill_list then
 									// redraws the entries with their new state.
@@ -156,7 +156,7 @@ namespace TelreRen
 
 					try {
 						downloadhelper.ParseFileList(pathToFilelist);
-						progressdialog.SetTitle (BribeVo.Tools.get_translation ("Dateiliste geladen"));
+						progressdialog.SetTitle (Tools.get_translation ("Dateiliste geladen"));
 					} catch (Exception) {
 
 					}
@@ -189,7 +189,7 @@ namespace TelreRen
 			SetContentView (Resource.Layout.Settings);
 			var header = (LinearLayout)LayoutInflater.Inflate (Resource.Layout.ListHeader, null);
 			var listview_text = header.FindViewById<TextView> (Resource.Id.astv_title);
-			listview_text.Text = BribeVo.Tools.get_translation ("Download");
+			listview_text.Text = Tools.get_translation ("Download");
 
 			ListView.AddHeaderView (header);
 
@@ -235,7 +235,7 @@ namespace TelreRen
 
 		void aktualisiere() {
 			progressdialog = new ProgressDialog (this);
-			progressdialog.SetTitle (BribeVo.Tools.get_translation ("Lade Dateiliste..."));
+			progressdialog.SetTitle (Tools.get_translation ("Lade Dateiliste..."));
 			progressdialog.SetMessage ("");
 			progressdialog.SetCancelable (false);
 			progressdialog.SetProgressStyle (ProgressDialogStyle.Horizontal);
@@ -254,7 +254,7 @@ namespace TelreRen
 
 			progressdialog = new ProgressDialog (this);
 			progressdialog.SetMessage ("");
-			progressdialog.SetTitle (BribeVo.Tools.get_translation ("Lade Datei..."));
+			progressdialog.SetTitle (Tools.get_translation ("Lade Datei..."));
 			progressdialog.SetCancelable (false);
 			progressdialog.SetProgressStyle (ProgressDialogStyle.Horizontal);
 			progressdialog.Show ();
@@ -262,8 +262,8 @@ namespace TelreRen
 			try {
 				downloadhelper.DownloadMediaFile (file.Name, ApplicationContext.FilesDir.ToString(),this,file);
 			} catch {
-				progressdialog.SetTitle (BribeVo.Tools.get_translation ("Fehler bei Dateidownload"));
-				progressdialog.SetMessage (BribeVo.Tools.get_translation ("tryLater"));
+				progressdialog.SetTitle (Tools.get_translation ("Fehler bei Dateidownload"));
+				progressdialog.SetMessage (Tools.get_translation ("tryLater"));
 				hide_progressbar ();
 			}
 		}
@@ -273,13 +273,13 @@ namespace TelreRen
 
     		// First element that always should be displayed
 			data.Add(
-    			new MyTextArrowItem (BribeVo.Tools.get_translation ("Aktualisieren"), () => {
+    			new MyTextArrowItem (Tools.get_translation ("Aktualisieren"), () => {
                     if (isOnline ()) {
 						aktualisiere ();
 					} else {
 						AlertDialog alert = new AlertDialog.Builder(this).Create();
-						alert.SetTitle(BribeVo.Tools.get_translation("noInternet1"));
-						alert.SetMessage(BribeVo.Tools.get_translation("noInternet2"));
+						alert.SetTitle(Tools.get_translation("noInternet1"));
+						alert.SetMessage(Tools.get_translation("noInternet2"));
 						alert.SetButton("Ok", (o, args) => {});
 						alert.Show ();
 					}
@@ -296,7 +296,7 @@ namespace TelreRen
 				List<BribeVo.Datei> files = package.Dateien;
 
 				data.Add(
-					new MyColoredTextItem(BribeVo.Tools.get_translation("Verfügbare Downloads:"), "", false, true, () => {}, 0)
+					new MyColoredTextItem(Tools.get_translation("Verfügbare Downloads:"), "", false, true, () => {}, 0)
 				);
 
 				// Geting the size of the display of the device
@@ -367,13 +367,13 @@ namespace TelreRen
 					// Archive and unpacked data exist together until the archive is deleted after
 					// the unzip, so both sizes are needed.
 					if (availableSize < comprssedSize + uncomprssedSize && file.Aktiv == 0) {
-						fileAvailable = BribeVo.Tools.get_translation ("notEnougthSpace");
+						fileAvailable = Tools.get_translation ("notEnougthSpace");
 						fileAvailable = string.Format (fileAvailable, comprssedSize + uncomprssedSize);
 
 						canload = false;
 
 					} else if (file.Parent != null && parentFile.Aktiv == 0) {
-                        fileAvailable = BribeVo.Tools.get_translation ("Laden Sie zuerst die Hauptdatei herunter.");
+                        fileAvailable = Tools.get_translation ("Laden Sie zuerst die Hauptdatei herunter.");
 
                         canload = false;
 					} else {
@@ -382,7 +382,7 @@ namespace TelreRen
                             fileAvailable = "";
 							canload = true;
 						} else {
-							fileAvailable = BribeVo.Tools.get_translation ("neededSpace");
+							fileAvailable = Tools.get_translation ("neededSpace");
 							fileAvailable = string.Format (fileAvailable, comprssedSize + uncomprssedSize);
 							canload = true;
 						}
@@ -408,7 +408,7 @@ namespace TelreRen
 										download_files(file);
 									} else {
 										AlertDialog alert = new AlertDialog.Builder(this).Create();
-										alert.SetMessage(BribeVo.Tools.get_translation("noWLAN") +"\n" + BribeVo.Tools.get_translation("downloadAnyway"));
+										alert.SetMessage(Tools.get_translation("noWLAN") +"\n" + Tools.get_translation("downloadAnyway"));
 										alert.SetButton("Ja", (o, args) => {
 											download_files(file);
 										});
@@ -419,8 +419,8 @@ namespace TelreRen
 									}
 								} else {
 									AlertDialog alert = new AlertDialog.Builder(this).Create();
-									alert.SetTitle(BribeVo.Tools.get_translation("noInternet1"));
-									alert.SetMessage(BribeVo.Tools.get_translation("noInternet2"));
+									alert.SetTitle(Tools.get_translation("noInternet1"));
+									alert.SetMessage(Tools.get_translation("noInternet2"));
 									alert.SetButton("Ok", (o, args) => {});
 									alert.Show ();
 								}
@@ -444,13 +444,13 @@ namespace TelreRen
 
 			// First element that always should be displayed
 			data.Add(
-				new MyTextArrowItem (BribeVo.Tools.get_translation ("Aktualisieren"), () => {
+				new MyTextArrowItem (Tools.get_translation ("Aktualisieren"), () => {
 					if (isOnline ()) {
 						aktualisiere ();
 					} else {
 						AlertDialog alert = new AlertDialog.Builder(this).Create();
-						alert.SetTitle(BribeVo.Tools.get_translation("noInternet1"));
-						alert.SetMessage(BribeVo.Tools.get_translation("noInternet2"));
+						alert.SetTitle(Tools.get_translation("noInternet1"));
+						alert.SetMessage(Tools.get_translation("noInternet2"));
 						alert.SetButton("Ok", (o, args) => {});
 						alert.Show ();
 					}
@@ -465,7 +465,7 @@ namespace TelreRen
 				List<BribeVo.Datei> files = package.Dateien;
 
 				data.Add(
-					new MyColoredTextItem(BribeVo.Tools.get_translation("Verfügbare Downloads:"), "", false, true, () => {}, 0)
+					new MyColoredTextItem(Tools.get_translation("Verfügbare Downloads:"), "", false, true, () => {}, 0)
 				);
 
 				// Geting the size of the display of the device
@@ -526,13 +526,13 @@ namespace TelreRen
 					String fileAvailable = "";
 
 					if (availableSize < comprssedSize + uncomprssedSize && file.Aktiv == 0) {
-						fileAvailable = BribeVo.Tools.get_translation ("notEnougthSpace");
+						fileAvailable = Tools.get_translation ("notEnougthSpace");
 						fileAvailable = string.Format (fileAvailable, comprssedSize + uncomprssedSize);
 
 						canload = false;
 
 					} else if (parentFile != null && parentFile.Aktiv == 0) {
-						fileAvailable = BribeVo.Tools.get_translation ("Laden Sie zuerst die Hauptdatei herunter.");
+						fileAvailable = Tools.get_translation ("Laden Sie zuerst die Hauptdatei herunter.");
 
 						canload = false;
 					} else {
@@ -541,7 +541,7 @@ namespace TelreRen
 							fileAvailable = "";
 							canload = true;
 						} else {
-							fileAvailable = BribeVo.Tools.get_translation ("neededSpace");
+							fileAvailable = Tools.get_translation ("neededSpace");
 							fileAvailable = string.Format (fileAvailable, comprssedSize + uncomprssedSize);
 							canload = true;
 						}
@@ -563,7 +563,7 @@ namespace TelreRen
 										download_files(file);
 									} else {
 										AlertDialog alert = new AlertDialog.Builder(this).Create();
-										alert.SetMessage(BribeVo.Tools.get_translation("noWLAN") +"\n" + BribeVo.Tools.get_translation("downloadAnyway"));
+										alert.SetMessage(Tools.get_translation("noWLAN") +"\n" + Tools.get_translation("downloadAnyway"));
 										alert.SetButton("Ja", (o, args) => {
 											download_files(file);
 										});
@@ -574,8 +574,8 @@ namespace TelreRen
 									}
 								} else {
 									AlertDialog alert = new AlertDialog.Builder(this).Create();
-									alert.SetTitle(BribeVo.Tools.get_translation("noInternet1"));
-									alert.SetMessage(BribeVo.Tools.get_translation("noInternet2"));
+									alert.SetTitle(Tools.get_translation("noInternet1"));
+									alert.SetMessage(Tools.get_translation("noInternet2"));
 									alert.SetButton("Ok", (o, args) => {});
 									alert.Show ();
 								}

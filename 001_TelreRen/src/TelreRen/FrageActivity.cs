@@ -18,6 +18,7 @@ using Android.Widget;
 using HockeyApp;
 
 using BribeVo;
+using Color = Android.Graphics.Color;
 
 namespace TelreRen
 {

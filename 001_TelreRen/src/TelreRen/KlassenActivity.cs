@@ -14,6 +14,7 @@ using Android.Graphics.Drawables.Shapes;
 using Android.Content.PM;
 using Android.App;
 using BribeVo;
+using Color = Android.Graphics.Color;
 
 namespace TelreRen
 {

@@ -17,7 +17,7 @@ using Android.Graphics;
 using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
 using Android.Preferences;
-using TelreRen.Localization;
+using Localization;
 
 namespace TelreRen
 {

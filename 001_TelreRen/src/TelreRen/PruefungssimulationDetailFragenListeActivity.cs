@@ -8,10 +8,8 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using Java.IO;
-using TelreRen.MyList.MyDialog;
 using TelreRen.MyList.MyView;
 using TelreRen.MyList.MyAdapter;
-using TelreRen.MyList.Models;
 using TelreRen.MyList;
 using BribeVo;
 

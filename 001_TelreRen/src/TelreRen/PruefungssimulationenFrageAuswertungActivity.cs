@@ -11,7 +11,7 @@ using Android.Speech.Tts;
 using Java.Util;
 using ServiceStack.Text;
 using System.Collections.Generic;
-using DalviNix.Mobile.Localization;
+using Localization;
 using System.IO;
 using Android.Text;
 

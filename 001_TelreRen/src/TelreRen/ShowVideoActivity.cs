@@ -11,10 +11,12 @@ using Android.Views;
 
 namespace TelreRen
 {
+	using Localization = ModuleTexts;
+
 	[ Activity (Label = "Video", Theme = "@android:style/Theme.NoTitleBar",ScreenOrientation=Android.Content.PM.ScreenOrientation.SensorLandscape, ConfigurationChanges=(Android.Content.PM.ConfigChanges.KeyboardHidden|Android.Content.PM.ConfigChanges.Orientation)) ]
 	public class ShowVideoActivity : Activity
 	{
-		EventHandler<TouchEventArgs> videoTouchEventHandler ;
+		EventHandler<View.TouchEventArgs> videoTouchEventHandler ;
 		EventHandler<Android.Media.MediaPlayer.ErrorEventArgs> videoErrorEventHandler ;
 
 		protected override void OnResume ()
@@ -108,7 +110,7 @@ namespace TelreRen
 
 		void SetVideoEvents(VideoView videoView) {
 			if (videoTouchEventHandler == null) {
-				videoTouchEventHandler = (object o, TouchEventArgs args) => {
+				videoTouchEventHandler = (object o, View.TouchEventArgs args) => {
 					TouchVideo( args);
 				};
 				// The handler is added only while its field is null, so each OnResume after an

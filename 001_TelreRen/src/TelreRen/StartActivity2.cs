@@ -302,7 +302,7 @@ namespace TelreRen
             viewlist = new List<MyColoredTextArrowItem>();
 			
 
-			var translator = new TelreRen.Localization.Translator();
+			var translator = new Localization.Translator();
 
             viewlist.Add(new MyColoredTextArrowItem(translator.Fetch("Lernen nach Themen",language), delegate
             {

@@ -2,7 +2,7 @@ using Android.App;
 using Android.Content;
 using Android.Content.Res;
 using Android.Graphics;
-using Android.Os;
+using Android.OS;
 using Android.Views;
 using Android.Widget;
 using BribeVo;
@@ -14,7 +14,7 @@ using Android.Util;
 
 namespace TelreRen.CustomTable
 {
-    interface IView
+    public interface IView
     {
         int Layout { get; }
         View GetView(View convertView);
@@ -136,7 +136,7 @@ namespace TelreRen.CustomTable
                 Android.Graphics.Color c12 = new Android.Graphics.Color(uicolor.R, uicolor.G, uicolor.B);
                 try
                 {
-                    c12 = new Android.Graphics.Color(uicolor.R + (uint)20, uicolor.G + (uint)20, uicolor.B + (uint)20);
+                    c12 = new Android.Graphics.Color(uicolor.R + 20, uicolor.G + 20, uicolor.B + 20);
                 }
                 catch { }
                 int[] colors = { c12.ToArgb(), c11.ToArgb(), c12.ToArgb() }; // assign the colors to the gradient
@@ -287,7 +287,7 @@ namespace TelreRen.CustomTable
                 Android.Graphics.Color c12 = new Android.Graphics.Color(uicolor.R, uicolor.G, uicolor.B);
                 try
                 {
-                    c12 = new Android.Graphics.Color(uicolor.R + (uint)20, uicolor.G + (uint)20, uicolor.B + (uint)20);
+                    c12 = new Android.Graphics.Color(uicolor.R + 20, uicolor.G + 20, uicolor.B + 20);
                 }
                 catch { }
                 int[] colors = { c12.ToArgb(), c11.ToArgb(), c12.ToArgb() }; // assign the colors to the gradient
@@ -328,8 +328,8 @@ namespace TelreRen.CustomTable
                                     Android.Graphics.Color _color2 = new Android.Graphics.Color(uicolor.R, uicolor.G, uicolor.B);
                                     try
                                     {
-                                        _color = new Android.Graphics.Color(uicolor.R + (uint)50, uicolor.G + (uint)50, uicolor.B + (uint)50);
-                                        _color2 = new Android.Graphics.Color(uicolor.R + (uint)40, uicolor.G + (uint)40, uicolor.B + (uint)40);
+                                        _color = new Android.Graphics.Color(uicolor.R + 50, uicolor.G + 50, uicolor.B + 50);
+                                        _color2 = new Android.Graphics.Color(uicolor.R + 40, uicolor.G + 40, uicolor.B + 40);
                                     }
                                     catch { }
                                     int[] colors = { _color2.ToArgb(), _color.ToArgb(), _color2.ToArgb() }; // assign the colors to the gradient
@@ -481,7 +481,7 @@ namespace TelreRen.CustomTable
                 Android.Graphics.Color c12 = new Android.Graphics.Color(uicolor.R, uicolor.G, uicolor.B);
                 try
                 {
-                    c12 = new Android.Graphics.Color(uicolor.R + (uint)20, uicolor.G + (uint)20, uicolor.B + (uint)20);
+                    c12 = new Android.Graphics.Color(uicolor.R + 20, uicolor.G + 20, uicolor.B + 20);
                 }
                 catch { }
                 int[] colors = { c12.ToArgb(), c11.ToArgb(), c12.ToArgb() }; // assign the colors to the gradient

@@ -17,7 +17,7 @@ using TelreRen.CustomTable.Klassen;
 
 using BribeVo;
 
-using TelreRen.Mobile.Localization;
+using Localization;
 
 using HockeyApp;
 using HockeyApp.Android.Utils;

@@ -11,7 +11,7 @@ using Android.Widget;
 using Android.Provider;
 using Android.App;
 using Android.OS;
-using TelreRen.Mobile.Localization;
+using Localization;
 using Android.Util;
 using Android.Views.InputMethods;
 using Java.Util;
