@@ -129,6 +129,7 @@ namespace Android.Content
     class SharedPreferences : ISharedPreferences
     {
         static readonly Dictionary<string, SharedPreferences> open = new Dictionary<string, SharedPreferences>();
+        internal static void Reset() { lock (open) open.Clear(); }
         readonly Dictionary<string, object> values = new Dictionary<string, object>();
         readonly string file;
 

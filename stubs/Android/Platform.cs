@@ -11,6 +11,7 @@ using Android.App;
 using Android.Content;
 using Android.Views;
 using Android.Widget;
+using SharedPreferences = Android.Content.SharedPreferences;
 
 namespace Android.Runtime
 {
@@ -44,6 +45,11 @@ namespace Android.Runtime
             DataDir = Path.GetFullPath(dataDir);
             ResourceDir = resourceDir ?? Path.GetDirectoryName(app.Location);
             Directory.CreateDirectory(FilesDir);
+            // The app's personal folder (MyDocuments) is its files folder, as on the device.
+            var cfg = Directory.CreateDirectory(Path.Combine(DataDir, "config")).FullName;
+            File.WriteAllText(Path.Combine(cfg, "user-dirs.dirs"), "XDG_DOCUMENTS_DIR=\"" + FilesDir + "\"\n");
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", cfg);
+            SharedPreferences.Reset();
             UiThreadId = Thread.CurrentThread.ManagedThreadId;
             var r = app.GetTypes().FirstOrDefault(t => t.Name == "Resource" && t.GetNestedType("Layout") != null);
             if (r != null)
@@ -157,7 +163,7 @@ namespace Android.Runtime
 
         public static void Broadcast(Intent intent)
         {
-            foreach (var r in Receivers.ToList()) Run(() => r.OnReceive(App, intent));
+            foreach (var r in Receivers.Where(r => r.Filter?.Actions.Contains(intent.Action) != false).ToList()) Run(() => r.OnReceive(App, intent));
         }
 
         // --- resources ---
@@ -228,7 +234,7 @@ namespace Android.Runtime
                 sb.AppendLine("== " + top.GetType().Name);
                 if (top.ContentView != null) Dump(top.ContentView, sb, "  ");
             }
-            foreach (var d in Dialogs.ToList()) d.Dump(sb);
+            foreach (var d in Shown()) d.Dump(sb);
             foreach (var n in Notes) sb.AppendLine(n);
             Notes.Clear();
             return sb.ToString();
@@ -237,7 +243,7 @@ namespace Android.Runtime
         public static void Dump(View v, StringBuilder sb, string ind)
         {
             if (v.Visibility != ViewStates.Visible) return;
-            var id = IdName(v.Id) is string n ? " #" + n : "";
+            var id = (IdName(v.Id) ?? v.HostName) is string n ? " #" + n : "";
             switch (v)
             {
                 case ListView l:
@@ -256,6 +262,9 @@ namespace Android.Runtime
                     if (v.Tappable && id != "") sb.AppendLine(ind + "<" + string.Join(" ", Texts(g)) + ">" + id);
                     else foreach (var c in g.Shown.ToList()) Dump(c, sb, ind);
                     return;
+                case ImageView i:
+                    if (id != "" && (v.Tappable || i.Image != null)) sb.AppendLine(ind + (v.Tappable ? "<" : "(") + (i.Image ?? "image") + (v.Tappable ? ">" : ")") + id);
+                    return;
                 default:
                     if (id != "" && v.Tappable) sb.AppendLine(ind + "<" + v.GetType().Name + ">" + id);
                     return;
@@ -269,15 +278,19 @@ namespace Android.Runtime
             if (v == null || v.Visibility != ViewStates.Visible) yield break;
             if (v is CompoundButton c) yield return (c.Checked ? "[x] " : "[ ] ") + c.Text;
             else if (v is TextView t) { if (!string.IsNullOrEmpty(t.Text)) yield return t.Text; }
+            else if (v is ImageView i) { if (i.Image != null) yield return "(" + i.Image + ")"; }
             else if (v is ViewGroup g) foreach (var ch in g.Shown.ToList()) foreach (var s in Texts(ch)) yield return s;
         }
 
-        // All visible views under the current screen, open dialogs first.
+        // The dialogs on the current screen: those of the top activity (or its tabs) and of no activity.
+        public static List<Dialog> Shown() => Dialogs.Where(d => !(d.Owner is Activity a) || a == Top || a.Parent == Top).ToList();
+
+        // The views that take touches: the topmost dialog's while one is open (it is modal), else the screen's.
         public static IEnumerable<View> Views()
         {
-            foreach (var d in Enumerable.Reverse(Dialogs.ToList()))
-                if (d.View != null) foreach (var v in d.View.Walk()) yield return v;
-            if (Top?.ContentView != null) foreach (var v in Top.ContentView.Walk()) yield return v;
+            var d = Shown().LastOrDefault();
+            var root = d != null ? d.View : Top?.ContentView;
+            return root == null ? Enumerable.Empty<View>() : root.Walk();
         }
 
         public static View Find(string idName)

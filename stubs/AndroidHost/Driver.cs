@@ -13,15 +13,13 @@ namespace AndroidHost
 {
     public class Driver
     {
-        public const string Help = "commands: tap <id>, type <id> <text>, pick [<id>] <n>, dialog <button text|positive|negative|neutral>, back, broadcast <action>, wait <ms>, print, quit";
+        public const string Help = "commands: tap <id|text>, type <id> <text>, pick [<id>] <n>, dialog <button text|positive|negative|neutral>, back, broadcast <action>, wait <ms>, print, quit";
 
         // Starts the app: its [Application] OnCreate, then the MainLauncher activity; returns the first screen.
         public string Start(string dataDir, Assembly app = null)
         {
             dataDir = Path.GetFullPath(dataDir);
             Directory.CreateDirectory(Path.Combine(dataDir, "files"));
-            // On the device the app's personal folder (MyDocuments) is its files folder.
-            Environment.SetEnvironmentVariable("HOME", Path.Combine(dataDir, "files"));
             Platform.Start(app ?? Assembly.Load("TelreRen"), dataDir);
             return Platform.Screen();
         }
@@ -47,9 +45,12 @@ namespace AndroidHost
                 case "print": return null;
                 case "tap":
                     {
-                        if (p.Length < 2) return "usage: tap <id>";
-                        var v = Platform.Find(p[1]);
-                        if (v == null) return "no view " + p[1];
+                        if (p.Length < 2) return "usage: tap <id|text>";
+                        var what = string.Join(" ", p.Skip(1));
+                        var v = Platform.Find(what) ?? Platform.Views().FirstOrDefault(x => x is TextView t && t.Text == what);
+                        if (v == null) return "no view " + what;
+                        // A touch on an area lands on the first view in it that takes touches.
+                        if (!v.Tappable && v is ViewGroup g) v = g.Walk().FirstOrDefault(x => x.Tappable) ?? v;
                         if (!v.Tappable && Row(v) is var (list, pos) && list != null) { list.PerformItemClick(pos); return null; }
                         v.DispatchTouchEvent(new MotionEvent(MotionEventActions.Down));
                         v.DispatchTouchEvent(new MotionEvent(MotionEventActions.Up));
@@ -68,7 +69,7 @@ namespace AndroidHost
                         if (p.Length < 2) return "usage: pick [<id>] <n>";
                         var rest = string.Join(" ", p.Skip(1)).Split(' ');
                         if (!int.TryParse(rest[rest.Length - 1], out int n)) return "not a number: " + rest[rest.Length - 1];
-                        if (rest.Length == 1 && Platform.Dialogs.LastOrDefault() is AlertDialog d && d.Pick(n)) return null;
+                        if (rest.Length == 1 && Platform.Shown().LastOrDefault() is AlertDialog d && d.Pick(n)) return null;
                         var list = rest.Length > 1 ? Platform.Find(rest[0]) as ListView : Platform.Views().OfType<ListView>().FirstOrDefault();
                         if (list == null) return "no list";
                         list.Render();
@@ -76,12 +77,12 @@ namespace AndroidHost
                     }
                 case "dialog":
                     {
-                        if (!(Platform.Dialogs.LastOrDefault() is AlertDialog d)) return "no dialog";
+                        if (!(Platform.Shown().LastOrDefault() is AlertDialog d)) return "no dialog";
                         return d.Press(p.Length > 1 ? string.Join(" ", p.Skip(1)) : "positive") ? null : "no button " + string.Join(" ", p.Skip(1));
                     }
                 case "back":
                     {
-                        var d = Platform.Dialogs.LastOrDefault();
+                        var d = Platform.Shown().LastOrDefault();
                         if (d != null) { if (d.Cancelable) d.Cancel(); return null; }
                         Platform.Top?.OnBackPressed();
                         return null;
