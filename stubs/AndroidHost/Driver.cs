@@ -13,7 +13,7 @@ namespace AndroidHost
 {
     public class Driver
     {
-        public const string Help = "commands: tap <id|text>, type <id> <text>, pick [<id>] <n>, dialog <button text|positive|negative|neutral>, back, broadcast <action>, wait <ms>, print, quit";
+        public const string Help = "commands: tap <id|text>, type [<id>] <text>, pick [<id>] <n>, dialog <button text|positive|negative|neutral>, back, broadcast <action>, wait <ms>, print, quit";
 
         // Starts the app: its [Application] OnCreate, then the MainLauncher activity; returns the first screen.
         public string Start(string dataDir, Assembly app = null)
@@ -58,10 +58,14 @@ namespace AndroidHost
                     }
                 case "type":
                     {
-                        if (p.Length < 2) return "usage: type <id> <text>";
-                        if (!(Platform.Find(p[1]) is TextView t)) return "no text field " + p[1];
+                        if (p.Length < 2) return "usage: type [<id>] <text>";
+                        var t = Platform.Find(p[1]) as TextView;
+                        var text = t != null ? (p.Length > 2 ? p[2] : "") : string.Join(" ", p.Skip(1));
+                        // Without an id: the first edit field on the screen (or in the open dialog).
+                        t ??= Platform.Views().OfType<EditText>().FirstOrDefault();
+                        if (t == null) return "no text field " + p[1];
                         t.RequestFocus();
-                        t.Text = p.Length > 2 ? p[2] : "";
+                        t.Text = text;
                         return null;
                     }
                 case "pick":
