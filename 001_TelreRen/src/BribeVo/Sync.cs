@@ -989,9 +989,7 @@ namespace BribeVo
 				schueler.LastSyncedDate = DateTime.Now;
 				schueler.SyncFehlerAnzahl = 0;
                 DBController.UpdateSchueler(schueler);
-#if HAS_ANDROID
 				BugReportingHelper.SetupReporting();
-#endif
 				if (!justUpload)
 				{
 					p.SetSyncProgressText("Synchronisation erfolgreich");
