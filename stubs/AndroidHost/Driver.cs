@@ -51,6 +51,8 @@ namespace AndroidHost
                         if (v == null) return "no view " + what;
                         // A touch on an area lands on the first view in it that takes touches.
                         if (!v.Tappable && v is ViewGroup g) v = g.Walk().FirstOrDefault(x => x.Tappable) ?? v;
+                        // Else on the view around it that takes touches (e.g. a list header with a click handler).
+                        for (var a = v.Parent; !v.Tappable && a != null && !(a is ListView); a = a.Parent) if (a.Tappable) v = a;
                         if (!v.Tappable && Row(v) is var (list, pos) && list != null) { list.PerformItemClick(pos); return null; }
                         v.DispatchTouchEvent(new MotionEvent(MotionEventActions.Down));
                         v.DispatchTouchEvent(new MotionEvent(MotionEventActions.Up));
