@@ -22,12 +22,12 @@ namespace BribeVo
 	/// </summary>
 	public class Thema
 	{
-		public int ID { get; private set; }
+		public int ID { get; set; }
 		public string Nr { get; set; }
 		public int Sortierung { get; set; }
-		public string Bezeichnung { get; private set; }
+		public string Bezeichnung { get; set; }
 		public int IstGrundstoff { get; set; }
-		public int Fahrerlaubnisklasse_ID { get; private set; }
+		public int Fahrerlaubnisklasse_ID { get; set; }
 		/// <summary>
 		/// Farbe holds "A,R,G,B" with alpha first. For example, "255,200,0,0" gives A=255, R=200,
 		/// G=0 and B=0.
@@ -60,7 +60,7 @@ namespace BribeVo
 		public float AnzFalscheAntworten { get; set; }
 		public float AnzUnbeantwortete { get; set; }
 
-		public float AnzFragen { get; private set; }
+		public float AnzFragen { get; set; }
 
 		/// <summary>
 		/// Questions are not stored with the topic. They are loaded on demand by the methods below.
