@@ -29,12 +29,12 @@ namespace Acr.UserDialogs
     /// <summary>An open dialog: the driver answers it with one of its Buttons (or, for a prompt, any text).</summary>
     public class Dialog : IProgressDialog
     {
-        public string Kind, Message; public string[] Buttons;
+        public string Kind, Message; public string[] Buttons; internal Action<string> OnAnswer;
         internal TaskCompletionSource<string> Done = new TaskCompletionSource<string>();
         public string Title { get; set; }
         public int PercentComplete { get; set; }
         public Task<string> Result => Done.Task;
-        public void Dispose() { UserDialogs.Open.Remove(this); Done.TrySetResult(null); }
+        public void Dispose() { lock (UserDialogs.Open) UserDialogs.Open.Remove(this); if (Kind == null) UserDialogs.Loading_ = null; Done.TrySetResult(null); }
         public override string ToString() => $"[{Kind}] {Title}{(string.IsNullOrEmpty(Message) ? "" : ": " + Message)} {(Buttons.Length > 0 ? "[" + string.Join(" | ", Buttons) + "]" : PercentComplete + "%")}";
     }
 
@@ -50,12 +50,13 @@ namespace Acr.UserDialogs
         public static bool Answer(string answer, Dialog d = null)
         {
             lock (Open) { d = d ?? (Open.Count > 0 ? Open[0] : null); if (d == null) return false; Open.Remove(d); }
+            d.OnAnswer?.Invoke(answer);
             return d.Done.TrySetResult(answer);
         }
 
-        static Dialog Show(string kind, string title, string message, params string[] buttons)
+        internal static Dialog Show(string kind, string title, string message, string[] buttons, Action<string> onAnswer = null)
         {
-            var d = new Dialog { Kind = kind, Title = title, Message = message, Buttons = buttons };
+            var d = new Dialog { Kind = kind, Title = title, Message = message, Buttons = buttons, OnAnswer = onAnswer };
             lock (Open) Open.Add(d);
             Print(d.ToString());
             return d;
@@ -65,37 +66,31 @@ namespace Acr.UserDialogs
             Alert(new AlertConfig { Message = message, Title = title, OkText = okText ?? "OK" });
         public IDisposable Alert(AlertConfig c)
         {
-            var d = Show("alert", c.Title, c.Message, c.OkText ?? "OK");
-            d.Result.ContinueWith(t => { if (t.Result != null) c.OnAction?.Invoke(); });
-            return d;
+            return Show("alert", c.Title, c.Message, new[] { c.OkText ?? "OK" }, a => c.OnAction?.Invoke());
         }
         public Task AlertAsync(string message, string title = null, string okText = null, System.Threading.CancellationToken? token = null) =>
             AlertAsync(new AlertConfig { Message = message, Title = title, OkText = okText ?? "OK" });
         public async Task AlertAsync(AlertConfig c)
         {
-            await Show("alert", c.Title, c.Message, c.OkText ?? "OK").Result;
+            await Show("alert", c.Title, c.Message, new[] { c.OkText ?? "OK" }).Result;
             c.OnAction?.Invoke();
         }
         public Task<bool> ConfirmAsync(string message, string title = null, string okText = null, string cancelText = null) =>
             ConfirmAsync(new ConfirmConfig { Message = message, Title = title, OkText = okText ?? "OK", CancelText = cancelText ?? "Cancel" });
-        public async Task<bool> ConfirmAsync(ConfirmConfig c) => await Show("confirm", c.Title, c.Message, c.OkText, c.CancelText).Result == c.OkText;
+        public async Task<bool> ConfirmAsync(ConfirmConfig c) => await Show("confirm", c.Title, c.Message, new[] { c.OkText, c.CancelText }).Result == c.OkText;
         public IDisposable ActionSheet(ActionSheetConfig c)
         {
-            var d = Show("actionsheet", c.Title, null, c.Options.ConvertAll(o => o.Text).ToArray());
-            d.Result.ContinueWith(t => c.Options.Find(o => o.Text == t.Result).Action?.Invoke());
-            return d;
+            return Show("actionsheet", c.Title, null, c.Options.ConvertAll(o => o.Text).ToArray(), a => c.Options.Find(o => o.Text == a).Action?.Invoke());
         }
         public async Task<PromptResult> PromptAsync(PromptConfig c)
         {
-            var d = Show("prompt", c.Title, c.Message, c.OkText, c.CancelText);
+            var d = Show("prompt", c.Title, c.Message, new[] { c.OkText, c.CancelText });
             string r = await d.Result;
             return new PromptResult { Ok = r != null && r != c.CancelText, Text = r == c.OkText ? c.Text : r };
         }
         public IProgressDialog Progress(ProgressDialogConfig c)
         {
-            var d = Show("progress", c.Title, null, "Cancel");
-            d.Result.ContinueWith(t => { if (t.Result != null) c.OnCancel?.Invoke(); });
-            return d;
+            return Show("progress", c.Title, null, new[] { "Cancel" }, a => c.OnCancel?.Invoke());
         }
         public void ShowLoading(string title = null) => Print("[loading] " + (Loading_ = title));
         public void HideLoading() => Loading_ = null;

@@ -1,4 +1,4 @@
-using System;
+﻿using System;
 using System.Collections.Generic;
 using System.Linq;
 using SQLite;
@@ -32,9 +32,9 @@ namespace TelreRen.Mobile.Forms
         /// </summary>
         public static void SetupDatabase()
         {
-            Task.Factory.StartNew(() => { CopyDatabaseFiles(); }).ContinueWith(async (obj) =>
-
+            Task.Run(async () =>
             {
+                await CopyDatabaseFiles();
                 DBController.UpdateSchuelerTable();
                 await SetupTableAfterUpdate();
             }).Wait();
