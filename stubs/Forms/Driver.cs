@@ -24,9 +24,15 @@ namespace Xamarin.Forms.Stubs
             app = application;
             Settle();
             output.WriteLine(Screen());
-            string line;
-            while ((line = input.ReadLine()) != null && line.Trim() != "quit")
+            // the main thread keeps working while no command comes
+            var lines = new System.Collections.Concurrent.BlockingCollection<string>();
+            new System.Threading.Thread(() => { string l; while ((l = input.ReadLine()) != null) lines.Add(l); lines.CompleteAdding(); }) { IsBackground = true }.Start();
+            while (!lines.IsCompleted)
+            {
+                if (!lines.TryTake(out var line, 0)) { FormsPlatform.RunOnce(50); continue; }
+                if (line.Trim() == "quit") break;
                 if (line.Trim().Length > 0) output.WriteLine(Execute(line));
+            }
         }
 
         public static Page CurrentPage => Path().LastOrDefault();
@@ -50,8 +56,10 @@ namespace Xamarin.Forms.Stubs
                         break;
                     case "pick": Pick(arg); break;
                     case "answer":
-                        var d = UserDialogs.Open.FirstOrDefault() ?? throw new ArgumentException("no dialog");
-                        UserDialogs.Answer(arg.Length > 0 ? arg : d.Buttons.FirstOrDefault());
+                        // the newest dialog offering that button (a prompt takes any input), else the newest
+                        var open = UserDialogs.Open.ToList();
+                        var d = open.LastOrDefault(x => x.Buttons.Contains(arg)) ?? open.LastOrDefault() ?? throw new ArgumentException("no dialog");
+                        UserDialogs.Answer(arg.Length > 0 ? arg : d.Buttons.FirstOrDefault(), d);
                         break;
                     case "back": Back(); break;
                     case "swipe": (CurrentPage as MR.Gestures.ContentPage)?.Swipe(arg == "left" ? -300 : 300); break;

@@ -44,18 +44,18 @@ namespace Xamarin.Forms.Stubs
             });
         }
 
-        /// <summary>Runs queued main-thread work until none has come for idleMs (and no loading indicator shows, up to 20 s).</summary>
+        /// <summary>Runs queued main-thread work until none has come for idleMs (and no loading or progress indicator shows, up to 20 s).</summary>
         public static void RunUntilIdle(int idleMs = 300)
         {
             var start = DateTime.Now;
             while (true)
             {
                 if (queue.TryTake(out var a, idleMs)) { a(); continue; }
-                if (UserDialogs.Loading_ == null || (DateTime.Now - start).TotalSeconds > 20) return;
+                if (UserDialogs.Loading_ == null && !UserDialogs.Open.Any(d => d.Kind == "progress") || (DateTime.Now - start).TotalSeconds > 20) return;
             }
         }
 
-        public static void Post(Action a) => queue.Add(a);
+        public static void RunOnce(int waitMs) { if (queue.TryTake(out var a, waitMs)) a(); }
 
         class MainContext : SynchronizationContext
         {
