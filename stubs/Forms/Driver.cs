@@ -75,12 +75,22 @@ namespace Xamarin.Forms.Stubs
         {
             FormsPlatform.RunUntilIdle();
             var path = Path();
+            Enable(path.FirstOrDefault());
+            foreach (var p in path) if (p.Width <= 0) p.Layout(new Rectangle(0, 0, 360, 640)); else p.ForceLayout();
             if (path.SequenceEqual(shown)) return;
             foreach (var p in shown.Where(p => !path.Contains(p)).Reverse()) p.SendDisappearing();
             shown = path;
-            path.FirstOrDefault()?.Layout(new Rectangle(0, 0, 360, 640));
             foreach (var p in path) p.SendAppearing();
             FormsPlatform.RunUntilIdle();
+            Enable(path.FirstOrDefault());
+            foreach (var p in path) p.ForceLayout();
+        }
+
+        /// <summary>What a renderer does for each element it shows: lets Xamarin.Forms measure and lay it out.</summary>
+        static void Enable(Element e)
+        {
+            if (e is VisualElement v) v.IsPlatformEnabled = true;
+            foreach (var c in ((IElementController)e)?.LogicalChildren ?? Enumerable.Empty<Element>()) Enable(c);
         }
 
         /// <summary>The pages shown, from the top modal page (or main page) down to the innermost one.</summary>
@@ -127,7 +137,7 @@ namespace Xamarin.Forms.Stubs
         /// <summary>Elements of the page in reading order; list rows and collection items are built from their templates.</summary>
         public static IEnumerable<Element> Walk(Element e)
         {
-            if (e == null || e is VisualElement v && !v.IsVisible) yield break;
+            if (e == null || e is VisualElement v && (!v.IsVisible || OffScreen(v))) yield break;
             yield return e;
             IEnumerable<Element> children = e switch
             {
@@ -142,6 +152,9 @@ namespace Xamarin.Forms.Stubs
             foreach (var c in children.ToList())
                 foreach (var d in Walk(c)) yield return d;
         }
+
+        /// <summary>Laid out beside its parent, as the pages of a pager are.</summary>
+        static bool OffScreen(VisualElement v) => v.Width > 0 && v.Parent is VisualElement p && p.Width > 0 && (v.X >= p.Width || v.X + v.Width <= 0);
 
         static IEnumerable<object> Items(IEnumerable source, bool grouped) =>
             source == null ? Enumerable.Empty<object>() : grouped ? source.Cast<IEnumerable>().SelectMany(g => g.Cast<object>()) : source.Cast<object>();
