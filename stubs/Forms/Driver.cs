@@ -16,7 +16,7 @@ namespace Xamarin.Forms.Stubs
         static Application app;
         static List<Page> shown = new List<Page>();
         static readonly ConditionalWeakTable<object, Dictionary<object, Element>> realized = new ConditionalWeakTable<object, Dictionary<object, Element>>();
-        public const string Help = "commands: print | tap <text or name> | type <entry name or placeholder> <text> | pick <list row, picker item or name=item> | answer [button or input] | back | swipe left|right | wait | quit";
+        public const string Help = "commands: print | tap <text or name> | type <entry name or placeholder> <text> | pick <list row, picker item or name=item> | answer [button or input] | back | menu (master page of a master-detail page) | swipe left|right | wait | quit";
 
         /// <summary>Settles the started app, then runs commands from input until it ends or says quit.</summary>
         public static void Run(Application application, TextReader input, TextWriter output)
@@ -50,7 +50,7 @@ namespace Xamarin.Forms.Stubs
                     case "tap": Tap(Find(arg) ?? throw new ArgumentException("nothing to tap: " + arg)); break;
                     case "type":
                         var a = arg.Split(' ', 2);
-                        var input = Walk(CurrentPage).OfType<InputView>().FirstOrDefault(e => Is(e, a[0]) || (e as Entry)?.Placeholder == a[0]) ?? throw new ArgumentException("no entry " + a[0]);
+                        var input = Shown().OfType<InputView>().FirstOrDefault(e => Is(e, a[0]) || (e as Entry)?.Placeholder == a[0]) ?? throw new ArgumentException("no entry " + a[0]);
                         input.Text = a.Length > 1 ? a[1] : "";
                         (input as Entry)?.SendCompleted();
                         break;
@@ -62,6 +62,7 @@ namespace Xamarin.Forms.Stubs
                         UserDialogs.Answer(arg.Length > 0 ? arg : d.Buttons.FirstOrDefault(), d);
                         break;
                     case "back": Back(); break;
+                    case "menu": var md = Path().OfType<MasterDetailPage>().LastOrDefault() ?? throw new ArgumentException("no menu"); md.IsPresented = !md.IsPresented; break;
                     case "swipe": (CurrentPage as MR.Gestures.ContentPage)?.Swipe(arg == "left" ? -300 : 300); break;
                     default: return Help;
                 }
@@ -129,6 +130,7 @@ namespace Xamarin.Forms.Stubs
             Button b => b.Text,
             Label l => l.Text ?? l.FormattedText?.ToString(),
             MenuItem m => m.Text,
+            Page p => p.Title,
             TextCell c => c.Text,
             Cell c => string.Join(" | ", Walk(c).OfType<Label>().Select(l => l.Text).Where(t => !string.IsNullOrEmpty(t))),
             _ => null
@@ -174,9 +176,12 @@ namespace Xamarin.Forms.Stubs
             return e;
         }
 
+        /// <summary>The toolbar items of the pages around the current one, then the current page's elements.</summary>
+        static IEnumerable<Element> Shown() => Path().SkipLast(1).SelectMany(p => p.ToolbarItems.Cast<Element>().Concat((p as TabbedPage)?.Children ?? Enumerable.Empty<Page>())).Concat(Walk(CurrentPage).Skip(1));
+
         static Element Find(string what)
         {
-            var all = Walk(CurrentPage).Where(e => e is not Layout && e is not Page).ToList();
+            var all = Shown().Where(e => e is not Layout && (e is not Page || e.Parent is TabbedPage)).ToList();
             return all.FirstOrDefault(e => Is(e, what))
                 ?? all.FirstOrDefault(e => string.Equals(TextOf(e)?.Trim(), what, StringComparison.OrdinalIgnoreCase))
                 ?? all.FirstOrDefault(e => TextOf(e)?.Contains(what, StringComparison.OrdinalIgnoreCase) == true);
@@ -191,6 +196,7 @@ namespace Xamarin.Forms.Stubs
                 case MenuItem m: ((IMenuItemController)m).Activate(); return;
                 case Switch s: s.IsToggled = !s.IsToggled; return;
                 case CheckBox c: c.IsChecked = !c.IsChecked; return;
+                case Page p when p.Parent is TabbedPage t: t.CurrentPage = p; return;
             }
             for (var x = e; x != null; x = x.Parent)
             {
@@ -221,12 +227,12 @@ namespace Xamarin.Forms.Stubs
         static void Pick(string what)
         {
             var parts = what.Split('=', 2);
-            foreach (var p in Walk(CurrentPage).OfType<Picker>())
+            foreach (var p in Shown().OfType<Picker>())
             {
                 int i = parts.Length == 2 && Is(p, parts[0]) ? p.Items.IndexOf(parts[1]) : p.Items.IndexOf(what);
                 if (i >= 0) { p.SelectedIndex = i; return; }
             }
-            var row = Walk(CurrentPage).OfType<Cell>().FirstOrDefault(c => c.Parent is ListView && TextOf(c).Contains(what, StringComparison.OrdinalIgnoreCase));
+            var row = Shown().OfType<Cell>().FirstOrDefault(c => c.Parent is ListView && TextOf(c).Contains(what, StringComparison.OrdinalIgnoreCase));
             Tap(row ?? throw new ArgumentException("nothing to pick: " + what));
         }
 
@@ -236,16 +242,18 @@ namespace Xamarin.Forms.Stubs
             var sb = new StringBuilder();
             var page = CurrentPage;
             sb.AppendLine($"=== {page?.GetType().Name} \"{page?.Title}\"");
-            foreach (var e in Walk(page))
+            foreach (var e in Shown())
             {
                 string name = string.IsNullOrEmpty(e.StyleId) ? "" : " " + e.StyleId, line = e switch
                 {
                     ToolbarItem m => $"[tool{name}] {m.Text}",
+                    Page p when p.Parent is TabbedPage t => $"[tab] {p.Title}{(t.CurrentPage == p ? " *" : "")}",
                     Button b => $"[button{name}] {b.Text}",
                     Entry en => $"[entry{name}] {(en.IsPassword && !string.IsNullOrEmpty(en.Text) ? "***" : en.Text)} ({en.Placeholder})",
                     Editor ed => $"[editor{name}] {ed.Text}",
                     Switch s => $"[switch{name}] {(s.IsToggled ? "on" : "off")}",
                     CheckBox c => $"[check{name}] {(c.IsChecked ? "x" : " ")}",
+                    ZXing.Net.Mobile.Forms.ZXingBarcodeImageView q => $"[qr{name}] {q.BarcodeFormat} {q.Matrix?.Width}x{q.Matrix?.Height}",
                     Picker p => $"[picker{name}] {p.SelectedItem ?? p.Title} ({string.Join(" | ", p.Items)})",
                     Cell c when c.Parent is ListView => $"- {TextOf(c)}",
                     TextCell c => $"[cell{name}] {c.Text} {c.Detail}",
