@@ -16,7 +16,7 @@ namespace Xamarin.Forms.Stubs
         static Application app;
         static List<Page> shown = new List<Page>();
         static readonly ConditionalWeakTable<object, Dictionary<object, Element>> realized = new ConditionalWeakTable<object, Dictionary<object, Element>>();
-        public const string Help = "commands: print | tap <text or name> | type <entry name or placeholder> <text> | pick <list row, picker item or name=item> | answer [button or input] | back | menu (master page of a master-detail page) | swipe left|right | wait | quit";
+        public const string Help = "commands: print | tap <text or name> | type <entry name or placeholder> <text> | pick <list row, picker item or name=item> | answer [button or input] | back | menu (master page of a master-detail page) | sleep | resume | swipe left|right | wait | quit";
 
         /// <summary>Settles the started app, then runs commands from input until it ends or says quit.</summary>
         public static void Run(Application application, TextReader input, TextWriter output)
@@ -62,6 +62,8 @@ namespace Xamarin.Forms.Stubs
                         UserDialogs.Answer(arg.Length > 0 ? arg : d.Buttons.FirstOrDefault(), d);
                         break;
                     case "back": Back(); break;
+                    case "sleep": app.SendSleep(); break;
+                    case "resume": app.SendResume(); break;
                     case "menu": var md = Path().OfType<MasterDetailPage>().LastOrDefault() ?? throw new ArgumentException("no menu"); md.IsPresented = !md.IsPresented; break;
                     case "swipe": (CurrentPage as MR.Gestures.ContentPage)?.Swipe(arg == "left" ? -300 : 300); break;
                     default: return Help;

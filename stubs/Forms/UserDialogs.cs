@@ -1,4 +1,4 @@
-// Stand-in for Acr.UserDialogs: dialogs are printed as text and answered later by the driver (UserDialogs.Answer).
+// Stand-in for Acr.UserDialogs: open dialogs are listed (Open) and answered by the driver (Answer); loading and success texts are printed.
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -58,7 +58,6 @@ namespace Acr.UserDialogs
         {
             var d = new Dialog { Kind = kind, Title = title, Message = message, Buttons = buttons, OnAnswer = onAnswer };
             lock (Open) Open.Add(d);
-            Print(d.ToString());
             return d;
         }
 
