@@ -21,8 +21,8 @@ namespace TelreRen.Mobile.Forms.Head
         public static void Main(string[] args)
         {
             if (args.Length > 0) DataFolder.Path = args[0];
-            var app = Start();
-            Driver.Run(app, Console.In, Console.Out);
+            Start();
+            Driver.Run(Console.In, Console.Out);
         }
 
         public static App Start()

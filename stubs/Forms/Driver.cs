@@ -13,15 +13,14 @@ namespace Xamarin.Forms.Stubs
 {
     public static class Driver
     {
-        static Application app;
+        static Application app => Application.Current;
         static List<Page> shown = new List<Page>();
         static readonly ConditionalWeakTable<object, Dictionary<object, Element>> realized = new ConditionalWeakTable<object, Dictionary<object, Element>>();
         public const string Help = "commands: print | tap <text or name> | type <entry name or placeholder> <text> | pick <list row, picker item or name=item> | answer [button or input] | back | menu (master page of a master-detail page) | sleep | resume | swipe left|right | wait | quit";
 
-        /// <summary>Settles the started app, then runs commands from input until it ends or says quit.</summary>
-        public static void Run(Application application, TextReader input, TextWriter output)
+        /// <summary>Settles the started app (Application.Current), then runs commands from input until it ends or says quit.</summary>
+        public static void Run(TextReader input, TextWriter output)
         {
-            app = application;
             Settle();
             output.WriteLine(Screen());
             // the main thread keeps working while no command comes
