@@ -16,7 +16,7 @@ namespace Xamarin.Forms.Stubs
         static Application app => Application.Current;
         static List<Page> shown = new List<Page>();
         static readonly ConditionalWeakTable<object, Dictionary<object, Element>> realized = new ConditionalWeakTable<object, Dictionary<object, Element>>();
-        public const string Help = "commands: print | tap <text or name> | type <entry name or placeholder> <text> | pick <list row, picker item or name=item> | answer [button or input] | back | menu (master page of a master-detail page) | sleep | resume | swipe left|right | wait | quit";
+        public const string Help = "commands: print | tap <text or name> | type <entry name or placeholder> <text> | pick <list row, picker item or name=item> | answer [button or input] | back (device key) | up (back arrow of the navigation bar) | menu (master page of a master-detail page) | sleep | resume | swipe left|right | wait | quit";
 
         /// <summary>Settles the started app (Application.Current), then runs commands from input until it ends or says quit.</summary>
         public static void Run(TextReader input, TextWriter output)
@@ -61,6 +61,7 @@ namespace Xamarin.Forms.Stubs
                         UserDialogs.Answer(arg.Length > 0 ? arg : d.Buttons.FirstOrDefault(), d);
                         break;
                     case "back": Back(); break;
+                    case "up": (Path().OfType<NavigationPage>().LastOrDefault(n => n.StackDepth > 1) ?? throw new ArgumentException("no back arrow")).PopAsync(); break;
                     case "sleep": app.SendSleep(); break;
                     case "resume": app.SendResume(); break;
                     case "menu": var md = Path().OfType<MasterDetailPage>().LastOrDefault() ?? throw new ArgumentException("no menu"); md.IsPresented = !md.IsPresented; break;
@@ -255,6 +256,7 @@ namespace Xamarin.Forms.Stubs
                     Switch s => $"[switch{name}] {(s.IsToggled ? "on" : "off")}",
                     CheckBox c => $"[check{name}] {(c.IsChecked ? "x" : " ")}",
                     ZXing.Net.Mobile.Forms.ZXingBarcodeImageView q => $"[qr{name}] {q.BarcodeFormat} {q.Matrix?.Width}x{q.Matrix?.Height}",
+                    Image i when i.Source is FileImageSource f => $"[image{name}] {f.File}",
                     Picker p => $"[picker{name}] {p.SelectedItem ?? p.Title} ({string.Join(" | ", p.Items)})",
                     Cell c when c.Parent is ListView => $"- {TextOf(c)}",
                     TextCell c => $"[cell{name}] {c.Text} {c.Detail}",
