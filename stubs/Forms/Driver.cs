@@ -192,6 +192,8 @@ namespace Xamarin.Forms.Stubs
         /// <summary>Taps the element: a button, switch or check box itself, else the nearest tap gesture, cell or list row above it.</summary>
         static void Tap(Element e)
         {
+            for (var x = e; x != null; x = x.Parent)
+                if (x is VisualElement v && !v.IsEnabled) throw new ArgumentException("disabled: " + (TextOf(e) ?? e.StyleId));
             switch (e)
             {
                 case Button b: b.SendClicked(); return;
@@ -263,7 +265,7 @@ namespace Xamarin.Forms.Stubs
                     Label l when !InRow(l) => TextOf(l),
                     _ => null
                 };
-                if (!string.IsNullOrWhiteSpace(line)) sb.AppendLine(line);
+                if (!string.IsNullOrWhiteSpace(line)) sb.AppendLine(e is VisualElement { IsEnabled: false } ? line + " (disabled)" : line);
             }
             lock (UserDialogs.Open) foreach (var d in UserDialogs.Open) sb.AppendLine(d.ToString());
             return sb.ToString().TrimEnd();
