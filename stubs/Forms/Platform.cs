@@ -77,6 +77,22 @@ namespace Xamarin.Forms.Stubs
             void Tick() { if (!on) return; SendSignals(1000); if (on) queue.Add(Tick); }
         }
 
+        /// <summary>The app's isolated storage (image cache): a folder in the data folder.</summary>
+        class Store : IIsolatedStorageFile
+        {
+            static string P(string path) => System.IO.Path.Combine(DataFolder.Ensure(), "isolated", path);
+            public Task CreateDirectoryAsync(string path) { Directory.CreateDirectory(P(path)); return Task.CompletedTask; }
+            public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(P(path)));
+            public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(P(path)));
+            public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult<DateTimeOffset>(File.GetLastWriteTimeUtc(P(path)));
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => OpenFileAsync(path, mode, access, FileShare.Read);
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share)
+            {
+                Directory.CreateDirectory(System.IO.Path.GetDirectoryName(P(path)));
+                return Task.FromResult<Stream>(new FileStream(P(path), mode, access, share));
+            }
+        }
+
         class Info : DeviceInfo
         {
             public override Size PixelScreenSize => new Size(720, 1280);
@@ -97,7 +113,7 @@ namespace Xamarin.Forms.Stubs
         public Color GetNamedColor(string name) => Color.Default;
         public async Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) =>
             uri.IsFile ? File.OpenRead(uri.LocalPath) : await new HttpClient().GetStreamAsync(uri, cancellationToken);
-        public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
+        public IIsolatedStorageFile GetUserStoreForApplication() => new Store();
         public void OpenUriAction(Uri uri) => UserDialogs.Print("[open] " + uri);
         public void StartTimer(TimeSpan interval, Func<bool> callback)
         {
