@@ -103,7 +103,8 @@ namespace Android.Runtime
                     else if (queue.Count > 0) later = queue.Min(q => q.due);
                 }
                 if (next != null) { Run(next); quiet = DateTime.UtcNow.AddMilliseconds(quietMs); continue; }
-                bool busy = Dialogs.Any(d => d is ProgressDialog) || (later != null && later < DateTime.UtcNow.AddSeconds(5));
+                // A progress dialog keeps the loop busy unless another dialog above it waits for the user.
+                bool busy = Dialogs.LastOrDefault() is ProgressDialog || (later != null && later < DateTime.UtcNow.AddSeconds(5));
                 if (!busy && DateTime.UtcNow >= quiet) return;
                 signal.WaitOne(20);
             }

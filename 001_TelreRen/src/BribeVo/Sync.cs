@@ -13,8 +13,8 @@ namespace BribeVo
 	public class Sync
 	{
 		// Funktion zum Erstellen einer Client Verbindung zum Server
-		private static string ServerUrl = Environment.GetEnvironmentVariable("TELREREN_SYNC_URL") ?? "https://server.example:44309/";
-		private static string ServerUrlRegisterSchueler = Environment.GetEnvironmentVariable("TELREREN_REGISTER_URL") ?? "https://server.example/";
+		private static string ServerUrl => Environment.GetEnvironmentVariable("TELREREN_SYNC_URL") ?? "https://server.example:44309/";
+		private static string ServerUrlRegisterSchueler => Environment.GetEnvironmentVariable("TELREREN_REGISTER_URL") ?? "https://server.example/";
 		public static Func<string, IServiceClient> CreateClient { get; set;}
 		public static Func<string, IServiceClient> CreateRegisterClient { get; set;}
 

@@ -14,7 +14,7 @@ namespace TelreRen.Mobile
 	/// </summary>
 	public class DownloadHelper
 	{
-		static string ServerUrl = Environment.GetEnvironmentVariable("TELREREN_DOWNLOAD_URL") ?? "https://cdn.contentserver.example/Download/";
+		static string ServerUrl => Environment.GetEnvironmentVariable("TELREREN_DOWNLOAD_URL") ?? "https://cdn.contentserver.example/Download/";
 		static readonly HttpClient client = new HttpClient();
 		readonly string filelistName;
 
