@@ -8,10 +8,15 @@ namespace TelreRen.Tests.Android
 {
 	// The Android app from its MainLauncher on the platform stand-in, driven like the touch screen.
 	[Collection("DBController")]
-	public class AndroidAppTests
+	public class AndroidAppTests : IDisposable
 	{
 		readonly Driver app = new Driver();
 		string dir = Path.Combine(Path.GetTempPath(), "android-" + Guid.NewGuid().ToString("N"));
+
+		public void Dispose()
+		{
+			try { Directory.Delete(dir, true); } catch (IOException) { }
+		}
 
 		static AndroidAppTests()
 		{
@@ -35,6 +40,9 @@ namespace TelreRen.Tests.Android
 			return app.Do("print");
 		}
 
+		// The sample data ship no media: a question with a picture first reports it missing.
+		string NoMissingMedia(string screen) => screen.Contains("[Zum Download]") ? app.Do("dialog Abbrechen") : screen;
+
 		[Fact]
 		public void A1_StartInstallsDatabasesAndGatesUnregisteredLearner()
 		{
@@ -53,6 +61,97 @@ namespace TelreRen.Tests.Android
 			Assert.Contains("== KlassenActivity", app.Do("pick 0"));
 			Assert.Matches(@"0: \(Pkw\) \| B \| \(ic_menu_done\)", app.Do("pick 0"));
 			Assert.Contains(DBController.GetSelectedClassesFaster(true), k => k.Name == "B" && k.IsSelected != 0);
+		}
+
+		[Fact]
+		public void A4_FlashCardBoxIsPractised()
+		{
+			LoggedIn();
+			Assert.Matches(@"1: Box 1 \| (\d+) Fragen", app.Do("pick 1"));
+			Assert.Matches(@"== FrageActivity[\s\S]*1 / \d+ #frageposition", app.Do("pick 1"));
+		}
+
+		[Fact]
+		public void A5_FiltersAndRandomQuestions()
+		{
+			LoggedIn();
+			Assert.Contains("3: Zahlenfragen | 3", app.Do("pick 3"));
+			Assert.Contains("1 / 3 #frageposition", app.Do("pick 3"));
+			app.Do("back");
+			Assert.Contains("== ZufaelligeFragenAuswahlActivity", app.Do("pick 8"));
+			Assert.Contains("1 / 10 #frageposition", app.Do("pick 1"));
+		}
+
+		[Fact]
+		public void A6_QuestionExtras()
+		{
+			LoggedIn();
+			app.Do("pick 3");
+			app.Do("pick 3");
+			Assert.Contains("== FragenInfoActivity", app.Do("tap infobtn"));
+			app.Do("back");
+			app.Do("tap btnSpeaker");
+			Assert.Contains("speak: ", app.Do("tap preftext"));
+			app.Do("back");
+			NoMissingMedia(app.Do("pick 1"));
+			Assert.Contains("== FrageBildActivity", app.Do("tap abbildung"));
+		}
+
+		[Fact]
+		public void A7_ExamSimulationIsJudgedAndReviewed()
+		{
+			LoggedIn();
+			Assert.Contains("== SimulationActivity", NoMissingMedia(app.Do("pick 2")));
+			app.Do("tap abgebenbutton");
+			Assert.Contains("Klasse B | nicht bestanden", app.Do("dialog Bewerten"));
+			Assert.Contains("== PruefungssimulationDetailFragenListeActivity", app.Do("pick 6"));
+			Assert.Contains("== PruefungssimulationenFrageAuswertungActivity", app.Do("pick 1"));
+		}
+
+		[Fact]
+		public void A8_Statistics()
+		{
+			LoggedIn();
+			NoMissingMedia(app.Do("pick 2"));
+			app.Do("tap abgebenbutton");
+			app.Do("dialog Bewerten");
+			app.Do("back");
+			Assert.Contains("== StatistikActivity2", app.Do("pick 4"));
+			Assert.Contains("== LernenNachThemenAuswertungActivity", app.Do("pick 1"));
+			app.Do("back");
+			Assert.Matches(@"Box 1 \| \d+ Fragen", app.Do("pick 2"));
+			app.Do("back");
+			Assert.Matches(@"1: Klasse B \| .* \| nicht bestanden", app.Do("pick 3"));
+		}
+
+		[Fact]
+		public void A9_Settings()
+		{
+			LoggedIn();
+			app.Do("pick 5");
+			Assert.Contains("Vibration | (item_check)", app.Do("pick 6"));
+			Assert.DoesNotContain("(item_check)", app.Do("pick 2"));
+			app.Do("back");
+			Assert.Contains("Version: 18.4.1", app.Do("pick 8"));
+			app.Do("back");
+			app.Do("pick 4");
+			app.Do("pick 5");
+			Assert.Contains("3: in jedem Netz | (item_check)", app.Do("pick 3"));
+			var prefs = global::Android.App.Application.Context.GetSharedPreferences("settings", 0);
+			Assert.False(prefs.GetBoolean("vibrationon", true));
+			Assert.Equal(3, prefs.GetInt("connectiontyp", 0));
+		}
+
+		[Fact]
+		public void A10_LanguageAndReadAloud()
+		{
+			LoggedIn();
+			app.Do("pick 5");
+			Assert.Contains("== SprachauswahlActivity", app.Do("pick 2"));
+			Assert.Contains("3: Sprachausgabe | (item_check)", app.Do("pick 3"));
+			Assert.Contains("6: Englisch | (item_check)", app.Do("pick 6"));
+			Assert.Equal("EN", DBController.GetSchueler().Sprache);
+			Assert.True(global::Android.App.Application.Context.GetSharedPreferences("settings", 0).GetBoolean("speakeron", false));
 		}
 	}
 }
