@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using AndroidHost;
 using BribeVo;
 using Xunit;
@@ -61,6 +62,23 @@ namespace TelreRen.Tests.Android
 			Assert.Contains("== KlassenActivity", app.Do("pick 0"));
 			Assert.Matches(@"0: \(Pkw\) \| B \| \(ic_menu_done\)", app.Do("pick 0"));
 			Assert.Contains(DBController.GetSelectedClassesFaster(true), k => k.Name == "B" && k.IsSelected != 0);
+		}
+
+		[Fact]
+		public void A3_TopicAnswerIsStoredAndMovesBox()
+		{
+			LoggedIn();
+			Assert.Contains("7: 5. Umweltschutz", app.Do("pick 0"));
+			var s = NoMissingMedia(app.Do("pick 7"));
+			var frage = DBController.GetFrage(int.Parse(System.Text.RegularExpressions.Regex.Match(s, @"Frage: (\d+)").Groups[1].Value));
+			frage.CreateAntworten();
+			foreach (var a in frage.Antworten)
+				if (a.Typ == AnswerType.Text)
+					app.Do("type " + a.CorrectAnswerText);
+				else if (a.IsCorrect == 1)
+					Assert.Matches(@"\[x\] \n  <" + System.Text.RegularExpressions.Regex.Escape(a.Text), app.Do("tap " + a.Text));
+			Assert.Contains("2 / ", app.Do("tap nextbutton"));
+			Assert.Equal(1, DBController.GetKaesten().FindAll(k => k.Nr > 1).Sum(k => k.AnzahlFragen));
 		}
 
 		[Fact]
