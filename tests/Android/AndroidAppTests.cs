@@ -3,10 +3,14 @@ using System.IO;
 using System.Linq;
 using AndroidHost;
 using BribeVo;
+using TelreRen.Tests.Support;
 using Xunit;
 
 namespace TelreRen.Tests.Android
 {
+	[CollectionDefinition("DBController")]
+	public class DBControllerCollection : ICollectionFixture<SyncServerFixture> { }
+
 	// The Android app from its MainLauncher on the platform stand-in, driven like the touch screen.
 	[Collection("DBController")]
 	public class AndroidAppTests : IDisposable
@@ -19,11 +23,11 @@ namespace TelreRen.Tests.Android
 			try { Directory.Delete(dir, true); } catch (IOException) { }
 		}
 
-		static AndroidAppTests()
+		// The app's sync URLs are read once per process, so every test of this collection shares one SyncServer.
+		public AndroidAppTests(SyncServerFixture server)
 		{
-			// No server in these tests: sync calls are refused at once.
-			Environment.SetEnvironmentVariable("TELREREN_SYNC_URL", "http://127.0.0.1:9/");
-			Environment.SetEnvironmentVariable("TELREREN_REGISTER_URL", "http://127.0.0.1:9/");
+			Environment.SetEnvironmentVariable("TELREREN_SYNC_URL", server.BaseUrl);
+			Environment.SetEnvironmentVariable("TELREREN_REGISTER_URL", server.BaseUrl);
 		}
 
 		// First start installs the databases; the learner row is then written as a login leaves it, and the app starts again.
