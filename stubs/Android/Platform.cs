@@ -83,13 +83,13 @@ namespace Android.Runtime
             try { a(); }
             catch (Exception e)
             {
-                Notes.Add("crash: " + e);
+                lock (Notes) Notes.Add("crash: " + e);
                 AndroidEnvironment.Raise(e);
             }
         }
 
         // Runs the UI loop until nothing is left to do: no due posts, no progress dialog, no post within the quiet time.
-        public static void RunUntilIdle(int quietMs = 300, int maxMs = 120000)
+        public static void RunUntilIdle(int quietMs = 300, int maxMs = 60000)
         {
             var end = DateTime.UtcNow.AddMilliseconds(maxMs);
             var quiet = DateTime.UtcNow.AddMilliseconds(quietMs);
@@ -114,7 +114,7 @@ namespace Android.Runtime
         {
             if (intent.ComponentType == null)
             {
-                Notes.Add("intent: " + intent.Action + " " + intent.Data + " " + string.Join(" ", intent.Extras.Select(k => k.Key + "=" + Show(k.Value))));
+                lock (Notes) Notes.Add("intent: " + intent.Action + " " + intent.Data + " " + string.Join(" ", intent.Extras.Select(k => k.Key + "=" + Show(k.Value))));
                 return;
             }
             var caller = from as Activity;
@@ -235,8 +235,7 @@ namespace Android.Runtime
                 if (top.ContentView != null) Dump(top.ContentView, sb, "  ");
             }
             foreach (var d in Shown()) d.Dump(sb);
-            foreach (var n in Notes) sb.AppendLine(n);
-            Notes.Clear();
+            lock (Notes) { foreach (var n in Notes) sb.AppendLine(n); Notes.Clear(); }
             return sb.ToString();
         }
 
