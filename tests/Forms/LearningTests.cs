@@ -1,0 +1,40 @@
+// F2-F4: learning by topics and error points, flash-card boxes, question filters — driven from the Forms head
+using System.Linq;
+using TelreRen.Mobile.Forms;
+using Xunit;
+
+namespace TelreRen.Tests.Forms
+{
+	[Collection("Forms")]
+	public class LearningTests
+	{
+		[Fact]
+		public void F2_Topic_AnswerCheckMark_StoredAndBoxMoved()
+		{
+			var d = FormsLearner.Start();
+			d.Tap("Lernen nach Themen");
+			d.Tap("Gefahrenlehre");
+			d.Tap("Grundformen");
+			int right = d.Answer(true);
+			d.Tap(">");
+			int wrong = d.Answer(false);
+			d.Tap(">");
+			Assert.Contains("Frage " + wrong, d.Print()); // checked wrong: kept on screen
+			d.Tap("Markieren");
+			using (var db = FormsLearner.Db())
+			{
+				var a = db.Query<Antworten>("select * from Antworten order by rowid");
+				Assert.Equal(new[] { (right, 1), (wrong, 0) }, a.Select(x => (x.DegenerNr, x.IstRichtig)));
+				var s = db.Query<FrageStatusMenge>("select * from FrageStatusMenge where DegenerNr in (?, ?) order by DegenerNr = ?", right, wrong, wrong);
+				Assert.True(s[0].KastenNr > 1);
+				Assert.Equal((1, 1), (s[1].KastenNr, s[1].istMarkiert));
+			}
+			d.Back();
+			d.Back();
+			d.Back();
+			d.Tap("Lernen nach Fehlerpunkten");
+			d.Tap("5 Fehlerpunkte");
+			Assert.Contains("5 Punkte", d.Print());
+		}
+	}
+}
