@@ -1,0 +1,60 @@
+// F5-F6: exam simulation drawn, answered, evaluated and reviewed; the official exam sheets — driven from the Forms head
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace TelreRen.Tests.Forms
+{
+	[Collection("Forms")]
+	public class ExamTests
+	{
+		[Fact]
+		public void F5_Exam_DrawnAnsweredEvaluatedReviewed()
+		{
+			var d = FormsLearner.Start();
+			d.Tap("Prüfungssimulation");
+			d.Tap("Weiter"); // reference-vehicle notice
+			d.Answer(true);
+			d.Tap(">");
+			d.Menu();
+			var list = d.Print();
+			var points = Regex.Matches(list, @"\d+\. (\d+) \| (\d) Punkte").Select(m => (n: int.Parse(m.Groups[1].Value), p: int.Parse(m.Groups[2].Value))).ToList();
+			Assert.Equal(30, points.Count);
+			d.Tap("Simulation beenden");
+			d.Answer("Bewerten");
+			var result = d.Until("Simulationsbewertung");
+			Assert.Contains("B | nicht bestanden", result);
+			int expected = points.Where(x => x.n > 1 && x.n <= 20).Sum(x => x.p);
+			Assert.Contains("Fehlerpunkte | " + expected + "\n    2. Anzahl richtige Antworten | 1", result);
+			using (var db = FormsLearner.Db())
+				Assert.Equal(0, db.ExecuteScalar<int>("select Bestanden from Pruefungsimulations"));
+			d.Tap("Anzahl richtige Antworten");
+			Assert.Contains("1 / 1", d.Print());
+		}
+	
+		[Fact]
+		public void F6_Sheet_AnsweredEvaluatedShownInOverview()
+		{
+			var d = FormsLearner.Start();
+			d.Tap("Lernen nach Bogen");
+			d.Tap("Bogen 2");
+			int nr = d.Answer(true);
+			d.Menu();
+			d.Tap("Simulation beenden");
+			d.Answer("Bewerten");
+			var result = d.Until("Simulationsbewertung");
+			Assert.Contains("B | nicht bestanden", result);
+			using (var db = FormsLearner.Db())
+				Assert.Equal(0, db.ExecuteScalar<int>("select Status from BogenStatus where Nummer = 2 and Antworten like ?", "%\"Nr\":" + nr + ",\"R\":1%"));
+			d.Back();
+			d.Back();
+			d.Tap("Lernen nach Bogen");
+			Assert.Contains("2. Bogen 2 | " + System.DateTime.Now.ToString("dd.MM.yyyy"), d.Print());
+			Assert.Contains("| nicht bestanden", d.Print());
+			d.Tap("Bogen 2");
+			d.Answer("Auswertung");
+			string Table(string page) => page.Substring(page.IndexOf("— Gesamt")).Split("\nnote:")[0];
+			Assert.Equal(Table(result), Table(d.Until("Simulationsbewertung")));
+		}
+	}
+}
