@@ -324,7 +324,7 @@ namespace SyncServer
                     var pw = (Str(b, "Kennwort") ?? "").Trim();
                     var known = state.Learners.FirstOrDefault(x => !string.IsNullOrEmpty(x.Lizenz) && x.Lizenz.Equals(code, StringComparison.OrdinalIgnoreCase));
                     if (known == null) return Ans("Ungültig", Refused);
-                    if (path == "/syn/kennwortanfrage") return Ans("OK", known.Email);
+                    if (path == "/syn/kennwortanfrage") return Ans("Ok", known.Email);
                     if (pw == "") return Ans("nicht gefunden", Refused);
                     known.Password = pw;
                     return Ans("Ok", known.Email);

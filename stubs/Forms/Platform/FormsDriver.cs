@@ -334,10 +334,18 @@ namespace FormsStandIn
             foreach (var p in gone) p.SendDisappearing();
             foreach (var p in added)
             {
+                // a renderer pops with an animation: the pop ends on a later turn of the loop, as on a device
+                if (p is NavigationPage np && !p.IsPlatformEnabled) ((INavigationPageController)np).PopRequested += (s, e) => e.Task = Animated();
                 p.IsPlatformEnabled = true;
                 p.SendAppearing();
             }
             return gone.Count + added.Count > 0;
+        }
+
+        static async System.Threading.Tasks.Task<bool> Animated()
+        {
+            await System.Threading.Tasks.Task.Yield();
+            return true;
         }
 
         IEnumerable<Node> Nodes()

@@ -11,7 +11,7 @@ namespace TelreRen.Mobile.Forms
         }
 
         /// <summary>
-        /// Deletes a downloaded file from the folder named by its content type; a file that is
+        /// Deletes a downloaded file (stored under its lower-cased name) from the folder named by its content type; a file that is
         /// already gone is skipped without error.
         /// </summary>
         public async static Task CleanUpFile(Datei datei)
@@ -20,9 +20,9 @@ namespace TelreRen.Mobile.Forms
             // GetFolderAsync is called without first checking that the folder exists, unlike
             // CleanUpFolder.
             var folder = await rootFolder.GetFolderAsync(datei.ContentTyp);
-			if((await folder.CheckExistsAsync(datei.Name)) == ExistenceCheckResult.FileExists)
+			if((await folder.CheckExistsAsync(datei.Name.ToLower())) == ExistenceCheckResult.FileExists)
             {
-                var file = await folder.GetFileAsync(datei.Name);
+                var file = await folder.GetFileAsync(datei.Name.ToLower());
                 await file.DeleteAsync();
             }
         }

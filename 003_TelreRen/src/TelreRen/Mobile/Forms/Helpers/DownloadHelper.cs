@@ -20,7 +20,7 @@ namespace TelreRen.Mobile.Forms.Helpers
     /// </summary>
     public class DownloadHelper
     {
-        static string ServerUrl = System.Environment.GetEnvironmentVariable("TELREREN_FORMS_CDN_URL") ?? "https://cdn.contentserver.example/";
+        static string ServerUrl => System.Environment.GetEnvironmentVariable("TELREREN_FORMS_CDN_URL") ?? "https://cdn.contentserver.example/";
 
 
         /// <summary>

@@ -21,9 +21,9 @@ namespace TelreRen.Mobile.Forms.Helpers
     {
         #region UrlVariables
 
-        static string ServerUrl = Environment.GetEnvironmentVariable("TELREREN_FORMS_SYNC_URL") ?? "https://mobilesync.service.example/";
-        static string ServerUrlRegisterSchueler = Environment.GetEnvironmentVariable("TELREREN_FORMS_SCHUELER_URL") ?? "https://schueler.service.example/";
-        static string FileListServerUrl = Environment.GetEnvironmentVariable("TELREREN_FORMS_SYNC_URL") ?? "https://mobilesync.service.example/";
+        static string ServerUrl => Environment.GetEnvironmentVariable("TELREREN_FORMS_SYNC_URL") ?? "https://mobilesync.service.example/";
+        static string ServerUrlRegisterSchueler => Environment.GetEnvironmentVariable("TELREREN_FORMS_SCHUELER_URL") ?? "https://schueler.service.example/";
+        static string FileListServerUrl => Environment.GetEnvironmentVariable("TELREREN_FORMS_SYNC_URL") ?? "https://mobilesync.service.example/";
 
         #endregion
 
