@@ -17,6 +17,8 @@ namespace FormsStandIn
     {
         /// <summary>Hook for views of plug-ins that take taps their own way (e.g. gesture libraries); true if it handled the tap.</summary>
         public static Func<Element, bool> ExtraTap;
+        /// <summary>Hook for views a platform keeps off the screen (e.g. pages beside a pager's current one).</summary>
+        public static Func<Element, bool> OffScreen;
         public static int MaxItems = 200;
 
         public Application App { get; private set; }
@@ -334,10 +336,18 @@ namespace FormsStandIn
             foreach (var p in gone) p.SendDisappearing();
             foreach (var p in added)
             {
+                // a renderer pops with an animation: the pop ends on a later turn of the loop, as on a device
+                if (p is NavigationPage np && !p.IsPlatformEnabled) ((INavigationPageController)np).PopRequested += (s, e) => e.Task = Animated();
                 p.IsPlatformEnabled = true;
                 p.SendAppearing();
             }
             return gone.Count + added.Count > 0;
+        }
+
+        static async System.Threading.Tasks.Task<bool> Animated()
+        {
+            await System.Threading.Tasks.Task.Yield();
+            return true;
         }
 
         IEnumerable<Node> Nodes()
@@ -460,7 +470,7 @@ namespace FormsStandIn
 
         static Node Add(Node parent, Node kid)
         {
-            if (kid.El is VisualElement ve && !ve.IsVisible) return null;
+            if (kid.El is VisualElement ve && !ve.IsVisible || OffScreen?.Invoke(kid.El) == true) return null;
             parent.Kids.Add(kid);
             return kid;
         }
