@@ -8,22 +8,23 @@ using Xunit;
 
 namespace TelreRen.Tests.Android
 {
-	[CollectionDefinition("DBController")]
-	public class DBControllerCollection : ICollectionFixture<SyncServerFixture> { }
-
 	// The Android app from its MainLauncher on the platform stand-in, driven like the touch screen.
 	[Collection("DBController")]
-	public class AndroidAppTests : IDisposable
+	public class AndroidAppTests : IClassFixture<SyncServerFixture>, IDisposable
 	{
 		readonly Driver app = new Driver();
 		string dir = Path.Combine(Path.GetTempPath(), "android-" + Guid.NewGuid().ToString("N"));
 
+		readonly string[] saved = { Environment.GetEnvironmentVariable("TELREREN_SYNC_URL"), Environment.GetEnvironmentVariable("TELREREN_REGISTER_URL") };
+
 		public void Dispose()
 		{
+			Environment.SetEnvironmentVariable("TELREREN_SYNC_URL", saved[0]);
+			Environment.SetEnvironmentVariable("TELREREN_REGISTER_URL", saved[1]);
 			try { Directory.Delete(dir, true); } catch (IOException) { }
 		}
 
-		// The app's sync URLs are read once per process, so every test of this collection shares one SyncServer.
+		// The app syncs with a SyncServer of this class (it knows no learner of these tests).
 		public AndroidAppTests(SyncServerFixture server)
 		{
 			Environment.SetEnvironmentVariable("TELREREN_SYNC_URL", server.BaseUrl);
