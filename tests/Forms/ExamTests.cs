@@ -1,4 +1,4 @@
-// F5-F6: exam simulation drawn, answered, evaluated and reviewed; the official exam sheets — driven from the Forms head
+// F5-F7: exam simulation drawn, answered, evaluated, reviewed and listed in the statistics; the official exam sheets — driven from the Forms head
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -30,6 +30,12 @@ namespace TelreRen.Tests.Forms
 				Assert.Equal(0, db.ExecuteScalar<int>("select Bestanden from Pruefungsimulations"));
 			d.Tap("Anzahl richtige Antworten");
 			Assert.Contains("1 / 1", d.Print());
+			d.Back();
+			d.Back();
+			d.Tap("Statistik");
+			d.Tap("Prüfung");
+			Assert.Contains("1. Klasse B | " + System.DateTime.Now.ToString("dd.MM.yyyy"), d.Print());
+			Assert.Contains("| nicht bestanden", d.Print());
 		}
 	
 		[Fact]
