@@ -266,6 +266,7 @@ namespace FormsStandIn
                 case ProgressBar p: return "progress " + Math.Round(p.Progress * 100) + "%";
                 case ActivityIndicator a: return a.IsRunning ? "(busy)" : null;
                 case WebView w: return "web: " + (w.Source is UrlWebViewSource u ? u.Url : w.Source is HtmlWebViewSource h ? Shorten(h.Html) : "");
+                case Image im when !string.IsNullOrEmpty(im.StyleId) && n.Up?.Kids.Any(k => k.El is Label) != true: return "[" + im.StyleId + "]";
                 case ListView _: case ItemsView _: case TableView _: return string.IsNullOrEmpty(n.El.StyleId) ? null : n.El.StyleId + ":";
                 case View v when v.GestureRecognizers.Count > 0 && !n.Kids.SelectMany(Flatten).Any(k => Describe(k) != null): return Tile(v);
                 case TextCell c: return c.Text + (string.IsNullOrEmpty(c.Detail) ? "" : " — " + c.Detail);

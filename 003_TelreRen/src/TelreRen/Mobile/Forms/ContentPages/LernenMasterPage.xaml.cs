@@ -33,6 +33,8 @@ namespace TelreRen.Mobile.Forms.ContentPages
 
         public void SubscribeMessages()
         {
+            // the page subscribes when made and again each time its screen appears: one subscription each
+            UnsubscribeMessages();
             // The page subscribes in its constructor and stays registered until Beenden calls
             // UnsubscribeMessages.
             MessagingCenter.Subscribe<FragenScrollerXamlPage, FrageMessage>(this, "FrageMarkiert",
