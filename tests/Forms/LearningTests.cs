@@ -36,5 +36,14 @@ namespace TelreRen.Tests.Forms
 			d.Tap("5 Fehlerpunkte");
 			Assert.Contains("5 Punkte", d.Print());
 		}
+	
+		[Fact]
+		public void F3_FlashCardBoxes_OfferedOnlyWithTheirLicence()
+		{
+			var d = FormsLearner.Start(); // the login gave no licence code with flash cards (PM*/AR*)
+			Assert.DoesNotContain("Lernkartei", d.Print());
+			d.Tap("Statistik");
+			Assert.Equal(new[] { "Lernen nach Themen", "Prüfung" }, d.Print().Split('\n').Select(l => l.Trim()).Where(l => l == "Lernen nach Themen" || l == "Lernkartei" || l == "Prüfung"));
+		}
 	}
 }
