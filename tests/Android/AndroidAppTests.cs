@@ -3,27 +3,32 @@ using System.IO;
 using System.Linq;
 using AndroidHost;
 using BribeVo;
+using TelreRen.Tests.Support;
 using Xunit;
 
 namespace TelreRen.Tests.Android
 {
 	// The Android app from its MainLauncher on the platform stand-in, driven like the touch screen.
 	[Collection("DBController")]
-	public class AndroidAppTests : IDisposable
+	public class AndroidAppTests : IClassFixture<SyncServerFixture>, IDisposable
 	{
 		readonly Driver app = new Driver();
 		string dir = Path.Combine(Path.GetTempPath(), "android-" + Guid.NewGuid().ToString("N"));
 
+		readonly string[] saved = { Environment.GetEnvironmentVariable("TELREREN_SYNC_URL"), Environment.GetEnvironmentVariable("TELREREN_REGISTER_URL") };
+
 		public void Dispose()
 		{
+			Environment.SetEnvironmentVariable("TELREREN_SYNC_URL", saved[0]);
+			Environment.SetEnvironmentVariable("TELREREN_REGISTER_URL", saved[1]);
 			try { Directory.Delete(dir, true); } catch (IOException) { }
 		}
 
-		static AndroidAppTests()
+		// The app syncs with a SyncServer of this class (it knows no learner of these tests).
+		public AndroidAppTests(SyncServerFixture server)
 		{
-			// No server in these tests: sync calls are refused at once.
-			Environment.SetEnvironmentVariable("TELREREN_SYNC_URL", "http://127.0.0.1:9/");
-			Environment.SetEnvironmentVariable("TELREREN_REGISTER_URL", "http://127.0.0.1:9/");
+			Environment.SetEnvironmentVariable("TELREREN_SYNC_URL", server.BaseUrl);
+			Environment.SetEnvironmentVariable("TELREREN_REGISTER_URL", server.BaseUrl);
 		}
 
 		// First start installs the databases; the learner row is then written as a login leaves it, and the app starts again.
