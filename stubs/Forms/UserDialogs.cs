@@ -53,6 +53,9 @@ namespace Acr.UserDialogs
             return d.Done.TrySetResult(answer);
         }
 
+        // a dialog's actions run on the thread that showed it (the UI thread), as on the device
+        static TaskScheduler Ui => System.Threading.SynchronizationContext.Current != null ? TaskScheduler.FromCurrentSynchronizationContext() : TaskScheduler.Default;
+
         static Dialog Show(string kind, string title, string message, params string[] buttons)
         {
             var d = new Dialog { Kind = kind, Title = title, Message = message, Buttons = buttons };
@@ -66,7 +69,7 @@ namespace Acr.UserDialogs
         public IDisposable Alert(AlertConfig c)
         {
             var d = Show("alert", c.Title, c.Message, c.OkText ?? "OK");
-            d.Result.ContinueWith(t => { if (t.Result != null) c.OnAction?.Invoke(); });
+            d.Result.ContinueWith(t => { if (t.Result != null) c.OnAction?.Invoke(); }, Ui);
             return d;
         }
         public Task AlertAsync(string message, string title = null, string okText = null, System.Threading.CancellationToken? token = null) =>
@@ -82,7 +85,7 @@ namespace Acr.UserDialogs
         public IDisposable ActionSheet(ActionSheetConfig c)
         {
             var d = Show("actionsheet", c.Title, null, c.Options.ConvertAll(o => o.Text).ToArray());
-            d.Result.ContinueWith(t => c.Options.Find(o => o.Text == t.Result).Action?.Invoke());
+            d.Result.ContinueWith(t => c.Options.Find(o => o.Text == t.Result).Action?.Invoke(), Ui);
             return d;
         }
         public async Task<PromptResult> PromptAsync(PromptConfig c)
@@ -94,7 +97,7 @@ namespace Acr.UserDialogs
         public IProgressDialog Progress(ProgressDialogConfig c)
         {
             var d = Show("progress", c.Title, null, "Cancel");
-            d.Result.ContinueWith(t => { if (t.Result != null) c.OnCancel?.Invoke(); });
+            d.Result.ContinueWith(t => { if (t.Result != null) c.OnCancel?.Invoke(); }, Ui);
             return d;
         }
         public void ShowLoading(string title = null) => Print("[loading] " + (Loading_ = title));
