@@ -30,8 +30,10 @@ namespace TelreRen.Mobile.Forms.Head
             DependencyService.Register<IFileHelper, FileHelperService>();
             DependencyService.Register<IHttpClientHandlerFactory, HttpClientHandlerFactory>();
             Acr.UserDialogs.UserDialogs.Print = ShowAcrDialog;
+            FormsDriver.OffScreen = e => e is ContentViews.FrageView f && f.Parent is ContentPages.PageScrollerControl && f.PageIndex != 0;
             // SetupDatabase starts the copy without waiting for it; the copy is awaited first so the migration finds the files
             DBController.CopyDatabaseFiles().Wait();
+            Schueler.Instance.Reset();
             DBController.SetupDatabase();
             return FormsDriver.Start(() =>
             {

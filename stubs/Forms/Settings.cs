@@ -26,10 +26,12 @@ namespace Plugin.Settings
     class FileSettings : ISettings
     {
         Dictionary<string, string> values;
+        string loadedFrom;
         static string File_ => Path.Combine(DataFolder.Ensure(), "settings.json");
 
-        Dictionary<string, string> Values =>
-            values ??= File.Exists(File_) ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(File_)) : new Dictionary<string, string>();
+        // read again when the data folder changes (a new start with another folder)
+        Dictionary<string, string> Values => loadedFrom == File_ ? values
+            : values = (loadedFrom = File_) != null && File.Exists(File_) ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(File_)) : new Dictionary<string, string>();
 
         public T GetValueOrDefault<T>(string key, T defaultValue)
         {

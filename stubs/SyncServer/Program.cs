@@ -344,7 +344,9 @@ namespace SyncServer
             switch (path)
             {
                 case "/syn/v3/uploadallantworten":
-                    foreach (var x in List(b, "Antworten")) l.Antworten.Add(x?.DeepClone());
+                    // an answer is its question and time: one sent again (e.g. by two syncs at once) is kept once
+                    foreach (var x in List(b, "Antworten"))
+                        if (!l.Antworten.Any(y => Str(y, "DegenerNr") == Str(x, "DegenerNr") && Str(y, "Datum") == Str(x, "Datum"))) l.Antworten.Add(x?.DeepClone());
                     break;
                 case "/syn/v3/uploadpruefungen":
                     foreach (var x in List(b, "Pruefungen")) l.Pruefungen.Add(x?.DeepClone());

@@ -17,6 +17,8 @@ namespace FormsStandIn
     {
         /// <summary>Hook for views of plug-ins that take taps their own way (e.g. gesture libraries); true if it handled the tap.</summary>
         public static Func<Element, bool> ExtraTap;
+        /// <summary>Hook for views a platform keeps off the screen (e.g. pages beside a pager's current one).</summary>
+        public static Func<Element, bool> OffScreen;
         public static int MaxItems = 200;
 
         public Application App { get; private set; }
@@ -468,7 +470,7 @@ namespace FormsStandIn
 
         static Node Add(Node parent, Node kid)
         {
-            if (kid.El is VisualElement ve && !ve.IsVisible) return null;
+            if (kid.El is VisualElement ve && !ve.IsVisible || OffScreen?.Invoke(kid.El) == true) return null;
             parent.Kids.Add(kid);
             return kid;
         }

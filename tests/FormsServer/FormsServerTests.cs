@@ -1,0 +1,166 @@
+// F9-F12: the Forms app from its head against stubs/SyncServer: sync, login and its pages, registration, media download
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using System.Threading.Tasks;
+using FormsStandIn;
+using TelreRen.Mobile.Forms;
+using TelreRen.Tests.Support;
+using Xamarin.Forms;
+using Xunit;
+
+namespace TelreRen.Tests.FormsServer
+{
+	[Collection("Forms")]
+	public class FormsServerTests : IDisposable
+	{
+		readonly SyncServerFixture server = new SyncServerFixture();
+		readonly string data = Path.Combine(Path.GetTempPath(), "forms-server-" + Guid.NewGuid().ToString("N"));
+
+		public FormsServerTests()
+		{
+			foreach (var v in new[] { "TELREREN_FORMS_SYNC_URL", "TELREREN_FORMS_SCHUELER_URL", "TELREREN_FORMS_CDN_URL" })
+				Environment.SetEnvironmentVariable(v, server.BaseUrl);
+			server.Admin("learner", "{\"email\":\"max@example.org\",\"password\":\"geheim\",\"vorname\":\"Max\",\"name\":\"Muster\",\"version\":19,\"lizenz\":\"XY-12345678\"}");
+		}
+
+		public void Dispose()
+		{
+			Environment.SetEnvironmentVariable("FORMS_CONNECTION", null);
+			server.Dispose();
+		}
+
+		JsonNode Learner => JsonNode.Parse(File.ReadAllText(Path.Combine(server.DataFolder, "server.json")))["Learners"][0];
+
+		/// <summary>Starts the app, logs in through the login page and answers the media offer and the driving-school question.</summary>
+		FormsDriver Login(string download, string school)
+		{
+			var d = global::TelreRen.Mobile.Forms.Head.FormsHead.Start(data);
+			d.Answer("Anmelden");
+			d.Type("Nutzername", "max@example.org");
+			d.Type("Passwort", "geheim");
+			d.Tap("LoginButton");
+			Assert.Contains("Neue Dateien verfügbar", d.Print());
+			d.Answer(download);
+			// the download runs beside the UI loop: the next question comes when it has finished
+			for (int i = 0; i < 50 && !d.Print().Contains("Fahrschule zuordnen"); i++) { System.Threading.Thread.Sleep(200); d.Run(null); }
+			d.Answer(school);
+			return d;
+		}
+
+		static void Answer(int count) => Task.Run(async () =>
+		{
+			for (int i = 0; i < count; i++)
+			{
+				var f = (await DBController.GetZufallsFragenAsync(1))[0];
+				var frage = await DBController.GetFrage(f.Nr);
+				frage.CreateAntworten();
+				await DBController.InsertAntwort(frage, null, "B", true);
+			}
+		}).Wait();
+
+		/// <summary>Opens a topic's questions and ends learning there: the session's end is when the app syncs on its own.</summary>
+		static void LearnAndEnd(FormsDriver d)
+		{
+			d.Tap("Lernen nach Themen");
+			d.Tap("Gefahrenlehre");
+			d.Tap("Grundformen");
+			d.Menu();
+			d.Tap("Lernen beenden");
+			d.Back();
+			d.Back();
+		}
+
+		[Fact]
+		public void F9_SyncNowUploadsAnswers_AutoSyncFollowsMode()
+		{
+			var d = Login("Ja", "Nein");
+			d.Answer("OK");
+			Answer(30);
+			Schueler.Instance.LastSyncedDate = DateTime.Now.AddHours(-5);
+			Environment.SetEnvironmentVariable("FORMS_CONNECTION", "Cellular");
+			LearnAndEnd(d);
+			Assert.Empty(Learner["Antworten"].AsArray());
+			d.Tap("Einstellungen");
+			d.Tap("SynchronisationButton");
+			d.Pick(3, "SyncList");
+			d.Back();
+			d.Back();
+			LearnAndEnd(d);
+			Assert.Equal(30, Learner["Antworten"].AsArray().Count);
+			Answer(2);
+			d.Tap("Einstellungen");
+			d.Tap("SynchronisationButton");
+			d.Tap("SyncNowButton");
+			Assert.Equal(32, Learner["Antworten"].AsArray().Count);
+		}
+
+		[Fact]
+		public void F10_LoginWritesLearner_SchoolAssigned_PasswordReset_RenewalRefused()
+		{
+			server.Admin("fahrschule", "{\"code\":\"ABC123\",\"name\":\"Fahrschule Muster\"}");
+			var d = Login("Nein", "Ja");
+			var s = DBController.GetSchueler();
+			Assert.Equal((1001L, "max@example.org", 1), (s.ID, s.email, s.Registriert));
+			d.Type("Fahrschulcode", "abc123");
+			d.Tap("ZuordnenButton");
+			d.Answer("Ja");
+			Assert.Equal("ABC123", (string)Learner["Fahrschulcode"]);
+			Assert.Equal("Fahrschule Muster", DBController.GetSchueler().Fahrschule);
+			d.Execute("dialog OK");
+			d.Tap("Einstellungen");
+			d.Tap("ZugangsdatenButton");
+			Assert.Contains("Fahrschule Muster", d.Print());
+			d.Tap("LizenzVerlaengernButton");
+			d.Type("Lizenzcode", "zz-99999999");
+			d.Tap("Überprüfen");
+			Assert.Contains("Die Lizenz ist ungültig.", d.Print());
+			d.Answer("OK");
+			d.Back();
+			d.Tap("PasswortVergessenButton");
+			d.Type("lizenzview", "XY-12345678");
+			d.Tap("Überprüfen");
+			var page = d.CurrentPage;
+			d.Run(() =>
+			{
+				foreach (var v in new[] { "passwort1view", "passwort2view" }) page.FindByName<ContentView>(v).FindByName<Entry>("input").Text = "neu123";
+			});
+			d.Tap("Abschicken");
+			Assert.Equal("neu123", (string)Learner["Password"]);
+			d.Tap("SupportButton");
+			d.Answer("Ja");
+			Assert.Contains("Probleme bei der Anmeldung", d.Print());
+		}
+
+		[Fact]
+		public void F11_RegistrationAndDeviceModeRefusedByLicenceCheck()
+		{
+			var d = global::TelreRen.Mobile.Forms.Head.FormsHead.Start(data);
+			d.Answer("Registrieren");
+			d.Type("Lizenzcode", "AB-12345678");
+			d.Tap("Lizenzcode prüfen");
+			Assert.Contains("Der Lizenzcode ist ungültig.", d.Print());
+			d.Answer("OK");
+			Assert.False(((Button)d.CurrentPage.FindByName("RegisterButton")).IsEnabled);
+			d.Tap("Einstellungen");
+			d.Answer("Fahrschulmodus");
+			d.Type("Nutzername", "fahrlehrer@example.org");
+			d.Type("passwortview", "geheim");
+			d.Tap("Abschicken");
+			Assert.Contains("Lizenzpool Fehler", d.Print());
+			Assert.False(TelreRen.Mobile.Forms.Helpers.Settings.Instance.Fahrschulmodus);
+		}
+
+		[Fact]
+		public void F12_MediaPackagesDownloadedUnpackedAndRecorded()
+		{
+			Login("Ja", "Nein");
+			foreach (var f in new[] { "Bilder/1.1.02-001.jpg", "Videos/1.1.03-001.mp4", "Videos/1.1.03-001_start.jpg" })
+				Assert.True(File.Exists(Path.Combine(data, f)), f);
+			Assert.Empty(Directory.GetFiles(data, "*.zip", SearchOption.AllDirectories));
+			var rows = new[] { "Bilder", "Videos" }.SelectMany(t => DBController.GetFileList(t).GetAwaiter().GetResult());
+			Assert.Equal(new[] { "Bilder_B_1.zip unzipped", "Videos_B_1.zip unzipped" }, rows.Select(r => r.Name + " " + r.Status).OrderBy(x => x));
+		}
+	}
+}
