@@ -1,4 +1,4 @@
-// F2-F4: learning by topics and error points, flash-card boxes, question filters — driven from the Forms head
+// F2-F3: learning by topics and error points; the flash-card boxes behind their licence — driven from the Forms head
 using System.Linq;
 using TelreRen.Mobile.Forms;
 using Xunit;
