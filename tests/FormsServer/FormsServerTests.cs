@@ -94,6 +94,9 @@ namespace TelreRen.Tests.FormsServer
 			d.Tap("SynchronisationButton");
 			d.Tap("SyncNowButton");
 			Assert.Equal(32, Learner["Antworten"].AsArray().Count);
+			server.Admin("learner", "{\"email\":\"max@example.org\",\"reset\":true}");
+			d.Tap("SyncNowButton");
+			using (var db = TelreRen.Tests.Forms.FormsLearner.Db()) Assert.Equal(0, db.ExecuteScalar<int>("select count(*) from Antworten"));
 		}
 
 		[Fact]
