@@ -90,10 +90,12 @@ namespace TelreRen.Tests.FormsServer
 			LearnAndEnd(d);
 			Assert.Equal(30, Learner["Antworten"].AsArray().Count);
 			Answer(2);
+			DBController.FrageMarkierenAsync(1007, true).Wait();
 			d.Tap("Einstellungen");
 			d.Tap("SynchronisationButton");
 			d.Tap("SyncNowButton");
 			Assert.Equal(32, Learner["Antworten"].AsArray().Count);
+			Assert.True((bool)Learner["Markiert"]["1007"]["IstMarkiert"]);
 			server.Admin("learner", "{\"email\":\"max@example.org\",\"reset\":true}");
 			d.Tap("SyncNowButton");
 			using (var db = TelreRen.Tests.Forms.FormsLearner.Db()) Assert.Equal(0, db.ExecuteScalar<int>("select count(*) from Antworten"));
