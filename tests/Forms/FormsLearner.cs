@@ -13,9 +13,9 @@ namespace TelreRen.Tests.Forms
 		public const string Email = "lea@example.org";
 
 		/// <summary>Learner row as ZugangsdatenPage's login (RegisterDevice) and Sync's DownloadEinstellungen write it:
-		/// registered, no licence code, catalogue 19, first licence of the class given; then the app's start and the
+		/// registered, the licence code given (none by default), catalogue 19, first licence of the class given; then the app's start and the
 		/// topic table rebuilt as that sync does. The first-use video notice is answered.</summary>
-		public static FormsDriver Start(string klasse = "B", bool einblendung = false)
+		public static FormsDriver Start(string klasse = "B", bool einblendung = false, string lizenz = "")
 		{
 			var dir = Path.Combine(Path.GetTempPath(), "forms-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(dir);
@@ -28,8 +28,8 @@ namespace TelreRen.Tests.Forms
 				c.Execute("insert into Schueler(ID, Name, Vorname, email, Kennwort, Modus, Registriert, VersionId, Revision, Sprache, Lizenz, ThemenKatalogId,"
 					+ " LernkarteiAktiv, Vergessenskurve, Schwellwert, PruefungInProzent, MaxAllowedPruefungen, AbgegebenePruefungen, LizenzRegistriertAm,"
 					+ " LizenzGueltigBis, LastSyncedDate, EinblendungAktiv, LastSyncedIDAntwort, LastSyncedIDPruefung, SyncFehlerAnzahl, LastFSZuordnung)"
-					+ " values (1, 'Muster', 'Lea', ?, ?, 0, 1, 19, 0, 'DE', '', 1, 1, 30, 0, 0, 0, 0, ?, 0, ?, ?, 0, 0, 0, 0)",
-					Email, DBController.GetMD5Hash(Email + "_salt_placeholder" + "geheim1"), now, now, einblendung);
+					+ " values (1, 'Muster', 'Lea', ?, ?, 0, 1, 19, 0, 'DE', ?, 1, 1, 30, 0, 0, 0, 0, ?, 0, ?, ?, 0, 0, 0, 0)",
+					Email, DBController.GetMD5Hash(Email + "_salt_placeholder" + "geheim1"), lizenz, now, now, einblendung);
 				c.Execute("insert into Ausbildungsklassen values (?, ?, 1)", klasse == "B" ? 1 : 2, klasse);
 			}
 			var d = Mobile.Forms.Head.FormsHead.Start(dir);

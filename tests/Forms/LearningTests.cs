@@ -45,5 +45,25 @@ namespace TelreRen.Tests.Forms
 			d.Tap("Statistik");
 			Assert.Equal(new[] { "Lernen nach Themen", "Prüfung" }, d.Print().Split('\n').Select(l => l.Trim()).Where(l => l == "Lernen nach Themen" || l == "Lernkartei" || l == "Prüfung"));
 		}
+
+		[Fact]
+		public void F3_FlashCardBox_PractisedAnswerMovesQuestion()
+		{
+			var d = FormsLearner.Start(lizenz: "PM-TEST"); // a login whose licence holds flash cards
+			d.Tap("Lernkartei");
+			int[] Counts() => d.Print().Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0 && l.All(char.IsDigit)).Select(int.Parse).ToArray();
+			var before = Counts();
+			d.Tap("1");
+			int nr = d.Answer(true);
+			d.Tap(">");
+			d.Menu();
+			d.Tap("Lernen beenden");
+			Assert.Equal(new[] { before[0] - 1, 0, 1, 0, 0 }, Counts()); // right in box 1: two boxes up
+			using (var db = FormsLearner.Db())
+			{
+				Assert.Equal(1, db.ExecuteScalar<int>("select IstRichtig from Antworten where DegenerNr = ?", nr));
+				Assert.Equal(3, db.ExecuteScalar<int>("select KastenNr from FrageStatusMenge where DegenerNr = ?", nr));
+			}
+		}
 	}
 }
