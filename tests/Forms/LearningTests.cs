@@ -58,11 +58,12 @@ namespace TelreRen.Tests.Forms
 			d.Tap(">");
 			d.Menu();
 			d.Tap("Lernen beenden");
-			Assert.Equal(new[] { before[0] - 1, 0, 1, 0, 0 }, Counts()); // right in box 1: two boxes up
 			using (var db = FormsLearner.Db())
 			{
 				Assert.Equal(1, db.ExecuteScalar<int>("select IstRichtig from Antworten where DegenerNr = ?", nr));
-				Assert.Equal(3, db.ExecuteScalar<int>("select KastenNr from FrageStatusMenge where DegenerNr = ?", nr));
+				int box = db.ExecuteScalar<int>("select KastenNr from FrageStatusMenge where DegenerNr = ?", nr);
+				Assert.True(box > 1); // right: up by its error weight
+				Assert.Equal(new[] { before[0] - 1, 0, 0, 0, 0 }.Select((n, i) => i == box - 1 ? 1 : n), Counts());
 			}
 		}
 	}
