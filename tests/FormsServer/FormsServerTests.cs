@@ -1,4 +1,4 @@
-// F9-F12: the Forms app from its head against stubs/SyncServer: sync, login and its pages, registration, media download
+// F8-F12: the Forms app from its head against stubs/SyncServer: catalogue switch, sync, login and its pages, registration, media download
 using System;
 using System.IO;
 using System.Linq;
@@ -70,6 +70,18 @@ namespace TelreRen.Tests.FormsServer
 			d.Tap("Lernen beenden");
 			d.Back();
 			d.Back();
+		}
+
+		[Fact]
+		public void F8_CatalogueSwitchedOnServerAndLocally()
+		{
+			var d = Login("Nein", "Nein");
+			d.Answer("OK");
+			d.Tap("Einstellungen");
+			d.Tap("KatalogauswahlButton"); // offered: catalogue 18 is still valid, 19 already is
+			d.Pick(1, "Katalogpicker");
+			Assert.Equal(18, (int)Learner["Version"]);
+			Assert.Equal(18, DBController.GetSchueler().VersionId);
 		}
 
 		[Fact]
