@@ -45,5 +45,26 @@ namespace TelreRen.Tests.Forms
 			d.Tap("Statistik");
 			Assert.Equal(new[] { "Lernen nach Themen", "Prüfung" }, d.Print().Split('\n').Select(l => l.Trim()).Where(l => l == "Lernen nach Themen" || l == "Lernkartei" || l == "Prüfung"));
 		}
+
+		[Fact]
+		public void F3_FlashCardBox_PractisedAnswerMovesQuestion()
+		{
+			var d = FormsLearner.Start(lizenz: "PM-TEST"); // a login whose licence holds flash cards
+			d.Tap("Lernkartei");
+			int[] Counts() => d.Print().Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0 && l.All(char.IsDigit)).Select(int.Parse).ToArray();
+			var before = Counts();
+			d.Tap("1");
+			int nr = d.Answer(true);
+			d.Tap(">");
+			d.Menu();
+			d.Tap("Lernen beenden");
+			using (var db = FormsLearner.Db())
+			{
+				Assert.Equal(1, db.ExecuteScalar<int>("select IstRichtig from Antworten where DegenerNr = ?", nr));
+				int box = db.ExecuteScalar<int>("select KastenNr from FrageStatusMenge where DegenerNr = ?", nr);
+				Assert.True(box > 1); // right: up by its error weight
+				Assert.Equal(new[] { before[0] - 1, 0, 0, 0, 0 }.Select((n, i) => i == box - 1 ? 1 : n), Counts());
+			}
+		}
 	}
 }
