@@ -61,15 +61,6 @@ namespace TelreRen.Tests.Android
 		}
 
 		[Fact]
-		public void A2_ChosenClassIsSaved()
-		{
-			var s = LoggedIn(klasseB: false);
-			Assert.Contains("== KlassenActivity", app.Do("pick 0"));
-			Assert.Matches(@"0: \(Pkw\) \| B \| \(ic_menu_done\)", app.Do("pick 0"));
-			Assert.Contains(DBController.GetSelectedClassesFaster(true), k => k.Name == "B" && k.IsSelected != 0);
-		}
-
-		[Fact]
 		public void A3_TopicAnswerIsStoredAndMovesBox()
 		{
 			LoggedIn();
@@ -163,18 +154,6 @@ namespace TelreRen.Tests.Android
 			var prefs = global::Android.App.Application.Context.GetSharedPreferences("settings", 0);
 			Assert.False(prefs.GetBoolean("vibrationon", true));
 			Assert.Equal(3, prefs.GetInt("connectiontyp", 0));
-		}
-
-		[Fact]
-		public void A10_LanguageAndReadAloud()
-		{
-			LoggedIn();
-			app.Do("pick 5");
-			Assert.Contains("== SprachauswahlActivity", app.Do("pick 2"));
-			Assert.Contains("3: Sprachausgabe | (item_check)", app.Do("pick 3"));
-			Assert.Contains("6: Englisch | (item_check)", app.Do("pick 6"));
-			Assert.Equal("EN", DBController.GetSchueler().Sprache);
-			Assert.True(global::Android.App.Application.Context.GetSharedPreferences("settings", 0).GetBoolean("speakeron", false));
 		}
 	}
 }

@@ -5,6 +5,8 @@ using System.Text.Json.Nodes;
 using AndroidHost;
 using BribeVo;
 using TelreRen.Tests.Support;
+using Servicestack_SyncClient;
+using ServiceStack;
 using Xunit;
 
 namespace TelreRen.Tests.AndroidServer
@@ -64,6 +66,46 @@ namespace TelreRen.Tests.AndroidServer
 		// What the server holds for a learner (its state file).
 		JsonNode Held(string email) => JsonNode.Parse(File.ReadAllText(Path.Combine(server.DataFolder, "server.json")))["Learners"].AsArray()
 			.First(x => (string)x["Email"] == email);
+
+		// A known learner logged in, the dialog declined, on the settings screen (Einstellungen2).
+		void Settings(string email)
+		{
+			Learner(email);
+			Login(email);
+			app.Do("dialog Nein");
+			app.Do("pick 4");
+		}
+
+		// The settings the server now holds, read back through the app's own client and the learner's NutzerId.
+		(bool ErstErwerb, string Klassen, string Sprache) Sent()
+		{
+			var e = new SynServiceRequestClient(server.BaseUrl + "api", "", "", u => new JsonServiceClient(u)).DownloadEinstellungen(DBController.GetSchueler().Kennwort).Result.Einstellungen;
+			return (e.ErstErwerb, string.Join(",", e.Klassen), e.Sprache);
+		}
+
+		[Fact]
+		public void A2_ChosenClassesAreSavedAndSent()
+		{
+			Settings("a2@example.org");
+			Assert.Contains("== KlassenActivity", app.Do("pick 1"));
+			Assert.Contains("1: (MotorradA) | A | (ic_menu_done)", app.Do("pick 1"));
+			Assert.Equal("B,A", Sent().Klassen);
+			app.Do("tap Erweiterung");
+			Assert.Contains("1: (MotorradA) | A | (ic_menu_done)", app.Do("pick 1"));
+			Assert.Contains(DBController.GetSelectedClassesFaster(true), k => k.Name == "A" && k.IsSelected != 0);
+			Assert.Equal((false, "A", "DE"), Sent());
+		}
+
+		[Fact]
+		public void A10_LanguageAndReadAloudSavedAndSent()
+		{
+			Settings("a10@example.org");
+			Assert.Contains("== SprachauswahlActivity", app.Do("pick 2"));
+			Assert.Contains("3: Sprachausgabe | (item_check)", app.Do("pick 3"));
+			Assert.Contains("6: Englisch | (item_check)", app.Do("pick 6"));
+			Assert.Equal(("EN", "EN"), (DBController.GetSchueler().Sprache, Sent().Sprache));
+			Assert.True(global::Android.App.Application.Context.GetSharedPreferences("settings", 0).GetBoolean("speakeron", false));
+		}
 
 		[Fact]
 		public void A11_LoginSyncsAndAssignsDrivingSchool()
@@ -176,10 +218,7 @@ namespace TelreRen.Tests.AndroidServer
 		[Fact]
 		public void A17_MediaListedFetchedUnpackedRecorded()
 		{
-			Learner("a17@example.org");
-			Login("a17@example.org");
-			app.Do("dialog Nein");
-			app.Do("pick 4");
+			Settings("a17@example.org");
 			Assert.Contains("3: Bilder | Benötigter Speicherplatz", app.Do("pick 5"));
 			Assert.Contains("3: Bilder | (item_check)", app.Do("pick 3"));
 			Assert.Contains("4: Videos | (item_check)", app.Do("pick 4"));
