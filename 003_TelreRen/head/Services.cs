@@ -33,7 +33,9 @@ namespace TelreRen.Mobile.Forms.Head
         {
             if (_async == null)
             {
-                var c = new SQLiteAsyncConnection(DbPath(DBController.schuelerDBFilename));
+                // without FullMutex sqlite-net locks the shared connection for each call: concurrent syncs' bulk writes
+                // (InsertAllAsync, UpdateAllAsync) would otherwise interleave their savepoints and fail
+                var c = new SQLiteAsyncConnection(DbPath(DBController.schuelerDBFilename), SQLiteOpenFlags.ReadWrite | SQLiteOpenFlags.Create);
                 await c.ExecuteAsync("ATTACH DATABASE ? AS fenvizakatalog", DbPath(DBController.katalogDBFilename));
                 _async = c;
             }
