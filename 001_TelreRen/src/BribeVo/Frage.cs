@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using SQLite;
+using PruefungsAntwort = ClientDataAcess.PruefungsAntwort;
 
 namespace BribeVo
 {

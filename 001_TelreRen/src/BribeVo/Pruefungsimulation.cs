@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json;
 using SQLite;
+using PruefungsAntwort = ClientDataAcess.PruefungsAntwort;
 
 using System.Xml.Linq;
 

@@ -31,7 +31,7 @@ namespace ClientDataAcess
         public string Klasse { get; set; }
 
         [JsonProperty(PropertyName = "F")]
-        public int FrageId { get; set; }
+        public int FrageID { get; set; }
 
         public static string AsJson(List<PruefungsAntwort> pruefungsAntworten)
         {
