@@ -94,21 +94,9 @@ namespace BribeVo
             }
             // Numeric entries keep their order because their text parts form one sentence.
             if (!istOfflFrage)
-                Shuffle(Antworten);
-        }
-
-        private void Shuffle(IList<Antwort> list)
-        {
-            if (RandomSeed == 0) { RandomSeed = DateTime.Now.Millisecond; }
-            Random rng = new Random(RandomSeed);
-            int n = list.Count;
-            while (n > 1)
             {
-                n--;
-                int k = rng.Next(n + 1);
-                Antwort value = list[k];
-                list[k] = list[n];
-                list[n] = value;
+                if (RandomSeed == 0) { RandomSeed = DateTime.Now.Millisecond; }
+                Antworten.Shuffle(RandomSeed);
             }
         }
 

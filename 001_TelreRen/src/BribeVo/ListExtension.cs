@@ -4,11 +4,17 @@ namespace BribeVo
 {
     public static class ListExtension
     {
+        // Seeding from the current millisecond means only 1000 distinct sequences, and calls
+        // within the same millisecond shuffle identically.
         public static void Shuffle<T>(this System.Collections.Generic.IList<T> list)
         {
-            // Seeding from the current millisecond means only 1000 distinct sequences, and calls
-            // within the same millisecond shuffle identically.
-            var random = new Random(DateTime.Now.Millisecond);
+            list.Shuffle(DateTime.Now.Millisecond);
+        }
+
+        /// <summary>Shuffles in the order the seed gives, so a stored seed repeats it.</summary>
+        public static void Shuffle<T>(this System.Collections.Generic.IList<T> list, int seed)
+        {
+            var random = new Random(seed);
             var n = list.Count;
             // Fisher-Yates shuffle: each position n swaps with a random index from 0 to n. Lists
             // of zero or one item stay unchanged.
