@@ -31,7 +31,7 @@ namespace TelreRen.Mobile.Forms.Head
             DependencyService.Register<IHttpClientHandlerFactory, HttpClientHandlerFactory>();
             Acr.UserDialogs.UserDialogs.Print = ShowAcrDialog;
             FormsDriver.OffScreen = e => e is ContentViews.FrageView f && f.Parent is ContentPages.PageScrollerControl && f.PageIndex != 0;
-            // SetupDatabase starts the copy without waiting for it; the copy is awaited first so the migration finds the files
+            // the learner is reloaded from this data folder before SetupDatabase reads it, so the databases are copied first
             DBController.CopyDatabaseFiles().Wait();
             Schueler.Instance.Reset();
             DBController.SetupDatabase();
