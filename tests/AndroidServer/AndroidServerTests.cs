@@ -94,6 +94,12 @@ namespace TelreRen.Tests.AndroidServer
 			Assert.Contains("1: (MotorradA) | A | (ic_menu_done)", app.Do("pick 1"));
 			Assert.Contains(DBController.GetSelectedClassesFaster(true), k => k.Name == "A" && k.IsSelected != 0);
 			Assert.Equal((false, "A", "DE"), Sent());
+			server.Admin("learner", "{\"email\":\"a2@example.org\",\"klassen\":[\"B\",\"A\"],\"erstErwerb\":1}");
+			app.Do("tap Ersterwerb");
+			Assert.Contains("[Server] [Mobil]", app.Do("pick 0"));
+			var s = app.Do("dialog Server");
+			Assert.Contains("0: (Pkw) | B | (ic_menu_done)", s);
+			Assert.DoesNotContain("progress:", s);
 		}
 
 		[Fact]

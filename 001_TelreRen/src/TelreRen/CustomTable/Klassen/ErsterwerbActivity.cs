@@ -162,14 +162,25 @@ namespace TelreRen.CustomTable.Klassen
                                     try
                                     {
                                         // Choosing the server downloads its settings; failures are
-                                        // ignored, and the progress dialog is not dismissed on
-                                        // this path.
+                                        // ignored. Then, as without a conflict, the learner and
+                                        // topics are refreshed, the dialog dismissed and the list
+                                        // redrawn from the database.
                                         var success = Sync.GetEinstellungen();
                                         success.Wait();
                                     }
                                     catch
                                     {
                                     }
+                                    RunOnUiThread(() => {
+                                        if (this.progressdialog != null)
+                                        {
+                                            Tools.updateSchueler();
+                                            DBController.UpdateThemenTabelle();
+                                            progressdialog.Dismiss();
+                                            progressdialog = null;
+                                        }
+                                        SetKlassen();
+                                    });
                                 });
                             });
                             alert.Show();

@@ -97,13 +97,29 @@ namespace TelreRen.CustomTable.Klassen
                                     try
                                     {
                                         // Fetches the server's settings. Failures here are
-                                        // silently ignored.
+                                        // silently ignored. Then, as without a conflict, the
+                                        // learner and topics are refreshed, the dialog dismissed
+                                        // and the rows set from the database.
                                         var t2 = Sync.GetEinstellungen();
                                         t2.Wait();
                                     }
                                     catch
                                     {
                                     }
+                                    RunOnUiThread(() =>
+                                    {
+                                        if (progressdialog != null)
+                                        {
+                                            Tools.updateSchueler();
+                                            DBController.UpdateThemenTabelle();
+                                            progressdialog.Dismiss();
+                                            progressdialog = null;
+                                        }
+                                        List<GewaehlteKlasse> neu = klassenVerwaltung.Erweiterung(DBController.GetSchueler().Modus);
+                                        Klassen.ForEach(k => k.IsSelected = neu.Find(n => n.Name == k.Name).IsSelected);
+                                        klassenVerwaltung.ToggleKlassen(Klassen, false);
+                                        ListView.InvalidateViews();
+                                    });
                                 });
                         });
                         alert.Show();
