@@ -66,6 +66,7 @@ namespace TelreRen.Tests.Android
 			LoggedIn();
 			Assert.Contains("7: 5. Umweltschutz", app.Do("pick 0"));
 			var s = NoMissingMedia(app.Do("pick 7"));
+			app.Do("tap markierenbtn");
 			var frage = DBController.GetFrage(int.Parse(System.Text.RegularExpressions.Regex.Match(s, @"Frage: (\d+)").Groups[1].Value));
 			frage.CreateAntworten();
 			foreach (var a in frage.Antworten)
@@ -74,6 +75,7 @@ namespace TelreRen.Tests.Android
 				else if (a.IsCorrect == 1)
 					Assert.Matches(@"\[x\] \n  <" + System.Text.RegularExpressions.Regex.Escape(a.Text), app.Do("tap " + a.Text));
 			Assert.Contains("2 / ", app.Do("tap nextbutton"));
+			Assert.Contains("<ic_favorite>", app.Do("tap backbutton"));
 			Assert.Equal(1, DBController.GetKaesten().FindAll(k => k.Nr > 1).Sum(k => k.AnzahlFragen));
 		}
 

@@ -2072,8 +2072,7 @@ namespace TelreRen
         
         /// <summary>
         /// The marked state is read fresh from the database, not from the cached question, before
-        /// toggling. Only the top bar colour changes, and the cached frage keeps its old
-        /// IstMarkiert.
+        /// toggling. Only the top bar colour changes; the cached frage takes the new IstMarkiert.
         /// </summary>
         public void markieren_click_event(object o, EventArgs args)
 		{
@@ -2099,6 +2098,7 @@ namespace TelreRen
 
                 DBController.FrageDemarkieren(frageupdate.Nr);
 			}
+			this.frage.IstMarkiert = frageupdate.IstMarkiert == 0 ? 1 : 0;
 		}
 	}
 }
