@@ -105,6 +105,11 @@ namespace TelreRen.Tests.AndroidServer
 			Assert.Contains("6: Englisch | (item_check)", app.Do("pick 6"));
 			Assert.Equal(("EN", "EN"), (DBController.GetSchueler().Sprache, Sent().Sprache));
 			Assert.True(global::Android.App.Application.Context.GetSharedPreferences("settings", 0).GetBoolean("speakeron", false));
+			app.Do("pick 7"); // Französisch: its topics and a question (of topic 6, no pictures) show texts
+			app.Do("back");
+			app.Do("back");
+			app.Do("pick 0");
+			Assert.Matches(@"== FrageActivity[\s\S]*<\w[^>]*> #preftext", app.Do("pick 8"));
 		}
 
 		[Fact]

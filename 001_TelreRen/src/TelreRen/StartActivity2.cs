@@ -162,7 +162,7 @@ namespace TelreRen
 			Tools.create_mtts ();
 			// Both databases must be in place before the database setup below; if either copy
 			// fails, OnCreate stops here and the screen does not continue its setup.
-			result = copy_from_asset_to_file ("Katalog_042018v2.jet", "Katalog_042018v2.sqlite","78521fb0ae1cf7cbc6c44623a9ab3f83");
+			result = copy_from_asset_to_file ("Katalog_042018v2.jet", "Katalog_042018v2.sqlite","cac7bca412ad39c7e42f4956d4412411");
 
 			if (!result)
 				return;
