@@ -47,6 +47,15 @@ namespace TelreRen.Tests.Forms
 					Assert.Equal(("EN", 2), db.Query<Schueler>("select * from Schueler").Select(s => (s.Sprache, s.ThemenKatalogId)).Single());
 				}
 				Assert.Equal("Profil2", Settings.Instance.Farbauswahl);
+				d.Back();
+				d.Tap("Einstellungen");
+				d.Tap("Sprachauswahl");
+				d.Pick(3); // Français: its topics and questions show texts
+				d.Back();
+				d.Back();
+				d.Tap("Lernen nach Themen");
+				d.Tap("Umweltschutz");
+				Assert.Matches(@"Frage 102[56][\s\S]*Kraftstoff(verbrauch| sparen)\?", d.Until("Kraftstoff"));
 			}
 			finally { Environment.SetEnvironmentVariable("FORMS_CONNECTION", null); }
 		}
