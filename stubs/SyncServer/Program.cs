@@ -8,7 +8,9 @@
 //        no "PM"/"AR" prefix: those would unlock purchase features); abgelaufen=true makes login and sync answer
 //        "Lizenz abgelaufen"; reset=true sets the reset date and clears the stored learning state.  -> {ID}
 //   POST /admin/fahrschule {code, name}
-//   POST /admin/gewichte   {"<question Nr>": GewFehler, ...}  weights for the box moves (unknown Nr: 5, one box)
+// Boxes (Syn/v3/DownloadFrageStatus): the uploaded answers are replayed with each question's GewFehler, read at start from
+//   the apps' sample catalogues (kataloge/android, kataloge/forms beside the program, copied there by SyncServer.csproj),
+//   by the box rule of the app whose catalogue holds the learner's version (12: the Android app's, 18/19: the Forms app's).
 // App routes (an optional /api prefix and the case of the path are ignored; bodies may be gzip; dates /Date(ms+zzzz)/ or ISO):
 //   POST Syn/RegisterDevice, Syn/RegisterFahrschulGeraet, Syn/KennwortAnfrage, Syn/KennwortReset, Syn/LizenzVerlaengern,
 //        Syn/PostMarkierteFrage, Syn/WechselKatalog, Syn/v3/{Upload,Download}Einstellungen, Syn/v3/UploadAllAntworten,
@@ -36,6 +38,7 @@ using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Logging;
+using SQLite;
 
 namespace SyncServer
 {
@@ -84,7 +87,13 @@ namespace SyncServer
         public long NextId { get; set; } = 1001;
         public List<Learner> Learners { get; set; } = new List<Learner>();
         public Dictionary<string, string> Fahrschulen { get; set; } = new Dictionary<string, string>();
-        public Dictionary<int, int> Gewichte { get; set; } = new Dictionary<int, int>();
+    }
+
+    public class Gewicht
+    {
+        public int Version { get; set; }
+        public int Nr { get; set; }
+        public int GewFehler { get; set; }
     }
 
     public class MediaEntry
@@ -113,6 +122,8 @@ namespace SyncServer
         static List<MediaEntry> media = new List<MediaEntry>();
         static readonly Dictionary<string, byte[]> zips = new Dictionary<string, byte[]>();
         static readonly HashSet<string> sessions = new HashSet<string>();
+        // catalogue version -> (the Forms app's catalogue?, question Nr -> GewFehler)
+        static readonly Dictionary<int, (bool Forms, Dictionary<int, int> Gew)> kataloge = new Dictionary<int, (bool, Dictionary<int, int>)>();
 
         public static void Main(string[] args)
         {
@@ -124,6 +135,13 @@ namespace SyncServer
             mediaDir = cfg["media"] ?? Path.Combine(AppContext.BaseDirectory, "media");
             if (File.Exists(Path.Combine(mediaDir, "files.json")))
                 media = JsonSerializer.Deserialize<List<MediaEntry>>(File.ReadAllText(Path.Combine(mediaDir, "files.json")), Opts);
+            foreach (var f in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "kataloge"), "*", SearchOption.AllDirectories))
+                using (var db = new SQLiteConnection(f, SQLiteOpenFlags.ReadOnly))
+                    foreach (var g in db.Query<Gewicht>("select v.Version_ID as Version, f.Nr, f.GewFehler from Fragen f join FragenVersions v on v.Frage_ID = f.ID"))
+                    {
+                        if (!kataloge.ContainsKey(g.Version)) kataloge[g.Version] = (Path.GetFileName(Path.GetDirectoryName(f)) == "forms", new Dictionary<int, int>());
+                        kataloge[g.Version].Gew[g.Nr] = g.GewFehler;
+                    }
             if (cfg["data"] != null)
             {
                 Directory.CreateDirectory(cfg["data"]);
@@ -133,11 +151,6 @@ namespace SyncServer
             var app = builder.Build();
             app.MapPost("/admin/learner", async (HttpRequest r) => Locked(AdminLearner, await Body(r)));
             app.MapPost("/admin/fahrschule", async (HttpRequest r) => Locked(b => { state.Fahrschulen[(Str(b, "code") ?? "").Trim().ToUpperInvariant()] = Str(b, "name"); return Ans("OK"); }, await Body(r)));
-            app.MapPost("/admin/gewichte", async (HttpRequest r) => Locked(b =>
-            {
-                foreach (var p in b) state.Gewichte[int.Parse(p.Key)] = Int(p.Value);
-                return Ans("OK");
-            }, await Body(r)));
             app.MapPost("/{**path}", async (HttpContext c) => { var b = await Body(c.Request); lock (state) return Post(c, b); });
             app.MapMethods("/{**path}", new[] { "GET", "HEAD" }, (HttpContext c) => Get(c.Request.Path.Value));
             app.Run();
@@ -432,16 +445,22 @@ namespace SyncServer
             ["EinblendungAktiv"] = false, ["ThemaKatalogId"] = l.ThemaKatalogId
         };
 
-        // Replays the uploaded answers in date order with the apps' box rule (GewFehler 2: four boxes, 3/4: two, 5: one).
+        // Replays the uploaded answers in date order with the box rule of the app whose catalogue holds the learner's version:
+        // the Android app's (BribeVo DBController.InsertAntwort: GewFehler 2 moves four boxes, 3 or 4 two, 5 one) or the Forms
+        // app's (DBController.InsertAntwort: 2 or 3 two; 4 two up from box 1, two down from box 3, else one; 5 one);
+        // any other weight, or a question the catalogue lacks, leaves the box; boxes stay within 1 to 5.
         static JsonArray FrageStatus(Learner l)
         {
+            kataloge.TryGetValue(l.Version, out var kat);
             var st = new SortedDictionary<int, (int Kasten, int Beantwortet, int Richtig, string Am)>();
             foreach (var x in l.Antworten.OrderBy(x => Date(x["Datum"])))
             {
                 if (!int.TryParse(Str(x, "DegenerNr"), out var nr)) continue;
                 var s = st.TryGetValue(nr, out var old) ? old : (1, 0, 0, null);
                 var richtig = Int(x["IstRichtig"]) == 1;
-                var step = (state.Gewichte.TryGetValue(nr, out var g) ? g : 5) switch { 2 => 4, 3 or 4 => 2, 5 => 1, _ => 0 };
+                var g = kat.Gew != null && kat.Gew.TryGetValue(nr, out var w) ? w : 0;
+                var step = kat.Forms ? g switch { 2 or 3 => 2, 4 => s.Kasten == (richtig ? 1 : 3) ? 2 : 1, 5 => 1, _ => 0 }
+                    : g switch { 2 => 4, 3 or 4 => 2, 5 => 1, _ => 0 };
                 st[nr] = (Math.Clamp(s.Kasten + (richtig ? step : -step), 1, 5), 1, richtig ? 1 : 0, Str(x, "Datum"));
             }
             foreach (var nr in l.Markiert.Keys.Select(k => int.TryParse(k, out var n) ? n : 0).Where(n => n > 0 && !st.ContainsKey(n)))

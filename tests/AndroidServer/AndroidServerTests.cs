@@ -198,11 +198,19 @@ namespace TelreRen.Tests.AndroidServer
 			app.Do("tap abgebenbutton");
 			app.Do("dialog Bewerten");
 			app.Do("back");
+			foreach (var nr in new[] { 1010, 1001, 1004 }) // GewFehler 2, 3, 4, answered right
+			{
+				var f = DBController.GetFrage(nr);
+				f.IstRichtig = 1;
+				DBController.InsertAntwort(f, null, "B", true);
+			}
+			var boxes = Boxes(dir);
 			// Automatic sync set to "Nie": the exam stays on the device until "Jetzt synchronisieren".
 			Assert.Empty(Held("a16@example.org")["Pruefungen"].AsArray());
 			app.Do("pick 4");
 			Assert.Contains("5: Synchronisation | Nie", app.Do("pick 4"));
 			app.Do("pick 3");
+			Assert.Equal(boxes, Boxes(dir));
 			var l = Held("a16@example.org");
 			Assert.Single(l["Pruefungen"].AsArray());
 			Assert.NotEmpty(l["Antworten"].AsArray());
@@ -211,8 +219,14 @@ namespace TelreRen.Tests.AndroidServer
 			Login("a16@example.org", data: second);
 			Assert.Single(DBController.GetSimulationen());
 			Assert.Contains(DBController.GetSelectedClassesFaster(true), k => k.Name == "B" && k.IsSelected != 0);
-			using (var db = new SQLite.SQLiteConnection(Path.Combine(second, "files", "fenvizaschueler.sqlite")))
-				Assert.Equal(l["Antworten"].AsArray().Count, db.ExecuteScalar<int>("select count(*) from FrageStatusMenge where istBeantwortet = 1"));
+			Assert.Equal(boxes, Boxes(second));
+		}
+
+		// The answered questions' boxes on a device: "Nr:box,...".
+		static string Boxes(string data)
+		{
+			using (var db = new SQLite.SQLiteConnection(Path.Combine(data, "files", "fenvizaschueler.sqlite")))
+				return db.ExecuteScalar<string>("select group_concat(SylevexNr || ':' || KastenNr) from (select * from FrageStatusMenge where istBeantwortet = 1 order by SylevexNr)");
 		}
 
 		[Fact]

@@ -49,13 +49,14 @@ namespace TelreRen.Tests.FormsServer
 			return d;
 		}
 
-		static void Answer(int count) => Task.Run(async () =>
+		/// <summary>Answers count random questions (none chosen), then the questions right in turn.</summary>
+		static void Answer(int count, params int[] right) => Task.Run(async () =>
 		{
-			for (int i = 0; i < count; i++)
+			for (int i = 0; i < count + right.Length; i++)
 			{
-				var f = (await DBController.GetZufallsFragenAsync(1))[0];
-				var frage = await DBController.GetFrage(f.Nr);
+				var frage = await DBController.GetFrage(i < count ? (await DBController.GetZufallsFragenAsync(1))[0].Nr : right[i - count]);
 				frage.CreateAntworten();
+				if (i >= count) frage.IstRichtig = 1;
 				await DBController.InsertAntwort(frage, null, "B", true);
 			}
 		}).Wait();
@@ -84,6 +85,13 @@ namespace TelreRen.Tests.FormsServer
 			Assert.Equal(18, DBController.GetSchueler().VersionId);
 		}
 
+		/// <summary>The answered questions' boxes on the device: "Nr:box,...".</summary>
+		static string Boxes()
+		{
+			using (var db = TelreRen.Tests.Forms.FormsLearner.Db())
+				return db.ExecuteScalar<string>("select group_concat(DegenerNr || ':' || KastenNr) from (select * from FrageStatusMenge where istBeantwortet = 1 order by DegenerNr)");
+		}
+
 		[Fact]
 		public void F9_SyncNowUploadsAnswers_AutoSyncFollowsMode()
 		{
@@ -101,12 +109,14 @@ namespace TelreRen.Tests.FormsServer
 			d.Back();
 			LearnAndEnd(d);
 			Assert.Equal(30, Learner["Antworten"].AsArray().Count);
-			Answer(2);
+			Answer(2, 1003, 1001, 1001); // GewFehler 2, then 4 twice
 			DBController.FrageMarkierenAsync(1007, true).Wait();
+			var boxes = Boxes();
 			d.Tap("Einstellungen");
 			d.Tap("SynchronisationButton");
 			d.Tap("SyncNowButton");
-			Assert.Equal(32, Learner["Antworten"].AsArray().Count);
+			Assert.Equal(35, Learner["Antworten"].AsArray().Count);
+			Assert.Equal(boxes, Boxes());
 			Assert.True((bool)Learner["Markiert"]["1007"]["IstMarkiert"]);
 			server.Admin("learner", "{\"email\":\"max@example.org\",\"reset\":true}");
 			d.Tap("SyncNowButton");

@@ -49,7 +49,7 @@ namespace TelreRen.Tests.Support
             throw new InvalidOperationException("SyncServer did not start: " + dll);
         }
 
-        /// <summary>POSTs JSON to one of the server's admin routes (learner, fahrschule, gewichte) and returns the reply.</summary>
+        /// <summary>POSTs JSON to one of the server's admin routes (learner, fahrschule) and returns the reply.</summary>
         public string Admin(string route, string json)
         {
             var resp = http.PostAsync(BaseUrl + "admin/" + route, new StringContent(json, Encoding.UTF8, "application/json")).GetAwaiter().GetResult();
