@@ -3,10 +3,13 @@
 //   --data keeps the state in DIR/server.json (else in memory); --media holds files.json + one folder per archive;
 //   --version is the catalogue version a new learner gets (default 1). --urls http://127.0.0.1:N also works.
 // Admin routes (for tests and tries; the only way a learner or a driving school becomes known):
-//   POST /admin/learner    {email, password, vorname, name[, version, klassen:["B"], sprache, erstErwerb, lizenz, abgelaufen, reset]}
+//   POST /admin/learner    {email, password, vorname, name[, version, klassen:["B"], sprache, erstErwerb, lizenz, abgelaufen, reset,
+//                           ablaufDatum, einblendungAktiv, pruefungSchwellwert]}
 //        creates or updates the learner with that email; lizenz is a plain string the apps read as flags ("" by default,
 //        no "PM"/"AR" prefix: those would unlock purchase features); abgelaufen=true makes login and sync answer
-//        "Lizenz abgelaufen"; reset=true sets the reset date and clears the stored learning state.  -> {ID}
+//        "Lizenz abgelaufen"; reset=true sets the reset date and clears the stored learning state; ablaufDatum (shown as
+//        "gültig bis"), einblendungAktiv (the Forms app's promotion page) and pruefungSchwellwert (the exam's knowledge
+//        threshold) are sent in the settings as they are and grant nothing.  -> {ID}
 //   POST /admin/fahrschule {code, name}
 // Boxes (Syn/v3/DownloadFrageStatus): the uploaded answers are replayed with each question's GewFehler, read at start from
 //   the apps' sample catalogues (kataloge/android, kataloge/forms beside the program, copied there by SyncServer.csproj),
@@ -66,6 +69,9 @@ namespace SyncServer
         public Dictionary<string, JsonObject> Markiert { get; set; } = new Dictionary<string, JsonObject>();
         public Dictionary<string, JsonObject> Bogen { get; set; } = new Dictionary<string, JsonObject>();
         public Dictionary<string, JsonObject> Teilnahmen { get; set; } = new Dictionary<string, JsonObject>();
+        public string AblaufDatum { get; set; } = "0001-01-01T00:00:00";
+        public bool EinblendungAktiv { get; set; }
+        public int PruefungSchwellwert { get; set; }
 
         static string Hmac(string key, string text) =>
             Convert.ToHexString(new HMACMD5(Encoding.UTF8.GetBytes(key)).ComputeHash(Encoding.UTF8.GetBytes(text)));
@@ -189,6 +195,9 @@ namespace SyncServer
             if (b["erstErwerb"] != null) l.ErstErwerb = Int(b["erstErwerb"]) == 1;
             if (b["abgelaufen"] != null) l.Abgelaufen = Int(b["abgelaufen"]) == 1;
             l.Lizenz = lizenz ?? l.Lizenz;
+            if (b["ablaufDatum"] != null) l.AblaufDatum = Date(b["ablaufDatum"]).DateTime.ToString("s");
+            if (b["einblendungAktiv"] != null) l.EinblendungAktiv = Int(b["einblendungAktiv"]) == 1;
+            if (b["pruefungSchwellwert"] != null) l.PruefungSchwellwert = Int(b["pruefungSchwellwert"]);
             if (b["reset"] != null && Int(b["reset"]) == 1)
             {
                 l.Zuruecksetzen = DateTime.Now.ToString("o");
@@ -436,13 +445,13 @@ namespace SyncServer
 
         static JsonObject Einstellungen(Learner l) => new JsonObject
         {
-            ["Revision"] = l.Revision, ["Sprache"] = l.Sprache, ["PruefungSchwellwert"] = 0, ["Lizenz"] = l.Lizenz,
+            ["Revision"] = l.Revision, ["Sprache"] = l.Sprache, ["PruefungSchwellwert"] = l.PruefungSchwellwert, ["Lizenz"] = l.Lizenz,
             ["ErstErwerb"] = l.ErstErwerb, ["Klassen"] = new JsonArray(l.Klassen.Select(k => (JsonNode)k).ToArray()),
             ["KatalogVersion"] = l.Version, ["PruefungsCount"] = l.Pruefungen.Count, ["MaxPruefungen"] = 0,
             ["Fahrschulname"] = l.Fahrschulname, ["Fahrschulcode"] = l.Fahrschulcode, ["SimDriveAktiv"] = false,
-            ["AblaufDatum"] = "0001-01-01T00:00:00", ["RegistrierDatum"] = l.Registriert.ToString("o"),
+            ["AblaufDatum"] = l.AblaufDatum, ["RegistrierDatum"] = l.Registriert.ToString("o"),
             ["PruefungInProzentDarstellen"] = false, ["LernkarteiAktiv"] = true, ["Vergessenskurve"] = 30,
-            ["EinblendungAktiv"] = false, ["ThemaKatalogId"] = l.ThemaKatalogId
+            ["EinblendungAktiv"] = l.EinblendungAktiv, ["ThemaKatalogId"] = l.ThemaKatalogId
         };
 
         // Replays the uploaded answers in date order with the box rule of the app whose catalogue holds the learner's version:
