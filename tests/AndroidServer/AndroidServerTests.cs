@@ -240,6 +240,11 @@ namespace TelreRen.Tests.AndroidServer
 			Assert.True(File.Exists(Path.Combine(files, "Bilder", "blank.png")) && File.Exists(Path.Combine(files, "Videos", "blank.mp4")));
 			Assert.False(File.Exists(Path.Combine(files, "Bilder_B_1.zip")));
 			Assert.Equal(new[] { "Bilder_B_1.zip", "Videos_B_1.zip" }, DBController.GetAktiveDateien().Select(d => d.Name).OrderBy(n => n));
+			app.Do("back");
+			app.Do("back");
+			app.Do("pick 2");
+			Assert.DoesNotContain("[Zum Download]", app.Do("pick 1"));
+			Assert.Matches(@"== FrageBildActivity\s+<[^>]+/Bilder/[^>]+\.jpg> #imageView", app.Do("tap abbildung"));
 		}
 	}
 }
