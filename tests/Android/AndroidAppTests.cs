@@ -75,6 +75,17 @@ namespace TelreRen.Tests.Android
 					Assert.Matches(@"\[x\] \n  <" + System.Text.RegularExpressions.Regex.Escape(a.Text), app.Do("tap " + a.Text));
 			Assert.Contains("2 / ", app.Do("tap nextbutton"));
 			Assert.Equal(1, DBController.GetKaesten().FindAll(k => k.Nr > 1).Sum(k => k.AnzahlFragen));
+			// after a restart the same question (listed last, as answered) is answered again, wrong this time
+			app.Start(dir);
+			app.Do("pick 0");
+			s = NoMissingMedia(app.Do("pick 7"));
+			for (int i = 0; i < 5 && !s.Contains("Frage: " + frage.Nr + " "); i++)
+				s = NoMissingMedia(app.Do("tap nextbutton"));
+			foreach (var a in frage.Antworten.FindAll(a => a.IsCorrect == 0))
+				app.Do(a.Typ == AnswerType.Text ? "type 1" + a.CorrectAnswerText : "tap " + a.Text);
+			app.Do("tap nextbutton");
+			Assert.Equal(0, DBController.GetLastAntwortForFrage(frage.Nr).IstRichtig);
+			Assert.Equal(0, DBController.GetKaesten().FindAll(k => k.Nr > 1).Sum(k => k.AnzahlFragen));
 		}
 
 		[Fact]
@@ -115,9 +126,23 @@ namespace TelreRen.Tests.Android
 		public void A7_ExamSimulationIsJudgedAndReviewed()
 		{
 			LoggedIn();
+			// practised right first: 1025, topic 1.5's only 2-point text question, is in every class B exam
+			app.Do("pick 0");
+			var s = NoMissingMedia(app.Do("pick 7"));
+			for (int i = 0; i < 5 && !s.Contains("Frage: 1025 "); i++)
+				s = NoMissingMedia(app.Do("tap nextbutton"));
+			var frage = DBController.GetFrage(1025);
+			frage.CreateAntworten();
+			foreach (var a in frage.Antworten.FindAll(a => a.IsCorrect == 1))
+				app.Do("tap " + a.Text);
+			app.Do("tap nextbutton");
+			app.Do("back");
+			app.Do("back");
 			Assert.Contains("== SimulationActivity", NoMissingMedia(app.Do("pick 2")));
 			app.Do("tap abgebenbutton");
-			Assert.Contains("Klasse B | nicht bestanden", app.Do("dialog Bewerten"));
+			s = app.Do("dialog Bewerten");
+			Assert.Contains("Klasse B | nicht bestanden", s);
+			Assert.DoesNotMatch(@"richtige Antworten \| [1-9]", s);
 			Assert.Contains("== PruefungssimulationDetailFragenListeActivity", app.Do("pick 6"));
 			Assert.Contains("== PruefungssimulationenFrageAuswertungActivity", app.Do("pick 1"));
 		}
