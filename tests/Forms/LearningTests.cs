@@ -35,6 +35,21 @@ namespace TelreRen.Tests.Forms
 			d.Tap("Lernen nach Fehlerpunkten");
 			d.Tap("5 Fehlerpunkte");
 			Assert.Contains("5 Punkte", d.Print());
+			// after a restart (a new process has no pooled connection) the question answered wrong is answered right
+			SQLite.SQLiteAsyncConnection.ResetPool();
+			d = Mobile.Forms.Head.FormsHead.Start(Xamarin.Forms.Stubs.DataFolder.Path);
+			d.Tap("Lernen nach Themen");
+			d.Tap("Gefahrenlehre");
+			d.Tap("Grundformen");
+			for (int i = 0; i < 4 && !d.Print().Contains("Frage " + wrong + " |"); i++)
+				d.Tap(">");
+			d.Answer(true);
+			d.Tap(">");
+			using (var db = FormsLearner.Db())
+			{
+				Assert.Equal(new[] { 0, 1 }, db.QueryScalars<int>("select IstRichtig from Antworten where DegenerNr = ? order by rowid", wrong));
+				Assert.True(db.ExecuteScalar<int>("select KastenNr from FrageStatusMenge where DegenerNr = ?", wrong) > 1);
+			}
 		}
 	
 		[Fact]

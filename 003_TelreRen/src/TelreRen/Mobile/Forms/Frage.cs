@@ -115,6 +115,7 @@ namespace TelreRen.Mobile.Forms
         public string AntwortWertText1 { get; set; }
         public string AntwortWertText2 { get; set; }
         public int IstMarkiert { get; set; }
+        [Ignore]
         public int IstBeantwortet { get; set; }
         public int IstRichtig { get; set; }
         public int KastenNr { get; set; }
