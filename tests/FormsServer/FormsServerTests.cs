@@ -120,6 +120,7 @@ namespace TelreRen.Tests.FormsServer
 			var d = Login("Nein", "Ja");
 			var s = DBController.GetSchueler();
 			Assert.Equal((1001L, "max@example.org", 1), (s.ID, s.email, s.Registriert));
+			d.Tap("ZuordnenButton"); // nothing typed yet: ignored, the next tap still counts
 			d.Type("Fahrschulcode", "abc123");
 			d.Tap("ZuordnenButton");
 			d.Answer("Ja");

@@ -26,9 +26,9 @@ namespace TelreRen.Mobile.Forms.ContentPages
 
 		public async void OnZuordnenButtonClicked (object sender, EventArgs args)
 		{
+			if(string.IsNullOrEmpty(Fahrschulcode.Text)) return;
 			// Ignores repeated taps while an earlier run still holds the lock.
 			if(this.AcquireTapLock() == false) return;
-			if(string.IsNullOrEmpty(Fahrschulcode.Text)) return;
 			try{
 				SyncResult sr = new SyncResult() { Status = "OK" };
 				UserDialogs.Instance.ShowLoading(Resx.AppResources.ValidateFSCode);
