@@ -51,7 +51,7 @@ namespace TelreRen.Tests.Forms
 			d.Back();
 			d.Tap("Zufallsfragen");
 			d.Answer("10");
-			Assert.Matches(@"\n  1 / ([1-9]|10)\n", d.Print());
+			Assert.Contains("\n  1 / 10\n", d.Print()); // drawn from all the class's questions
 			d.Back();
 			d.Tap("Schwierigste Fragen");
 			Assert.IsType<FragenFilterXamlPage>(d.CurrentPage); // the hardest questions come with a sync

@@ -110,7 +110,7 @@ namespace TelreRen.Mobile.Forms.ContentPages
       private async void GoToZufallsfragen(int anzahl)
       {
           UserDialogs.Instance.ShowLoading(TelreRen.Mobile.Forms.Resx.AppResources.LadeFragen);
-          List<Frage> fragen = await DBController.GetZufallsFragenAsync(anzahl);
+          List<Frage> fragen = await DBController.GetZufallsfragen(anzahl);
           GoToPage(fragen);
       }
 
