@@ -14,22 +14,27 @@ namespace TelreRen.Tests.Forms
 			var d = FormsLearner.Start();
 			d.Tap("Prüfungssimulation");
 			d.Tap("Weiter"); // reference-vehicle notice
-			d.Answer(true);
-			d.Tap(">");
 			d.Menu();
 			var list = d.Print();
 			var points = Regex.Matches(list, @"\d+\. (\d+) \| (\d) Punkte").Select(m => (n: int.Parse(m.Groups[1].Value), p: int.Parse(m.Groups[2].Value))).ToList();
 			Assert.Equal(30, points.Count);
+			int hard = points.First(x => x.p == 5).n; // a hard basic question answered right
+			d.Pick(hard, "listView"); // the menu stays open
+			d.Answer(true);
+			d.Tap(">");
 			d.Tap("Simulation beenden");
 			d.Answer("Bewerten");
 			var result = d.Until("Simulationsbewertung");
 			Assert.Contains("B | nicht bestanden", result);
-			int expected = points.Where(x => x.n > 1 && x.n <= 20).Sum(x => x.p);
+			int expected = points.Where(x => x.n != hard && x.n <= 20).Sum(x => x.p);
 			Assert.Contains("Fehlerpunkte | " + expected + "\n    2. Anzahl richtige Antworten | 1", result);
 			using (var db = FormsLearner.Db())
 				Assert.Equal(0, db.ExecuteScalar<int>("select Bestanden from Pruefungsimulations"));
 			d.Tap("Anzahl richtige Antworten");
 			Assert.Contains("1 / 1", d.Print());
+			d.Back();
+			d.Tap("Anzahl falsch beantwortete schwierige Fragen");
+			Assert.Contains("1 / " + (points.Count(x => x.n <= 20 && x.p == 5) - 1), d.Print());
 			d.Back();
 			d.Back();
 			d.Tap("Statistik");

@@ -157,8 +157,8 @@ namespace TelreRen.Mobile.Forms.ContentPages
 				                                    async (sender, e) =>
                 {
 					UserDialogs.Instance.ShowLoading(AppResources.SucheFragen);
-                	// Hard questions are the ones whose error weight is 5.
-                	var fragen = pfragen.Fragen.Where(frage => frage.GewFehler == 5).ToList();
+                	// Hard questions are the ones whose error weight is 5; only the wrongly answered ones are shown.
+                	var fragen = pfragen.Fragen.Where(frage => frage.IstRichtig == 0 && frage.GewFehler == 5).ToList();
 					await GoToPage(fragen);
 					UserDialogs.Instance.HideLoading();
 
