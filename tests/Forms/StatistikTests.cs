@@ -19,12 +19,16 @@ namespace TelreRen.Tests.Forms
 			d.Tap(">");
 			d.Back();
 			d.Back();
+			using (var db = FormsLearner.Db()) // ten more answered right: 11 of class B's 38 questions, 28.9 %
+				db.Execute("update FrageStatusMenge set istBeantwortet = 1, istRichtigBeantwortet = 1 where DegenerNr in (select f.Nr from fenvizakatalog.Fragen f"
+					+ " join fenvizakatalog.FragenVersions v on v.Frage_ID = f.ID join fenvizakatalog.FahrerlaubnisklassenFragen k on k.Frage_ID = f.ID"
+					+ " where v.Version_ID = 19 and k.Fahrerlaubnisklasse_ID = 1 and f.Nr not in (select DegenerNr from FrageStatusMenge where istRichtigBeantwortet = 1) limit 10)");
 			d.Tap("Statistik");
 			var tile = d.Print();
 			d.Tap("Lernen nach Themen");
 			var topics = Regex.Matches(d.Print(), @"\| (\d+) / (\d+)").Select(m => (r: int.Parse(m.Groups[1].Value), n: int.Parse(m.Groups[2].Value))).ToList();
-			Assert.Equal(1, topics.Sum(t => t.r));
-			Assert.Contains("Lernen nach Themen\n  " + Math.Round(100.0 / topics.Sum(t => t.n)) + "%", tile);
+			Assert.Equal(11, topics.Sum(t => t.r));
+			Assert.Contains("Lernen nach Themen\n  " + Math.Round(1100.0 / topics.Sum(t => t.n)) + "%", tile);
 		}
 	}
 }

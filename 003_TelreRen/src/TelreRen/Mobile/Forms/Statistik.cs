@@ -86,8 +86,8 @@ namespace TelreRen.Mobile.Forms
             FortschrittLernenNachThemen = new Statistik
             {
                 Text = "LernenNachThemen",
-                Prozent = (int) (System.Math.Round(anzRichtige / (float) anzFragen, 2) * 100),
-                Fortschritt = $"{(int) (System.Math.Round(anzRichtige / (float) anzFragen, 2) * 100)}%"
+                Prozent = (int) System.Math.Round(anzRichtige / (float) anzFragen * 100),
+                Fortschritt = $"{(int) System.Math.Round(anzRichtige / (float) anzFragen * 100)}%"
             };
         }
     }
