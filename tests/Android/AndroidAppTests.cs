@@ -74,8 +74,8 @@ namespace TelreRen.Tests.Android
 					app.Do("type " + a.CorrectAnswerText);
 				else if (a.IsCorrect == 1)
 					Assert.Matches(@"\[x\] \n  <" + System.Text.RegularExpressions.Regex.Escape(a.Text), app.Do("tap " + a.Text));
-			Assert.Contains("2 / ", app.Do("tap nextbutton"));
-			Assert.Contains("<ic_favorite>", app.Do("tap backbutton"));
+			Assert.Contains("2 / ", NoMissingMedia(app.Do("tap nextbutton")));
+			Assert.Contains("<ic_favorite>", NoMissingMedia(app.Do("tap backbutton")));
 			Assert.Equal(1, DBController.GetKaesten().FindAll(k => k.Nr > 1).Sum(k => k.AnzahlFragen));
 			// after a restart the same question (listed last, as answered) is answered again, wrong this time
 			app.Start(dir);
