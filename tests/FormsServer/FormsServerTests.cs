@@ -138,16 +138,17 @@ namespace TelreRen.Tests.FormsServer
 			d.Tap("PasswortVergessenButton");
 			d.Type("lizenzview", "XY-12345678");
 			d.Tap("Überprüfen");
-			var page = d.CurrentPage;
-			d.Run(() =>
-			{
-				foreach (var v in new[] { "passwort1view", "passwort2view" }) page.FindByName<ContentView>(v).FindByName<Entry>("input").Text = "neu123";
-			});
+			d.Type("passwort1view", "neu123");
+			d.Type("passwort2view", "neu123");
 			d.Tap("Abschicken");
 			Assert.Equal("neu123", (string)Learner["Password"]);
 			d.Tap("SupportButton");
 			d.Answer("Ja");
 			Assert.Contains("Probleme bei der Anmeldung", d.Print());
+			d.Answer("Probleme bei der Anmeldung");
+			d.Type("Passwort", "neu123");
+			d.Tap("LoginButton");
+			Assert.Contains("Neue Dateien verfügbar", d.Print()); // the login with the new password syncs
 		}
 
 		[Fact]

@@ -111,9 +111,12 @@ namespace FormsStandIn
             return done ?? throw new InvalidOperationException("not tappable: " + key);
         }
 
+        /// <summary>Types into the named input, or into the one Entry a named view holds.</summary>
         public string Type(string name, string text)
         {
             var n = Find(name);
+            var entries = Flatten(n).Where(x => x.El is Entry).Take(2).ToList();
+            if (entries.Count == 1) n = entries[0];
             Run(() =>
             {
                 switch (n.El)
