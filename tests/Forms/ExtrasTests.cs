@@ -32,6 +32,7 @@ namespace TelreRen.Tests.Forms
 			d.Tap("Bildfragen");
 			d.Tap("FrageBild");
 			Assert.IsType<MediaViewXamlPage>(d.CurrentPage);
+			Assert.Contains("== FragenScrollerXamlPage", d.Execute("up")); // the navigation bar's arrow closes the picture
 			d.Back();
 			d.Back();
 			d.Tap("Prüfungssimulation");

@@ -12,7 +12,7 @@ using Xamarin.Forms.Internals;
 
 namespace FormsStandIn
 {
-    /// <summary>Starts an Application headless and drives it: tap, type, pick, toggle, dialog, back, menu, sleep, resume, print.</summary>
+    /// <summary>Starts an Application headless and drives it: tap, type, pick, toggle, dialog, back, up, menu, sleep, resume, print.</summary>
     public class FormsDriver
     {
         /// <summary>Hook for views of plug-ins that take taps their own way (e.g. gesture libraries); true if it handled the tap.</summary>
@@ -92,11 +92,12 @@ namespace FormsStandIn
                         int eq = rest.IndexOf(" = ");
                         result = Answer(eq < 0 ? rest : rest.Substring(0, eq), eq < 0 ? null : rest.Substring(eq + 3)); break;
                     case "back": result = Back(); break;
+                    case "up": result = Up(); break;
                     case "menu": result = Menu(); break;
                     case "sleep": Run(() => App.SendSleep()); result = "sleeping"; break;
                     case "resume": Run(() => App.SendResume()); result = "resumed"; break;
                     case "print": Run(null); result = null; break;
-                    default: result = "commands: tap <text|name>, type <name> <text>, pick [<name>] <n>, toggle <name>, dialog <button>[ = <text>], back, menu, sleep, resume, print, quit"; break;
+                    default: result = "commands: tap <text|name>, type <name> <text>, pick [<name>] <n>, toggle <name>, dialog <button>[ = <text>], back, up, menu, sleep, resume, print, quit"; break;
                 }
             }
             catch (Exception e) { result = "failed: " + e.Message; }
@@ -191,6 +192,18 @@ namespace FormsStandIn
                 else done = "back: the app would close";
             });
             return done;
+        }
+
+        /// <summary>The navigation bar's back arrow: pops the top page of the NavigationPage the current page sits in.</summary>
+        public string Up()
+        {
+            Touch();
+            var page = CurrentPage;
+            if (!(page?.Parent is NavigationPage np) || np.Navigation.NavigationStack.Count < 2
+                || !NavigationPage.GetHasNavigationBar(page) || !NavigationPage.GetHasBackButton(page))
+                throw new InvalidOperationException("no back arrow");
+            Run(() => np.PopAsync());
+            return "up";
         }
 
         /// <summary>Opens or closes the flyout (master) of the shown FlyoutPage.</summary>
