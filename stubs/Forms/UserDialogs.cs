@@ -92,7 +92,8 @@ namespace Acr.UserDialogs
         {
             var d = Show("prompt", c.Title, c.Message, c.OkText, c.CancelText);
             string r = await d.Result;
-            return new PromptResult { Ok = r != null && r != c.CancelText, Text = r == c.OkText ? c.Text : r };
+            bool ok = r != null && r != c.CancelText;
+            return new PromptResult { Ok = ok, Text = ok && r != c.OkText ? r : c.Text };
         }
         public IProgressDialog Progress(ProgressDialogConfig c)
         {
