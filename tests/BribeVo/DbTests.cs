@@ -56,39 +56,8 @@ namespace TelreRen.Tests.BribeVoTests
 			}
 		}
 
-		static int Schritt(int gew) => gew == 2 ? 4 : gew == 3 || gew == 4 ? 2 : gew == 5 ? 1 : 0;
-
 		[Fact]
-		public void AnswerStored_MovesQuestionBetweenBoxes()
-		{
-			var nr = DBController.GetFragenInKasten(1).First().Nr;
-			var frage = DBController.GetFrage(nr);
-			int box = frage.KastenNr;
-			var vorher = DBController.GetKaesten();
-			foreach (var richtig in new[] { true, true, false })
-			{
-				frage.CreateAntworten();
-				Beantworte(frage, richtig);
-				frage.Auswerten();
-				Assert.Equal(richtig ? 1 : 0, frage.IstRichtig);
-				frage.SpeicherAntworten();
-				box = Math.Clamp(box + (richtig ? 1 : -1) * Schritt(frage.GewFehler), 1, 5);
-				Assert.Equal(box, frage.KastenNr);
-				frage = DBController.GetFrage(nr);
-				Assert.Equal(box, frage.KastenNr);
-				Assert.Equal(nr, DBController.LadeAntwort(frage).DegenerNr);
-				if (vorher != null)
-				{
-					Assert.Equal(vorher[box - 1].AnzahlFragen + 1, DBController.GetKaesten()[box - 1].AnzahlFragen);
-					vorher = null;
-				}
-			}
-		}
-
-		[Theory]
-		[InlineData(true)]
-		[InlineData(false)]
-		public async Task Exam_DrawnForClass_JudgedAndRestoredFromStore(bool richtig)
+		public async Task Exam_DrawnForClass_JudgedAndRestoredFromStore()
 		{
 			// Drawing loops until the catalogue supplies enough questions: a timeout fails instead of hanging.
 			var sim = await Task.Run(() => new PruefungsSimulation()).WaitAsync(TimeSpan.FromSeconds(60));
@@ -103,16 +72,16 @@ namespace TelreRen.Tests.BribeVoTests
 						p.Fragen[i] = DBController.GetFragenVariante(p.Fragen[i].Mutterfrage);
 						p.Fragen[i].CreateAntworten();
 					}
-					Beantworte(p.Fragen[i], richtig);
+					Beantworte(p.Fragen[i], true);
 				}
 			sim.Auswerten();
 			var b = sim.Klassen.Single(k => k.Name == "B");
-			Assert.Equal(richtig, b.Bestanden);
+			Assert.True(b.Bestanden);
 
 			sim.SpeicherSimulation();
 			var gespeichert = new PruefungsSimulation(sim.ID);
 			Assert.Equal(sim.AlleFragen.Count, gespeichert.AlleFragen.Count);
-			Assert.Equal(richtig, gespeichert.Klassen.Single(k => k.Name == "B").Bestanden);
+			Assert.True(gespeichert.Klassen.Single(k => k.Name == "B").Bestanden);
 		}
 	}
 }

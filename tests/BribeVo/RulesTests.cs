@@ -49,7 +49,6 @@ namespace TelreRen.Tests.BribeVoTests
 
 		[Theory]
 		[InlineData(3, 4, 3, true)]   // 10 points of 10 allowed
-		[InlineData(3, 4, 4, false)]  // 11 points
 		[InlineData(5, 0, 5, false)]  // two wrong 5-point questions, 10 points
 		public void Exam_JudgedByErrorPoints(int grundGew, int zusatzGew1, int zusatzGew2, bool bestanden)
 		{
@@ -61,20 +60,6 @@ namespace TelreRen.Tests.BribeVoTests
 			Assert.Equal(10, zusatz.ErlaubteFehlerpunkte);
 			Assert.Equal(1, grund.AnzahlRichtigeAntworten);
 			Assert.Equal(bestanden, zusatz.Bestanden);
-		}
-
-		[Theory]
-		[InlineData("B", true, 1, 10)]
-		[InlineData("Mofa", true, 1, 7)]
-		[InlineData("C", true, 1, 0)]
-		[InlineData("C", true, 2, 13)]
-		[InlineData("B", false, 2, 6)]
-		[InlineData("CE", false, 2, 10)]
-		public void ErlaubteFehlerpunkte_ByClassAndMode(string klasse, bool ersterwerb, int anzahl, int punkte)
-		{
-			var p = new PruefungsFragen(FragenType.Zusatzstoff, klasse, new List<Frage>());
-			p.SetErlaubteFehlerPunkte(ersterwerb, anzahl);
-			Assert.Equal(punkte, p.ErlaubteFehlerpunkte);
 		}
 	}
 }

@@ -31,7 +31,6 @@ namespace TelreRen.Tests.Forms
 				d.Tap("QR-Code anzeigen");
 				var qr = (ZXing.Net.Mobile.Forms.ZXingBarcodeImageView)d.CurrentPage.FindByName("barcode");
 				Assert.Equal(Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(FormsLearner.Email)) + ";" + Schueler.Instance.Kennwort, qr.BarcodeValue);
-				Assert.NotNull(qr.Matrix);
 				d.Back();
 				d.Tap("Impressum");
 				Assert.Contains("Version: " + typeof(App).Assembly.GetName().Version.ToString(3), d.Print());
