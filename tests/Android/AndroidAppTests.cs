@@ -31,12 +31,12 @@ namespace TelreRen.Tests.Android
 			Environment.SetEnvironmentVariable("TELREREN_REGISTER_URL", server.BaseUrl);
 		}
 
-		// First start installs the databases; the learner row is then written as a login leaves it, and the app starts again.
-		string LoggedIn(string sprache = "DE", bool klasseB = true)
+		// First start installs the databases; the learner row is then written as a login leaves it (a licence code only where a test gives one), and the app starts again.
+		string LoggedIn(string sprache = "DE", bool klasseB = true, string lizenz = "")
 		{
 			app.Start(dir);
 			DBController.InsertOrUpdateSchueler(new Schueler { ID = 7, email = "max@example.org", Vorname = "Max", Name = "Muster", Kennwort = "x",
-				Registriert = 1, VersionId = DBController.GetMaxVersion(), Lizenz = "PM-TEST", Sprache = sprache, LastSyncedDate = DateTime.Now });
+				Registriert = 1, VersionId = DBController.GetMaxVersion(), Lizenz = lizenz, Sprache = sprache, LastSyncedDate = DateTime.Now });
 			var s = app.Start(dir);
 			if (!klasseB)
 				return s;
@@ -93,7 +93,7 @@ namespace TelreRen.Tests.Android
 		[Fact]
 		public void A4_FlashCardBoxIsPractised()
 		{
-			LoggedIn();
+			LoggedIn(lizenz: "PM-TEST"); // a licence code that holds the flash cards
 			Assert.Matches(@"1: Box 1 \| (\d+) Fragen", app.Do("pick 1"));
 			Assert.Matches(@"== FrageActivity[\s\S]*1 / \d+ #frageposition", app.Do("pick 1"));
 		}
@@ -102,7 +102,7 @@ namespace TelreRen.Tests.Android
 		public void A5_FiltersAndRandomQuestions()
 		{
 			LoggedIn();
-			Assert.Contains("3: Zahlenfragen | 3", app.Do("pick 3"));
+			Assert.Contains("3: Zahlenfragen | 3", app.Do("pick 2"));
 			Assert.Contains("1 / 3 #frageposition", app.Do("pick 3"));
 			app.Do("back");
 			Assert.Contains("== ZufaelligeFragenAuswahlActivity", app.Do("pick 8"));
@@ -113,7 +113,7 @@ namespace TelreRen.Tests.Android
 		public void A6_QuestionExtras()
 		{
 			LoggedIn();
-			app.Do("pick 3");
+			app.Do("pick 2");
 			app.Do("pick 3");
 			Assert.Contains("== FragenInfoActivity", app.Do("tap infobtn"));
 			app.Do("back");
@@ -140,7 +140,7 @@ namespace TelreRen.Tests.Android
 			app.Do("tap nextbutton");
 			app.Do("back");
 			app.Do("back");
-			Assert.Contains("== SimulationActivity", NoMissingMedia(app.Do("pick 2")));
+			Assert.Contains("== SimulationActivity", NoMissingMedia(app.Do("pick 1")));
 			app.Do("tap abgebenbutton");
 			s = app.Do("dialog Bewerten");
 			Assert.Contains("Klasse B | nicht bestanden", s);
@@ -152,7 +152,7 @@ namespace TelreRen.Tests.Android
 		[Fact]
 		public void A8_Statistics()
 		{
-			LoggedIn();
+			LoggedIn(lizenz: "PM-TEST"); // the box statistics need the flash-card licence
 			NoMissingMedia(app.Do("pick 2"));
 			app.Do("tap abgebenbutton");
 			app.Do("dialog Bewerten");
@@ -169,7 +169,7 @@ namespace TelreRen.Tests.Android
 		public void A9_Settings()
 		{
 			LoggedIn();
-			app.Do("pick 5");
+			app.Do("pick 4");
 			Assert.Contains("Vibration | (item_check)", app.Do("pick 6"));
 			Assert.DoesNotContain("(item_check)", app.Do("pick 2"));
 			app.Do("back");
