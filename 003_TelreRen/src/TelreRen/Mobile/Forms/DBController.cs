@@ -133,7 +133,7 @@ namespace TelreRen.Mobile.Forms
         /// <summary>
         /// Called from SetupDatabase without await, so the caller neither waits for it nor sees its
         /// exceptions. It retries the schema migration once a second for as long as SQLiteException
-        /// is thrown, which covers a database that is still locked or still being copied.
+        /// is thrown, which covers a database that is still locked.
         /// </summary>
         public static async void UpdateSchuelerTable()
         {

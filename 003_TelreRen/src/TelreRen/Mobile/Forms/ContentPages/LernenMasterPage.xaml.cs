@@ -33,10 +33,9 @@ namespace TelreRen.Mobile.Forms.ContentPages
 
         public void SubscribeMessages()
         {
-            // the page subscribes when made and again each time its screen appears: one subscription each
+            // The page subscribes in its constructor and again each time its screen appears, one
+            // subscription each, and stays registered until Beenden calls UnsubscribeMessages.
             UnsubscribeMessages();
-            // The page subscribes in its constructor and stays registered until Beenden calls
-            // UnsubscribeMessages.
             MessagingCenter.Subscribe<FragenScrollerXamlPage, FrageMessage>(this, "FrageMarkiert",
                                                                                         (sender, arg) =>
                                                                                         {

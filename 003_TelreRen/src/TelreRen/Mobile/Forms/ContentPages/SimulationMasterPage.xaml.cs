@@ -22,7 +22,8 @@ namespace TelreRen.Mobile.Forms.ContentPages
 		}
 
 		public void SubscribeMessages() {
-            // the page subscribes when made and again each time its screen appears: one subscription each
+            // The page subscribes in its constructor and again each time its screen appears, one
+            // subscription each.
             UnsubscribeMessages();
             // Question numbers are assumed unique across groups; only the first match is updated.
             MessagingCenter.Subscribe<SimulationScrollerXamlPage, FrageMessage>(this, "FrageMarkiert", (sender, arg) => {

@@ -7,7 +7,7 @@ namespace TelreRen.Mobile.Forms.ContentViews
     public partial class FrageMasterMenu : ViewCell
     {
         /// <summary>
-        /// List cell whose whole layout comes from the XAML file named in XamlFilePath.
+        /// List cell whose whole layout comes from its XAML file.
         /// </summary>
         public FrageMasterMenu()
         {

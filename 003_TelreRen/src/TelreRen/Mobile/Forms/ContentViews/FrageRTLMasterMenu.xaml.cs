@@ -7,8 +7,7 @@ namespace TelreRen.Mobile.Forms.ContentViews
     public partial class FrageRTLMasterMenu : ViewCell
     {
         /// <summary>
-        /// Cell with a right-to-left layout that comes entirely from the XAML file named in
-        /// XamlFilePath.
+        /// Cell with a right-to-left layout that comes entirely from its XAML file.
         /// </summary>
         public FrageRTLMasterMenu()
         {
