@@ -1,7 +1,7 @@
 // Stand-in for the maker's sync/registration servers (and media CDN): a small working replacement, bound to 127.0.0.1 only.
-// Start:  dotnet run --project stubs/SyncServer -- --port 5099 [--data DIR] [--media DIR] [--version N]
-//   --data keeps the state in DIR/server.json (else in memory); --media holds files.json + one folder per archive;
-//   --version is the catalogue version a new learner gets (default 1). --urls http://127.0.0.1:N also works.
+// Start:  dotnet run --project stubs/SyncServer -- --port 5099 [--data DIR]
+//   --data keeps the state in DIR/server.json (else in memory); media/ beside the program holds files.json + one folder
+//   per archive.
 // Admin routes (for tests and tries; the only way a learner or a driving school becomes known):
 //   POST /admin/learner    {email, password, vorname, name[, version, klassen:["B"], sprache, erstErwerb, lizenz, abgelaufen, reset,
 //                           ablaufDatum, einblendungAktiv, pruefungSchwellwert]}
@@ -113,7 +113,7 @@ namespace SyncServer
         public bool IstGrundstoff { get; set; }
         public int Width { get; set; }
         public int Height { get; set; }
-        public int? KatalogVersion { get; set; }
+        public int KatalogVersion { get; set; }
         public string Parent { get; set; }
     }
 
@@ -123,8 +123,7 @@ namespace SyncServer
         static readonly JsonSerializerOptions Opts = new JsonSerializerOptions { PropertyNameCaseInsensitive = true };
         static readonly JsonNodeOptions NodeOpts = new JsonNodeOptions { PropertyNameCaseInsensitive = true };
         static State state = new State();
-        static string dataFile, mediaDir;
-        static int defaultVersion;
+        static string dataFile, mediaDir = Path.Combine(AppContext.BaseDirectory, "media");
         static List<MediaEntry> media = new List<MediaEntry>();
         static readonly Dictionary<string, byte[]> zips = new Dictionary<string, byte[]>();
         static readonly HashSet<string> sessions = new HashSet<string>();
@@ -135,10 +134,8 @@ namespace SyncServer
         {
             var builder = WebApplication.CreateBuilder(args);
             var cfg = builder.Configuration;
-            if (cfg["urls"] == null) builder.WebHost.UseUrls("http://127.0.0.1:" + (cfg["port"] ?? "5099"));
+            builder.WebHost.UseUrls("http://127.0.0.1:" + (cfg["port"] ?? "5099"));
             builder.Logging.SetMinimumLevel(LogLevel.Warning);
-            defaultVersion = int.Parse(cfg["version"] ?? "1");
-            mediaDir = cfg["media"] ?? Path.Combine(AppContext.BaseDirectory, "media");
             if (File.Exists(Path.Combine(mediaDir, "files.json")))
                 media = JsonSerializer.Deserialize<List<MediaEntry>>(File.ReadAllText(Path.Combine(mediaDir, "files.json")), Opts);
             foreach (var f in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "kataloge"), "*", SearchOption.AllDirectories))
@@ -185,7 +182,7 @@ namespace SyncServer
             if (email == "" || (l == null && Str(b, "password") == null)
                 || (lizenz != null && (lizenz.StartsWith("PM", StringComparison.OrdinalIgnoreCase) || lizenz.StartsWith("AR", StringComparison.OrdinalIgnoreCase))))
                 return null;
-            if (l == null) state.Learners.Add(l = new Learner { ID = state.NextId++, Email = email, Version = defaultVersion });
+            if (l == null) state.Learners.Add(l = new Learner { ID = state.NextId++, Email = email });
             l.Password = Str(b, "password") ?? l.Password;
             l.Vorname = Str(b, "vorname") ?? l.Vorname;
             l.Name = Str(b, "name") ?? l.Name;
@@ -515,7 +512,7 @@ namespace SyncServer
                 new XElement("Uncompressed", Directory.GetFiles(Path.Combine(mediaDir, m.Ordner), "*", SearchOption.AllDirectories).Sum(f => new FileInfo(f).Length)),
                 new XElement("Typ", m.Typ), new XElement("Version", m.Version), new XElement("Width", m.Width), new XElement("Height", m.Height),
                 new XElement("Updates", media.Where(u => u.Parent == m.Name).Select(Datei)));
-            var packages = media.Where(m => m.Parent == null).GroupBy(m => m.KatalogVersion ?? defaultVersion).Select(g => new XElement("Package",
+            var packages = media.Where(m => m.Parent == null).GroupBy(m => m.KatalogVersion).Select(g => new XElement("Package",
                 new XElement("KatalogVersion", g.Key), new XElement("Version", g.Max(m => m.Version)), new XElement("Dateien", g.Select(Datei))));
             return "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n" + new XElement("Filelist", new XElement("Packages", packages));
         }
