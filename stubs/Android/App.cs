@@ -12,7 +12,7 @@ using Android.Widget;
 namespace Android.App
 {
     [AttributeUsage(AttributeTargets.Class)]
-    public class ApplicationAttribute : Attribute { public string Label { get; set; } public string Icon { get; set; } public string Theme { get; set; } }
+    public class ApplicationAttribute : Attribute { public string Label { get; set; } }
 
     [AttributeUsage(AttributeTargets.Class)]
     public class ActivityAttribute : Attribute
@@ -26,10 +26,9 @@ namespace Android.App
         public Android.Content.PM.ScreenOrientation ScreenOrientation { get; set; }
         public Android.Content.PM.LaunchMode LaunchMode { get; set; }
         public Android.Content.PM.ConfigChanges ConfigurationChanges { get; set; }
-        public Android.Views.SoftInput WindowSoftInputMode { get; set; }
     }
 
-    public enum Result { Canceled = 0, Ok = -1, FirstUser = 1 }
+    public enum Result { Canceled = 0, Ok = -1 }
 
     public class Application : Context
     {
@@ -50,8 +49,6 @@ namespace Android.App
         public Window Window { get; } = new Window();
         public IWindowManager WindowManager { get; } = new WindowManagerImpl();
         public View ContentView { get; internal set; }
-        public override Context ApplicationContext => Platform.App;
-        public string Title { get; set; }
 
         internal void DoCreate() => OnCreate(null);
         internal void DoResume() { resumed = true; OnResume(); }
@@ -60,10 +57,8 @@ namespace Android.App
         internal void DeliverResult(int req, Result res, Intent data) => OnActivityResult(req, res, data);
 
         protected virtual void OnCreate(Bundle savedInstanceState) { }
-        protected virtual void OnStart() { }
         protected virtual void OnResume() { }
         protected virtual void OnPause() { }
-        protected virtual void OnStop() { }
         protected virtual void OnDestroy() { }
         protected virtual void OnSaveInstanceState(Bundle outState) { }
         protected virtual void OnActivityResult(int requestCode, [GeneratedEnum] Result resultCode, Intent data) { }
@@ -74,19 +69,15 @@ namespace Android.App
         public virtual void SetContentView(View v) { ContentView = v; }
         public View FindViewById(int id) => ContentView?.FindViewById(id);
         public T FindViewById<T>(int id) where T : View => (T)FindViewById(id);
-        public override void StartActivity(Intent intent) => Platform.StartActivity(this, intent);
         public void StartActivityForResult(Intent intent, int requestCode) => Platform.StartActivity(this, intent, requestCode);
-        public void StartActivityForResult(Type t, int requestCode) => StartActivityForResult(new Intent(this, t), requestCode);
         public virtual void Finish()
         {
             if (parent != null) { parent.Finish(); return; }
             IsFinishing = true;
             Platform.Finish(this);
         }
-        public void SetResult(Result r) { resultCode = r; }
         public void SetResult(Result r, Intent data) { resultCode = r; resultData = data; }
         public void RunOnUiThread(Action a) { if (Platform.IsUiThread) a(); else Platform.Post(a); }
-        public void RunOnUiThread(Java.Lang.IRunnable r) => RunOnUiThread(r.Run);
     }
 
     public class ListActivity : Activity
@@ -138,8 +129,8 @@ namespace Android.App
 
     public class ActivityManager : Java.Lang.Object
     {
-        public class MemoryInfo : Java.Lang.Object { public long AvailMem { get; set; } public long TotalMem { get; set; } public bool LowMemory { get; set; } }
-        public void GetMemoryInfo(MemoryInfo m) { m.AvailMem = 1L << 30; m.TotalMem = 2L << 30; }
+        public class MemoryInfo : Java.Lang.Object { public long AvailMem { get; set; } }
+        public void GetMemoryInfo(MemoryInfo m) { m.AvailMem = 1L << 30; }
     }
 
     public class DialogClickEventArgs : EventArgs
@@ -148,36 +139,25 @@ namespace Android.App
         public int Which { get; }
     }
 
-    public enum DialogButtonType { Positive = -1, Negative = -2, Neutral = -3 }
+    public enum DialogButtonType { Neutral = -3 }
 
-    public interface IDialogInterface { void Dismiss(); void Cancel(); }
-
-    public class Dialog : Java.Lang.Object, IDialogInterface
+    public class Dialog : Java.Lang.Object
     {
         internal Context Owner;
         public string TitleText, MessageText;
         public View View { get; protected set; }
         public bool Cancelable { get; private set; } = true;
         public bool IsShowing { get; private set; }
-        public Window Window { get; } = new Window();
-        public event EventHandler DismissEvent, CancelEvent;
         public Dialog(Context c) { Owner = c; }
         public virtual void SetTitle(string t) => TitleText = t;
         public void SetCancelable(bool b) => Cancelable = b;
-        public void SetCanceledOnTouchOutside(bool b) { }
-        public void SetContentView(int layout) => View = Owner.LayoutInflater.Inflate(layout, null);
-        public void SetContentView(View v) => View = v;
-        public View FindViewById(int id) => View?.FindViewById(id);
-        public T FindViewById<T>(int id) where T : View => (T)FindViewById(id);
         public virtual void Show() { if (!IsShowing) { IsShowing = true; Platform.Dialogs.Add(this); } }
-        public void Hide() => Dismiss();
         public virtual void Dismiss()
         {
             if (!IsShowing) return;
             IsShowing = false; Platform.Dialogs.Remove(this);
-            DismissEvent?.Invoke(this, EventArgs.Empty);
         }
-        public void Cancel() { CancelEvent?.Invoke(this, EventArgs.Empty); Dismiss(); }
+        public void Cancel() => Dismiss();
         internal virtual void Dump(StringBuilder sb)
         {
             sb.AppendLine("dialog: " + TitleText + (string.IsNullOrEmpty(MessageText) ? "" : " - " + MessageText));
@@ -193,12 +173,9 @@ namespace Android.App
         public AlertDialog(Context c) : base(c) { }
         public void SetMessage(string m) => MessageText = m;
         public void SetView(View v) => View = v;
-        public void SetIcon(int id) { }
         public void SetButton(string text, EventHandler<DialogClickEventArgs> h) => buttons[-1] = (text, h);
         public void SetButton2(string text, EventHandler<DialogClickEventArgs> h) => buttons[-2] = (text, h);
         public void SetButton3(string text, EventHandler<DialogClickEventArgs> h) => buttons[-3] = (text, h);
-        public void SetButton(int which, string text, EventHandler<DialogClickEventArgs> h) => buttons[which] = (text, h);
-        public void SetButton(DialogButtonType which, string text, EventHandler<DialogClickEventArgs> h) => buttons[(int)which] = (text, h);
         public Button GetButton(int which)
         {
             if (!buttonViews.TryGetValue(which, out var b)) buttonViews[which] = b = new Button(Owner) { Text = buttons.TryGetValue(which, out var t) ? t.text : null };
@@ -240,20 +217,17 @@ namespace Android.App
             public Builder SetMessage(string m) { d.SetMessage(m); return this; }
             public Builder SetCancelable(bool b) { d.SetCancelable(b); return this; }
             public Builder SetView(View v) { d.SetView(v); return this; }
-            public Builder SetIcon(int id) => this;
             public Builder SetPositiveButton(string t, EventHandler<DialogClickEventArgs> h) { d.buttons[-1] = (t, h); return this; }
             public Builder SetNegativeButton(string t, EventHandler<DialogClickEventArgs> h) { d.buttons[-2] = (t, h); return this; }
             public Builder SetNeutralButton(string t, EventHandler<DialogClickEventArgs> h) { d.buttons[-3] = (t, h); return this; }
             public Builder SetSingleChoiceItems(string[] items, int checkedItem, EventHandler<DialogClickEventArgs> h)
             { d.items = items; d.checkedItem = checkedItem; d.itemHandler = h; return this; }
-            public Builder SetItems(string[] items, EventHandler<DialogClickEventArgs> h)
-            { d.items = items; d.itemHandler = (s, e) => { d.Dismiss(); h?.Invoke(s, e); }; return this; }
             public AlertDialog Create() => d;
             public AlertDialog Show() { d.Show(); return d; }
         }
     }
 
-    public enum ProgressDialogStyle { Spinner = 0, Horizontal = 1 }
+    public enum ProgressDialogStyle { Horizontal = 1 }
 
     public class ProgressDialog : AlertDialog
     {
@@ -262,7 +236,6 @@ namespace Android.App
         public int Max { get; set; } = 100;
         public bool Indeterminate { get; set; }
         public void SetProgressStyle(ProgressDialogStyle s) { }
-        public void IncrementProgressBy(int d) => Progress += d;
         public static ProgressDialog Show(Context c, string title, string message, bool indeterminate = false, bool cancelable = false)
         {
             var p = new ProgressDialog(c) { TitleText = title, MessageText = message, Indeterminate = indeterminate };
