@@ -5,17 +5,10 @@ using System.Linq;
 
 namespace Java.Lang
 {
-    public class Object : IDisposable
-    {
-        public Object() { }
-        public Object(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) { }
-        public IntPtr Handle => IntPtr.Zero;
-        public void Dispose() { }
-    }
-    public class Exception : System.Exception { public Exception() { } public Exception(string m) : base(m) { } }
+    public class Object { }
+    public class Exception : System.Exception { public Exception(string m) : base(m) { } }
     public class Thread : Object { public static void Sleep(long ms) => System.Threading.Thread.Sleep((int)ms); }
     public class Integer : Object { public static string ToString(int i, int radix) => Convert.ToString(i, radix); }
-    public interface IRunnable { void Run(); }
 }
 
 namespace Java.Util
@@ -46,7 +39,6 @@ namespace Java.Security
             "SHA-1" => System.Security.Cryptography.HashAlgorithmName.SHA1,
             _ => System.Security.Cryptography.HashAlgorithmName.SHA256
         });
-        public void Update(byte[] b) => h.AppendData(b);
         public void Update(byte[] b, int off, int len) => h.AppendData(b, off, len);
         public byte[] Digest() => h.GetHashAndReset();
     }
@@ -58,11 +50,10 @@ namespace Java.IO
     {
         public File(string path) { Path = path; }
         public string Path { get; }
-        public string AbsolutePath => System.IO.Path.GetFullPath(Path);
-        public bool Exists() => System.IO.File.Exists(Path) || System.IO.Directory.Exists(Path);
         public override string ToString() => Path;
     }
 }
 
-namespace Java.Net { public class URLEncoder : Java.Lang.Object { public static string Encode(string s, string enc) => Uri.EscapeDataString(s); } }
+// The app's using directives name these namespaces.
+namespace Java.Net { public class URLEncoder : Java.Lang.Object { } }
 namespace Java.Nio { public class ByteBuffer : Java.Lang.Object { } }

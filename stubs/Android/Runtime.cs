@@ -3,15 +3,12 @@ using System;
 
 namespace Android.Runtime
 {
-    public enum JniHandleOwnership { DoNotTransfer = 0, TransferLocalRef = 1, TransferGlobalRef = 2 }
+    public enum JniHandleOwnership { DoNotTransfer = 0 }
     [AttributeUsage(AttributeTargets.All)] public class GeneratedEnumAttribute : Attribute { }
-    [AttributeUsage(AttributeTargets.All)] public class RegisterAttribute : Attribute { public RegisterAttribute(string name) { } }
-    [AttributeUsage(AttributeTargets.All)] public class PreserveAttribute : Attribute { public bool AllMembers { get; set; } }
     public class RaiseThrowableEventArgs : EventArgs
     {
         public RaiseThrowableEventArgs(Exception e) { Exception = e; }
         public Exception Exception { get; }
-        public bool Handled { get; set; }
     }
     public static class AndroidEnvironment
     {
