@@ -8,28 +8,24 @@ using Android.Runtime;
 namespace Android.Content
 {
     public enum FileCreationMode { Private = 0, Append = 32768 }
-    [Flags] public enum ActivityFlags { ClearTop = 0x4000000, NewTask = 0x10000000, ClearTask = 0x8000, SingleTop = 0x20000000, NoHistory = 0x40000000 }
+    [Flags] public enum ActivityFlags { ClearTop = 0x4000000, NewTask = 0x10000000, ClearTask = 0x8000 }
     public class ActivityNotFoundException : Java.Lang.Exception { public ActivityNotFoundException(string m) : base(m) { } }
 
     public abstract class Context : Java.Lang.Object
     {
         public const string ConnectivityService = "connectivity", VibratorService = "vibrator", ActivityService = "activity",
-            LayoutInflaterService = "layout_inflater", InputMethodService = "input_method", WindowService = "window";
-        public static string Connectivity_Service => ConnectivityService;
+            LayoutInflaterService = "layout_inflater";
         public virtual Context ApplicationContext => Platform.App;
         public Context BaseContext => this;
         public Java.IO.File FilesDir => new Java.IO.File(Platform.FilesDir);
         public ContentResolver ContentResolver { get; } = new ContentResolver();
         public Res.Resources Resources => Res.Resources.Instance;
         public Android.Views.LayoutInflater LayoutInflater => new Android.Views.LayoutInflater(this);
-        public string PackageName => "de.sylevex.dalvinix";
 
         public ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) => SharedPreferences.Get(name);
         public virtual void StartActivity(Intent intent) => Platform.StartActivity(this, intent);
         public void StartActivity(Type t) => StartActivity(new Intent(this, t));
-        public void SendBroadcast(Intent intent) => Platform.Post(() => Platform.Broadcast(intent));
         public Intent RegisterReceiver(BroadcastReceiver r, IntentFilter f) { r.Filter = f; Platform.Receivers.Add(r); return null; }
-        public void UnregisterReceiver(BroadcastReceiver r) => Platform.Receivers.Remove(r);
         public bool DeleteFile(string name) { var p = Path.Combine(Platform.FilesDir, name); if (!File.Exists(p)) return false; File.Delete(p); return true; }
         public Stream OpenFileOutput(string name, FileCreationMode mode) =>
             new FileStream(Path.Combine(Platform.FilesDir, name), mode == FileCreationMode.Append ? FileMode.Append : FileMode.Create);
@@ -40,10 +36,8 @@ namespace Android.Content
             VibratorService => new Android.OS.Vibrator(),
             ActivityService => new Android.App.ActivityManager(),
             LayoutInflaterService => LayoutInflater,
-            InputMethodService => new Android.Views.InputMethods.InputMethodManager(),
             _ => null
         };
-        public string GetString(int resId) => Platform.ResName("String", resId);
     }
 
     public class ContentResolver : Java.Lang.Object { }
@@ -51,22 +45,20 @@ namespace Android.Content
     public class Intent : Java.Lang.Object
     {
         public const string ActionView = "android.intent.action.VIEW", ActionSend = "android.intent.action.SEND",
-            ActionScreenOff = "android.intent.action.SCREEN_OFF", ActionScreenOn = "android.intent.action.SCREEN_ON",
+            ActionScreenOff = "android.intent.action.SCREEN_OFF",
             ExtraEmail = "android.intent.extra.EMAIL", ExtraSubject = "android.intent.extra.SUBJECT", ExtraText = "android.intent.extra.TEXT";
         public readonly Dictionary<string, object> Extras = new Dictionary<string, object>();
         public Type ComponentType { get; set; }
         public string Action { get; set; }
         public Android.Net.Uri Data { get; set; }
         public ActivityFlags Flags { get; set; }
-        public string Type { get; set; }
         public Intent() { }
         public Intent(Context c, Type t) { ComponentType = t; }
         public Intent(string action) { Action = action; }
         public Intent(string action, Android.Net.Uri data) { Action = action; Data = data; }
         public Intent AddFlags(ActivityFlags f) { Flags |= f; return this; }
         public Intent SetFlags(ActivityFlags f) { Flags = f; return this; }
-        public Intent SetType(string t) { Type = t; return this; }
-        public Intent SetAction(string a) { Action = a; return this; }
+        public Intent SetType(string t) => this;
         public static Intent CreateChooser(Intent target, string title) => target;
         Intent Put(string k, object v) { Extras[k] = v; return this; }
         public Intent PutExtra(string k, bool v) => Put(k, v);
@@ -75,21 +67,17 @@ namespace Android.Content
         public Intent PutExtra(string k, string v) => Put(k, v);
         public Intent PutExtra(string k, int[] v) => Put(k, v);
         public Intent PutExtra(string k, string[] v) => Put(k, v);
-        public Intent PutExtras(Android.OS.Bundle b) { foreach (var kv in b.Values) Extras[kv.Key] = kv.Value; return this; }
         T Get<T>(string k, T d) => Extras.TryGetValue(k, out var v) && v is T t ? t : d;
         public string GetStringExtra(string k) => Get<string>(k, null);
         public int GetIntExtra(string k, int d) => Get(k, d);
         public long GetLongExtra(string k, long d) => Extras.TryGetValue(k, out var v) && v is int i ? i : Get(k, d);
         public bool GetBooleanExtra(string k, bool d) => Get(k, d);
         public int[] GetIntArrayExtra(string k) => Get<int[]>(k, null);
-        public string[] GetStringArrayExtra(string k) => Get<string[]>(k, null);
-        public bool HasExtra(string k) => Extras.ContainsKey(k);
     }
 
     public class IntentFilter : Java.Lang.Object
     {
         public readonly List<string> Actions = new List<string>();
-        public IntentFilter() { }
         public IntentFilter(string action) { Actions.Add(action); }
         public void AddAction(string a) => Actions.Add(a);
     }
@@ -105,10 +93,6 @@ namespace Android.Content
         bool GetBoolean(string key, bool d);
         string GetString(string key, string d);
         int GetInt(string key, int d);
-        long GetLong(string key, long d);
-        float GetFloat(string key, float d);
-        bool Contains(string key);
-        IDictionary<string, object> All { get; }
         ISharedPreferencesEditor Edit();
     }
 
@@ -117,12 +101,7 @@ namespace Android.Content
         ISharedPreferencesEditor PutBoolean(string key, bool v);
         ISharedPreferencesEditor PutString(string key, string v);
         ISharedPreferencesEditor PutInt(string key, int v);
-        ISharedPreferencesEditor PutLong(string key, long v);
-        ISharedPreferencesEditor PutFloat(string key, float v);
-        ISharedPreferencesEditor Remove(string key);
-        ISharedPreferencesEditor Clear();
         bool Commit();
-        void Apply();
     }
 
     // One file per preference set in <data>/shared_prefs, one "type key value" line per entry (escaped).
@@ -161,17 +140,12 @@ namespace Android.Content
         public bool GetBoolean(string key, bool d) => Get(key, d);
         public string GetString(string key, string d) => Get(key, d);
         public int GetInt(string key, int d) => Get(key, d);
-        public long GetLong(string key, long d) => Get(key, d);
-        public float GetFloat(string key, float d) => Get(key, d);
-        public bool Contains(string key) { lock (values) return values.ContainsKey(key); }
-        public IDictionary<string, object> All { get { lock (values) return new Dictionary<string, object>(values); } }
         public ISharedPreferencesEditor Edit() => new Editor(this);
 
-        void Save(List<(string k, object v)> changes, bool clear)
+        void Save(List<(string k, object v)> changes)
         {
             lock (values)
             {
-                if (clear) values.Clear();
                 foreach (var (k, v) in changes) if (v == null) values.Remove(k); else values[k] = v;
                 Directory.CreateDirectory(Path.GetDirectoryName(file));
                 File.WriteAllLines(file, values.Select(kv => (kv.Value switch { bool _ => "b", int _ => "i", long _ => "l", float _ => "f", _ => "s" })
@@ -181,27 +155,22 @@ namespace Android.Content
 
         class Editor : ISharedPreferencesEditor
         {
-            readonly SharedPreferences p; readonly List<(string, object)> changes = new List<(string, object)>(); bool clear;
+            readonly SharedPreferences p; readonly List<(string, object)> changes = new List<(string, object)>();
             public Editor(SharedPreferences p) { this.p = p; }
             ISharedPreferencesEditor Put(string k, object v) { changes.Add((k, v)); return this; }
             public ISharedPreferencesEditor PutBoolean(string key, bool v) => Put(key, v);
             public ISharedPreferencesEditor PutString(string key, string v) => Put(key, v);
             public ISharedPreferencesEditor PutInt(string key, int v) => Put(key, v);
-            public ISharedPreferencesEditor PutLong(string key, long v) => Put(key, v);
-            public ISharedPreferencesEditor PutFloat(string key, float v) => Put(key, v);
-            public ISharedPreferencesEditor Remove(string key) => Put(key, null);
-            public ISharedPreferencesEditor Clear() { clear = true; return this; }
-            public bool Commit() { p.Save(changes, clear); changes.Clear(); clear = false; return true; }
-            public void Apply() => Commit();
+            public bool Commit() { p.Save(changes); changes.Clear(); return true; }
         }
     }
 }
 
 namespace Android.Content.PM
 {
-    public enum ScreenOrientation { Unspecified = -1, Landscape = 0, Portrait = 1, Sensor = 4, SensorLandscape = 6, SensorPortrait = 7 }
-    [Flags] public enum ConfigChanges { Keyboard = 16, KeyboardHidden = 32, Orientation = 128, ScreenLayout = 256, ScreenSize = 1024, Locale = 4 }
-    public enum LaunchMode { Multiple = 0, SingleTop = 1, SingleTask = 2, SingleInstance = 3 }
+    public enum ScreenOrientation { Landscape = 0, Portrait = 1, SensorLandscape = 6 }
+    [Flags] public enum ConfigChanges { Keyboard = 16, KeyboardHidden = 32, Orientation = 128, ScreenSize = 1024 }
+    public enum LaunchMode { SingleTask = 2 }
 }
 
 namespace Android.Content.Res
@@ -211,17 +180,14 @@ namespace Android.Content.Res
         internal static readonly Resources Instance = new Resources();
         public AssetManager Assets { get; } = new AssetManager();
         public Android.Util.DisplayMetrics DisplayMetrics { get; } = new Android.Util.DisplayMetrics();
-        public string GetString(int id) => Platform.ResName("String", id);
     }
 
     // Assets are the files of the app's Assets folder copied beside the app assembly.
     public class AssetManager : Java.Lang.Object
     {
         static string P(string name) => Path.Combine(Platform.ResourceDir, "Assets", name);
-        public Stream Open(string name) => File.OpenRead(P(name));
         public AssetFileDescriptor OpenFd(string name) =>
             File.Exists(P(name)) ? new AssetFileDescriptor(P(name)) : throw new Java.IO.FileNotFoundException(name);
-        public string[] List(string path) => Directory.Exists(P(path)) ? Directory.GetFileSystemEntries(P(path)).Select(Path.GetFileName).ToArray() : new string[0];
     }
 
     public class AssetFileDescriptor : Java.Lang.Object
@@ -230,7 +196,6 @@ namespace Android.Content.Res
         internal AssetFileDescriptor(string path) { this.path = path; }
         public long Length => new FileInfo(path).Length;
         public Stream CreateInputStream() => File.OpenRead(path);
-        public void Close() { }
     }
 }
 

@@ -198,11 +198,10 @@ namespace Android.Runtime
                 return inc;
             }
             var type = (tag.Contains('.') ? AppAssembly.GetType(tag) : null)
-                ?? new[] { "Android.Widget.", "Android.Views.", "Android.Webkit." }.Select(p => typeof(Platform).Assembly.GetType(p + tag)).FirstOrDefault(t => t != null)
+                ?? new[] { "Android.Widget.", "Android.Views." }.Select(p => typeof(Platform).Assembly.GetType(p + tag)).FirstOrDefault(t => t != null)
                 ?? (e.HasElements ? typeof(LinearLayout) : typeof(View));
-            var attrs = new Util.AttributeSet(e.Attributes().ToDictionary(a => a.Name.LocalName, a => a.Value));
             var v = (View)(type.GetConstructor(new[] { typeof(Context), typeof(Util.IAttributeSet) }) != null
-                ? Activator.CreateInstance(type, ctx, attrs) : Activator.CreateInstance(type, ctx));
+                ? Activator.CreateInstance(type, ctx, new Util.AttributeSet()) : Activator.CreateInstance(type, ctx));
             if (A("id") != null) v.Id = Ref(A("id"));
             if (A("visibility") is string vis) v.Visibility = vis == "gone" ? ViewStates.Gone : vis == "invisible" ? ViewStates.Invisible : ViewStates.Visible;
             if (v is TextView tv)
