@@ -25,7 +25,6 @@ namespace AndroidHost
         }
 
         public bool Closed => Platform.Closed;
-        public string Screen => Platform.Screen();
 
         // Runs one command and returns the screen after it.
         public string Do(string line)
