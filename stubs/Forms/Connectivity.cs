@@ -4,8 +4,8 @@ using System.Collections.Generic;
 
 namespace Plugin.Connectivity.Abstractions
 {
-    public enum ConnectionType { Cellular, WiFi, Desktop, Wimax, Other, Bluetooth }
-    public class ConnectivityChangedEventArgs : EventArgs { public bool IsConnected { get; set; } }
+    public enum ConnectionType { Cellular, WiFi }
+    public class ConnectivityChangedEventArgs : EventArgs { }
 }
 
 namespace Plugin.Connectivity

@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 
 namespace Plugin.DeviceInfo
 {
-    public enum Platform { Android, iOS, Unknown }
+    public enum Platform { Android }
     public class CrossDeviceInfo
     {
         public static CrossDeviceInfo Current { get; } = new CrossDeviceInfo();
@@ -53,7 +53,7 @@ namespace Plugin.Messaging
 
 namespace Plugin.TextToSpeech.Abstractions
 {
-    public struct CrossLocale { public string Language { get; set; } public string Country { get; set; } public string DisplayName { get; set; } }
+    public struct CrossLocale { public string Language { get; set; } }
 }
 namespace Plugin.TextToSpeech
 {

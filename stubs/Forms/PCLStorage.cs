@@ -8,13 +8,12 @@ using Xamarin.Forms.Stubs;
 namespace PCLStorage
 {
     public enum ExistenceCheckResult { NotFound, FileExists, FolderExists }
-    public enum CreationCollisionOption { GenerateUniqueName, ReplaceExisting, FailIfExists, OpenIfExists }
+    public enum CreationCollisionOption { ReplaceExisting, OpenIfExists }
     public enum FileAccess { Read, ReadAndWrite }
 
-    public interface IFile { string Name { get; } string Path { get; } Task<Stream> OpenAsync(FileAccess access); Task DeleteAsync(); }
+    public interface IFile { string Path { get; } Task<Stream> OpenAsync(FileAccess access); Task DeleteAsync(); }
     public interface IFolder
     {
-        string Name { get; }
         string Path { get; }
         Task<ExistenceCheckResult> CheckExistsAsync(string name);
         Task<IFolder> GetFolderAsync(string name);
@@ -27,7 +26,6 @@ namespace PCLStorage
     class DiskFile : IFile
     {
         public DiskFile(string p) { Path = p; }
-        public string Name => System.IO.Path.GetFileName(Path);
         public string Path { get; }
         public Task<Stream> OpenAsync(FileAccess access) => Task.FromResult<Stream>(access == FileAccess.Read ? File.OpenRead(Path) : File.Open(Path, FileMode.OpenOrCreate, System.IO.FileAccess.ReadWrite));
         public Task DeleteAsync() { File.Delete(Path); return Task.CompletedTask; }
@@ -36,7 +34,6 @@ namespace PCLStorage
     class DiskFolder : IFolder
     {
         public DiskFolder(string p) { Path = p; }
-        public string Name => System.IO.Path.GetFileName(Path);
         public string Path { get; }
         string Sub(string name) => System.IO.Path.Combine(Path, name);
         public Task<ExistenceCheckResult> CheckExistsAsync(string name) => Task.FromResult(

@@ -22,7 +22,7 @@ namespace Acr.UserDialogs
         public ActionSheetConfig Add(string text, Action action = null, string icon = null) { Options.Add((text, action)); return this; }
     }
     public class PromptConfig { public string Title, Message, Text, OkText = "OK", CancelText = "Cancel", Placeholder; public bool IsCancellable; }
-    public class PromptResult { public bool Ok; public string Text; }
+    public class PromptResult { public string Text; }
     public class ProgressDialogConfig { public string Title; public bool IsDeterministic; public Action OnCancel; }
     public interface IProgressDialog : IDisposable { string Title { get; set; } int PercentComplete { get; set; } }
 
@@ -44,7 +44,6 @@ namespace Acr.UserDialogs
         public static readonly List<Dialog> Open = new List<Dialog>();
         /// <summary>Called with every text the dialogs show; the driver may replace it.</summary>
         public static Action<string> Print = Console.WriteLine;
-        public static string Loading_;
 
         /// <summary>Answers the oldest open dialog (or the given one) with a button text or prompt input.</summary>
         public static bool Answer(string answer, Dialog d = null)
@@ -93,7 +92,7 @@ namespace Acr.UserDialogs
             var d = Show("prompt", c.Title, c.Message, c.OkText, c.CancelText);
             string r = await d.Result;
             bool ok = r != null && r != c.CancelText;
-            return new PromptResult { Ok = ok, Text = ok && r != c.OkText ? r : c.Text };
+            return new PromptResult { Text = ok && r != c.OkText ? r : c.Text };
         }
         public IProgressDialog Progress(ProgressDialogConfig c)
         {
@@ -101,8 +100,8 @@ namespace Acr.UserDialogs
             d.Result.ContinueWith(t => { if (t.Result != null) c.OnCancel?.Invoke(); }, Ui);
             return d;
         }
-        public void ShowLoading(string title = null) => Print("[loading] " + (Loading_ = title));
-        public void HideLoading() => Loading_ = null;
+        public void ShowLoading(string title = null) => Print("[loading] " + title);
+        public void HideLoading() { }
         public IDisposable Loading(string title = null) { ShowLoading(title); return new Dialog { Buttons = new string[0] }; }
         public void ShowSuccess(string message, int timeoutMillis = 2000) => Print("[success] " + message);
     }

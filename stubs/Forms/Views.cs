@@ -5,19 +5,12 @@ using Xamarin.Forms;
 
 namespace MR.Gestures
 {
-    public class PanEventArgs : EventArgs { public Point Velocity { get; set; } public Point TotalDistance { get; set; } public Point DeltaDistance { get; set; } }
+    public class PanEventArgs : EventArgs { public Point Velocity { get; } public Point TotalDistance { get; } public Point DeltaDistance { get; } }
 
     public class ContentPage : Xamarin.Forms.ContentPage
     {
+#pragma warning disable CS0067
         public event EventHandler<PanEventArgs> Panning, Panned;
-
-        /// <summary>A horizontal swipe of dx points (the driver's touch screen).</summary>
-        public void Swipe(double dx)
-        {
-            var e = new PanEventArgs { Velocity = new Point(dx * 10, 0), TotalDistance = new Point(dx, 0), DeltaDistance = new Point(dx, 0) };
-            Panning?.Invoke(this, e);
-            Panned?.Invoke(this, e);
-        }
     }
 }
 
@@ -37,7 +30,7 @@ namespace Plugin.HtmlLabel
 
 namespace MediaManager.Forms
 {
-    public enum VideoAspectMode { None, AspectFit, AspectFill }
+    public enum VideoAspectMode { AspectFit }
     public class VideoView : View
     {
         public object Source { get; set; }
