@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 
@@ -38,24 +37,6 @@ namespace FormsStandIn
         public static bool AnyOpen => Top != null;
         public static bool AnyWaiting { get { lock (_open) return _open.Any(d => !d.Closed && d.Waits); } }
 
-        /// <summary>Shows a dialog; the task gives the text of the button pressed.</summary>
-        public static Task<string> Show(string title, string message, params string[] buttons)
-        {
-            var done = new TaskCompletionSource<string>(TaskCreationOptions.RunContinuationsAsynchronously);
-            var b = buttons.Where(x => !string.IsNullOrEmpty(x)).ToList();
-            Open(new Dialog { Title = title, Message = message, Buttons = b, CancelButton = b.LastOrDefault(), Answer = (pressed, _) => done.TrySetResult(pressed) });
-            return done.Task;
-        }
-
-        /// <summary>Shows a prompt; the task gives the text entered when <paramref name="accept"/> is pressed, else null.</summary>
-        public static Task<string> Prompt(string title, string message, string accept, string cancel, string text = "")
-        {
-            var done = new TaskCompletionSource<string>(TaskCreationOptions.RunContinuationsAsynchronously);
-            Open(new Dialog { Title = title, Message = message, Input = text ?? "", Buttons = { accept, cancel }, CancelButton = cancel,
-                Answer = (pressed, input) => done.TrySetResult(pressed == accept ? input : null) });
-            return done.Task;
-        }
-
         /// <summary>A short message (toast, snackbar, progress text): printed once by the next print.</summary>
         public static void Note(string text)
         {
@@ -70,12 +51,6 @@ namespace FormsStandIn
         public static void Open(Dialog d)
         {
             lock (_open) _open.Add(d);
-        }
-
-        /// <summary>Closes a dialog without an answer.</summary>
-        public static void Remove(Dialog d)
-        {
-            lock (_open) _open.Remove(d);
         }
 
         /// <summary>Presses a button of the top dialog (by text, else by 1-based number); a prompt takes <paramref name="input"/>.</summary>

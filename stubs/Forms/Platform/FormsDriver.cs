@@ -15,8 +15,6 @@ namespace FormsStandIn
     /// <summary>Starts an Application headless and drives it: tap, type, pick, toggle, dialog, back, up, menu, sleep, resume, print.</summary>
     public class FormsDriver
     {
-        /// <summary>Hook for views of plug-ins that take taps their own way (e.g. gesture libraries); true if it handled the tap.</summary>
-        public static Func<Element, bool> ExtraTap;
         /// <summary>Hook for views a platform keeps off the screen (e.g. pages beside a pager's current one).</summary>
         public static Func<Element, bool> OffScreen;
         public static int MaxItems = 200;
@@ -411,7 +409,6 @@ namespace FormsStandIn
             }
             for (; n != null; n = n.Up)
             {
-                if (ExtraTap != null && ExtraTap(n.El)) return "tapped " + n.El.GetType().Name;
                 if (n.El is VisualElement ve && !ve.IsEnabled) return n.El.GetType().Name + " is disabled";
                 switch (n.El)
                 {

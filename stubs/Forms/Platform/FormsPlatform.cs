@@ -19,7 +19,6 @@ namespace FormsStandIn
         static FormsPlatform _instance;
         /// <summary>Uris the app asked the device to open (Device.OpenUri).</summary>
         public static readonly List<Uri> OpenedUris = new List<Uri>();
-        public static bool QuitRequested;
 
         public string RuntimePlatform { get; }
         /// <summary>Folder of the application store (Application.Properties, caches).</summary>
@@ -82,7 +81,7 @@ namespace FormsStandIn
             lock (OpenedUris) OpenedUris.Add(uri);
         }
 
-        public void QuitApplication() => QuitRequested = true;
+        public void QuitApplication() { }
         public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) => new SizeRequest(new Size(100, 40));
 
         class ScreenInfo : DeviceInfo
