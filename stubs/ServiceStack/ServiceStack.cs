@@ -11,17 +11,14 @@ using ServiceStack.Text;
 
 namespace ServiceStack
 {
-    public interface IReturn { }
-    public interface IReturn<T> : IReturn { }
-    public interface IReturnVoid : IReturn { }
+    public interface IReturn<T> { }
+    public interface IReturnVoid { }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public class RouteAttribute : Attribute
     {
         public RouteAttribute(string path) { Path = path; }
-        public RouteAttribute(string path, string verbs) { Path = path; Verbs = verbs; }
-        public string Path { get; set; }
-        public string Verbs { get; set; }
+        public string Path { get; }
     }
 
     public interface IRestClientAsync : IDisposable
@@ -35,9 +32,7 @@ namespace ServiceStack
     public class WebServiceException : Exception
     {
         public WebServiceException(int statusCode, string body)
-            : base("HTTP " + statusCode + ": " + body) { StatusCode = statusCode; ResponseBody = body; }
-        public int StatusCode { get; }
-        public string ResponseBody { get; }
+            : base("HTTP " + statusCode + ": " + body) { }
     }
 
     public class JsonServiceClient : IServiceClient
