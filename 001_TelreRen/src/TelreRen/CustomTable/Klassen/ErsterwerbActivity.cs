@@ -172,13 +172,7 @@ namespace TelreRen.CustomTable.Klassen
                                     {
                                     }
                                     RunOnUiThread(() => {
-                                        if (this.progressdialog != null)
-                                        {
-                                            Tools.updateSchueler();
-                                            DBController.UpdateThemenTabelle();
-                                            progressdialog.Dismiss();
-                                            progressdialog = null;
-                                        }
+                                        SyncBeendet();
                                         SetKlassen();
                                     });
                                 });
@@ -192,18 +186,7 @@ namespace TelreRen.CustomTable.Klassen
                 }
                 else
                 {
-                    RunOnUiThread(() => {
-                        if (this.progressdialog != null)
-                        {
-                            // Refreshes the learner and topic data only while the progress dialog
-                            // still exists, that is, once per sync started from a click.
-                            Tools.updateSchueler();
-                            DBController.UpdateThemenTabelle();
-
-                            progressdialog.Dismiss();
-                            progressdialog = null;
-                        }
-                    });
+                    RunOnUiThread(SyncBeendet);
                 }
             }
             catch (System.Exception)
@@ -215,6 +198,20 @@ namespace TelreRen.CustomTable.Klassen
                         progressdialog = null;
                     }
                 });
+            }
+        }
+
+        void SyncBeendet()
+        {
+            if (this.progressdialog != null)
+            {
+                // Refreshes the learner and topic data only while the progress dialog
+                // still exists, that is, once per sync started from a click.
+                Tools.updateSchueler();
+                DBController.UpdateThemenTabelle();
+
+                progressdialog.Dismiss();
+                progressdialog = null;
             }
         }
 

@@ -108,13 +108,7 @@ namespace TelreRen.CustomTable.Klassen
                                     }
                                     RunOnUiThread(() =>
                                     {
-                                        if (progressdialog != null)
-                                        {
-                                            Tools.updateSchueler();
-                                            DBController.UpdateThemenTabelle();
-                                            progressdialog.Dismiss();
-                                            progressdialog = null;
-                                        }
+                                        SyncBeendet();
                                         List<GewaehlteKlasse> neu = klassenVerwaltung.Erweiterung(DBController.GetSchueler().Modus);
                                         Klassen.ForEach(k => k.IsSelected = neu.Find(n => n.Name == k.Name).IsSelected);
                                         klassenVerwaltung.ToggleKlassen(Klassen, false);
@@ -128,18 +122,7 @@ namespace TelreRen.CustomTable.Klassen
                         }
                 });
                } else {
-                   RunOnUiThread(() =>
-                   {
-                           // Only a sync started by a list click has a dialog. Refreshing and
-                           // clearing it here means a later call won't dismiss it twice.
-                           if (progressdialog != null)
-                           {
-                               Tools.updateSchueler();
-                               DBController.UpdateThemenTabelle();
-                               progressdialog.Dismiss();
-                               progressdialog = null;
-                           }
-                   });
+                   RunOnUiThread(SyncBeendet);
                }
             } catch(Exception ex) {
                 // Any failure in the sync only closes the progress dialog. Nothing is shown to the
@@ -151,6 +134,19 @@ namespace TelreRen.CustomTable.Klassen
                         progressdialog = null;
                     }
                 });
+            }
+        }
+
+        void SyncBeendet()
+        {
+            // Only a sync started by a list click has a dialog. Refreshing and
+            // clearing it here means a later call won't dismiss it twice.
+            if (progressdialog != null)
+            {
+                Tools.updateSchueler();
+                DBController.UpdateThemenTabelle();
+                progressdialog.Dismiss();
+                progressdialog = null;
             }
         }
 
