@@ -15,7 +15,7 @@ namespace TelreRen.Mobile.Forms.Head
     public class SQLiteService : ISQLite
     {
         SQLiteConnection _conn;
-        SQLiteAsyncConnection _async;
+        Task<SQLiteAsyncConnection> _async;
 
         static string DbPath(string name) => Path.Combine(DataFolder.Ensure(), name);
 
@@ -29,17 +29,19 @@ namespace TelreRen.Mobile.Forms.Head
             return _conn;
         }
 
-        public async Task<SQLiteAsyncConnection> GetAsyncConnection()
+        /// <summary>Callers asking at the same time (at start) all get the one connection, opened and attached once.</summary>
+        public Task<SQLiteAsyncConnection> GetAsyncConnection()
         {
-            if (_async == null)
-            {
-                // without FullMutex sqlite-net locks the shared connection for each call: concurrent syncs' bulk writes
-                // (InsertAllAsync, UpdateAllAsync) would otherwise interleave their savepoints and fail
-                var c = new SQLiteAsyncConnection(DbPath(DBController.schuelerDBFilename), SQLiteOpenFlags.ReadWrite | SQLiteOpenFlags.Create);
-                await c.ExecuteAsync("ATTACH DATABASE ? AS fenvizakatalog", DbPath(DBController.katalogDBFilename));
-                _async = c;
-            }
-            return _async;
+            lock (this) return _async ?? (_async = OpenAsyncConnection());
+        }
+
+        async Task<SQLiteAsyncConnection> OpenAsyncConnection()
+        {
+            // without FullMutex sqlite-net locks the shared connection for each call: concurrent syncs' bulk writes
+            // (InsertAllAsync, UpdateAllAsync) would otherwise interleave their savepoints and fail
+            var c = new SQLiteAsyncConnection(DbPath(DBController.schuelerDBFilename), SQLiteOpenFlags.ReadWrite | SQLiteOpenFlags.Create);
+            await c.ExecuteAsync("ATTACH DATABASE ? AS fenvizakatalog", DbPath(DBController.katalogDBFilename));
+            return c;
         }
 
         public void CloseConnection()

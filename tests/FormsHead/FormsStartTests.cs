@@ -1,4 +1,4 @@
-// F1: the Forms app started through its head reaches the main menu, which asks an unregistered learner to log in or register
+// F1: the Forms app started through its head, also a second time on its data folder, reaches the main menu, which asks an unregistered learner to log in or register
 using System;
 using System.IO;
 using TelreRen.Mobile.Forms.ContentPages;
@@ -12,7 +12,11 @@ namespace TelreRen.Tests.FormsHead
 		[Fact]
 		public void Start_UnregisteredLearner_MainMenuAsksLoginOrRegister()
 		{
-			var d = global::TelreRen.Mobile.Forms.Head.FormsHead.Start(Path.Combine(Path.GetTempPath(), "forms-f1-" + Guid.NewGuid().ToString("N")));
+			var data = Path.Combine(Path.GetTempPath(), "forms-f1-" + Guid.NewGuid().ToString("N"));
+			var d = global::TelreRen.Mobile.Forms.Head.FormsHead.Start(data);
+			// started again before anyone logged in (a new process has no pooled connection)
+			SQLite.SQLiteAsyncConnection.ResetPool();
+			d = global::TelreRen.Mobile.Forms.Head.FormsHead.Start(data);
 			var page = d.Print();
 			Assert.StartsWith("== HauptmenuXamlPage", page);
 			Assert.Contains("Lernen nach Themen", page);
