@@ -69,6 +69,7 @@ namespace TelreRen.Tests.Forms
 			int[] Counts() => d.Print().Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0 && l.All(char.IsDigit)).Select(int.Parse).ToArray();
 			var before = Counts();
 			d.Tap("1");
+			while (d.Print().Contains("Filmfrage")) d.Tap(">"); // the box's order is random; a film question's answers show only after the film
 			int nr = d.Answer(true);
 			d.Tap(">");
 			d.Menu();
