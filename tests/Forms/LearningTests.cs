@@ -69,7 +69,9 @@ namespace TelreRen.Tests.Forms
 			int[] Counts() => d.Print().Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0 && l.All(char.IsDigit)).Select(int.Parse).ToArray();
 			var before = Counts();
 			d.Tap("1");
-			while (d.Print().Contains("Filmfrage")) d.Tap(">"); // the box's order is random; a film question's answers show only after the film
+			// the box's order is random; a film question's answers show only after the film (class B has two)
+			for (int i = 0; i < 2 && d.Print().Contains("Filmfrage"); i++)
+				d.Tap(">");
 			int nr = d.Answer(true);
 			d.Tap(">");
 			d.Menu();
