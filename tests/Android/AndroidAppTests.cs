@@ -137,7 +137,7 @@ namespace TelreRen.Tests.Android
 			frage.CreateAntworten();
 			foreach (var a in frage.Antworten.FindAll(a => a.IsCorrect == 1))
 				app.Do("tap " + a.Text);
-			app.Do("tap nextbutton");
+			NoMissingMedia(app.Do("tap nextbutton"));
 			app.Do("back");
 			app.Do("back");
 			Assert.Contains("== SimulationActivity", NoMissingMedia(app.Do("pick 1")));
