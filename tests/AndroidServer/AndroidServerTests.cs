@@ -222,6 +222,8 @@ namespace TelreRen.Tests.AndroidServer
 			Assert.Contains("5: Synchronisation | Nie", app.Do("pick 4"));
 			app.Do("pick 3");
 			Assert.Equal(boxes, Boxes(dir));
+			using (var db = new SQLite.SQLiteConnection(Path.Combine(dir, "files", "fenvizaschueler.sqlite"))) // the sent answers keep their learner
+				Assert.Equal(0, db.ExecuteScalar<int>("select count(*) from Antworten where SchuelerAntwort_Antwort_ID != ?", DBController.GetSchueler().ID));
 			var l = Held("a16@example.org");
 			Assert.Single(l["Pruefungen"].AsArray());
 			Assert.NotEmpty(l["Antworten"].AsArray());

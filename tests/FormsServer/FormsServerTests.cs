@@ -116,6 +116,8 @@ namespace TelreRen.Tests.FormsServer
 			d.Tap("SynchronisationButton");
 			d.Tap("SyncNowButton");
 			Assert.Equal(35, Learner["Antworten"].AsArray().Count);
+			using (var db = TelreRen.Tests.Forms.FormsLearner.Db()) // the sent answers keep their learner
+				Assert.Equal(0, db.ExecuteScalar<int>("select count(*) from Antworten where SchuelerAntwort_Antwort_ID != ?", Schueler.Instance.ID));
 			Assert.Equal(boxes, Boxes());
 			Assert.True((bool)Learner["Markiert"]["1007"]["IstMarkiert"]);
 			server.Admin("learner", "{\"email\":\"max@example.org\",\"reset\":true}");

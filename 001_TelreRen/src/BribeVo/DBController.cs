@@ -42,7 +42,14 @@ namespace BribeVo
             // paths.
             if (conn != null)
             {
-                conn.Execute("detach database fenvizakatalog");
+                try
+                {
+                    conn.Execute("detach database fenvizakatalog");
+                }
+                catch (SQLiteException)
+                {
+                    // The catalogue was not attached when this connection was opened.
+                }
                 conn.Close();
                 conn.Dispose();
                 conn = null;
@@ -214,7 +221,14 @@ namespace BribeVo
         {
             if (conn != null)
             {
-                conn.Execute("detach database fenvizakatalog");
+                try
+                {
+                    conn.Execute("detach database fenvizakatalog");
+                }
+                catch (SQLiteException)
+                {
+                    // The catalogue was not attached when this connection was opened.
+                }
                 conn.Dispose();
                 conn = null;
             }
@@ -1998,7 +2012,7 @@ from Thema t  where Fahrerlaubnisklasse_ID = ? and istGrundstoff = 0 order by so
             conn = GetConnection();
             // Only answers not yet sent are returned, oldest first. The rowid is selected along
             // with the values.
-            var query = "select rowid, Datum, istRichtig as IstRichtig, SylevexNr, Antwort1, Antwort2, Antwort3, AntwortWert1, AntwortWert2, Pruefungsimulations_ID, Klasse from Antworten where AufServer = 0 order by Datum ";
+            var query = "select rowid, * from Antworten where AufServer = 0 order by Datum ";
             var all = conn.Query<Antworten>(query);
             return all;
         }

@@ -3249,7 +3249,7 @@ namespace TelreRen.Mobile.Forms
         {
             asyncConn = await GetAsyncConnection();
 
-            string sql = "select rowid, Datum, istRichtig as IstRichtig, DegenerNr, Antwort1, Antwort2, Antwort3, AntwortWert1, AntwortWert2, Pruefungsimulations_ID, Klasse" +
+            string sql = "select rowid, *" +
                 " from Antworten where AufServer = 0 " +
                 " order by Datum ";
 
