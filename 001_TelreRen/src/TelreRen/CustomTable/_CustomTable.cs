@@ -41,7 +41,7 @@ namespace TelreRen.CustomTable
 
         public override int ViewTypeCount
         {
-            get { return items.Count; }
+            get { return Math.Max(1, items.Count); }
         }
 
         public override bool HasStableIds
@@ -194,7 +194,7 @@ namespace TelreRen.CustomTable
 
         public override int ViewTypeCount
         {
-            get { return items.Count; }
+            get { return Math.Max(1, items.Count); }
         }
 
         public override bool HasStableIds
