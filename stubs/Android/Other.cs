@@ -140,6 +140,7 @@ namespace Android.Util
     public static class Log
     {
         public static int Info(string tag, string msg) { Console.Error.WriteLine("I/" + tag + ": " + msg); return 0; }
+        public static int Warn(string tag, string msg) { Console.Error.WriteLine("W/" + tag + ": " + msg); return 0; }
     }
 }
 

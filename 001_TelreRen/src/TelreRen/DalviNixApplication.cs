@@ -77,21 +77,31 @@ namespace TelreRen {
 		{
 
 			base.OnCreate ();
-			// A throw here skips every later step in this block, such as crash reporting and
-			// ServiceStack setup.
+			// Each step below is guarded on its own, so a throw in one step does not skip the
+			// later ones, such as crash reporting and ServiceStack setup.
 			try {
 				Android.Content.IntentFilter intentFilter = new Android.Content.IntentFilter(Android.Content.Intent.ActionScreenOff);
 				intentFilter.AddAction(Android.Content.Intent.ActionScreenOff);
 				// Screen-off broadcasts reach only receivers registered at runtime, which is why
 				// this is not declared in the manifest.
 				RegisterReceiver(new DalviNixApplication.MyBroadcastReceiver(), intentFilter); 
+			}
+			catch (System.Exception e) { Android.Util.Log.Warn("DalviNixApplication", e.ToString()); }
 
+			try {
 				HockeyApp.Android.CrashManager.Register(this, "YOUR_HOCKEYAPP_APP_ID", new MyCrashManagerListener ());
-				HockeyApp.Android.Metrics.MetricsManager.Register (new Android.App.Application (), "YOUR_HOCKEYAPP_APP_ID");
+			}
+			catch (System.Exception e) { Android.Util.Log.Warn("DalviNixApplication", e.ToString()); }
 
+			try {
+				HockeyApp.Android.Metrics.MetricsManager.Register (new Android.App.Application (), "YOUR_HOCKEYAPP_APP_ID");
+			}
+			catch (System.Exception e) { Android.Util.Log.Warn("DalviNixApplication", e.ToString()); }
+
+			try {
 				ServiceStack.AndroidPclExportClient.Configure();
 			}
-			catch{}
+			catch (System.Exception e) { Android.Util.Log.Warn("DalviNixApplication", e.ToString()); }
 
 			try{
 				Android.Runtime.AndroidEnvironment.UnhandledExceptionRaiser += (o, args) => {
