@@ -51,7 +51,11 @@ namespace TelreRen
 				AlertDialog.Builder builder=new AlertDialog.Builder(this);
 				builder.SetMessage("Wenn Ihnen 360° online gefällt, dann bewerten Sie 360° online bitte. Vielen Dank für Ihre Unterstützung!");
 				builder.SetPositiveButton("OK",(a,b)=>{
-					this.StartActivity(new Intent(Intent.ActionView,Android.Net.Uri.Parse("market://details?id=de.sylevex.dalvinix")));
+					try{
+						this.StartActivity(new Intent(Intent.ActionView,Android.Net.Uri.Parse("market://details?id=de.sylevex.dalvinix")));
+					}catch(ActivityNotFoundException e){
+						DalviNixApplication.SendException(e,"KontoActivity",this,"Unbekannter Fehler. Der Vorgang konnte nicht ausgeführt werden",true);
+					}
 				});
 				builder.SetNegativeButton(Tools.get_translation("Abbrechen"),(a,b)=>{
 				});
