@@ -119,7 +119,7 @@ namespace TelreRen
 
             // Bitmaps are recycled explicitly, so native image memory is freed as soon as the
             // screen closes.
-            if (antwortbild.Drawable != null)
+            if (antwortbild != null && antwortbild.Drawable != null)
             {
                 ((BitmapDrawable)antwortbild.Drawable).Bitmap.Recycle();
             }
@@ -1617,7 +1617,10 @@ namespace TelreRen
                           () =>
                           {
                               locked = false;
-                              load_frage(count);
+                              if (antwort1box != null)
+                              {
+                                  load_frage(count);
+                              }
                           }, 2000);
                     }
                     else
