@@ -58,6 +58,7 @@ namespace Android.App
 
         protected virtual void OnCreate(Bundle savedInstanceState) { }
         protected virtual void OnResume() { }
+        protected virtual void OnRestart() { }
         protected virtual void OnPause() { }
         protected virtual void OnDestroy() { }
         protected virtual void OnSaveInstanceState(Bundle outState) { }

@@ -19,11 +19,21 @@ namespace TelreRen
 		protected override void OnSaveInstanceState(Android.OS.Bundle outState)
 		{
 			base.OnSaveInstanceState(outState);
-			// The bitmap is recycled as soon as state is saved, so the image cannot be shown again
-			// after that point.
+			// The bitmap is recycled as soon as state is saved; the image is loaded again
+			// when the activity restarts.
 			ImageView imageView = FindViewById<ImageView>(Resource.Id.imageView);
 			if (imageView.Drawable != null) {
 				((Android.Graphics.Drawables.BitmapDrawable)imageView.Drawable).Bitmap.Recycle();
+				imageView.SetImageDrawable(null);
+			}
+		}
+		protected override void OnRestart()
+		{
+			base.OnRestart();
+			ImageView imageView = FindViewById<ImageView>(Resource.Id.imageView);
+			var bildname = Intent.GetStringExtra ("bildname");
+			if (imageView.Drawable == null && System.IO.File.Exists(bildname)) {
+				imageView.SetImageDrawable(Drawable.CreateFromPath(bildname));
 			}
 		}
 		protected override void OnCreate(Android.OS.Bundle bundle)
