@@ -188,7 +188,8 @@ namespace TelreRen
                                 try
                                 {
                                     // A SyncronisationException ends the worker after showing its
-                                    // status and message; any other exception is not caught here.
+                                    // status and message; any other exception is reported after
+                                    // closing the dialog.
                                     Sync.StartSyncProcess(this, false, null, null, null, false, fahrschulmodus, fahrschulmodusguid);
                                 }
                                 catch (SyncronisationException syncexception)
@@ -216,6 +217,15 @@ namespace TelreRen
                                     );
 
                                     // Skips the driving-school prompt after a failed sync.
+                                    return;
+                                }
+                                catch (Exception ex)
+                                {
+                                    RunOnUiThread(() =>
+                                    {
+                                        ((Dialog)progressdialog).Dismiss();
+                                        DalviNixApplication.SendException(ex, "LernenNachThemenActivity", this, "Unbekannter Fehler. Der Vorgang konnte nicht ausgeführt werden", true);
+                                    });
                                     return;
                                 }
 
