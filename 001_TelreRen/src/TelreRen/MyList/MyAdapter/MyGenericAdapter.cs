@@ -32,7 +32,7 @@ namespace TelreRen.MyList.MyAdapter {
 
         public override int ViewTypeCount
         {
-    	    get { return viewTypen.Count(); }
+    	    get { return Math.Max(1, viewTypen.Count()); }
         }
 
         public override bool HasStableIds
