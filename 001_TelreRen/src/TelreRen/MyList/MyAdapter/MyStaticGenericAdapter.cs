@@ -27,7 +27,7 @@ namespace TelreRen.MyList.MyAdapter {
 
         public override int ViewTypeCount
         {
-    	    get { return items.Count; }
+    	    get { return Math.Max(1, items.Count); }
         }
 
         public override bool HasStableIds
