@@ -181,6 +181,8 @@ namespace Android.Speech.Tts
         public TextToSpeech(Context c, IOnInitListener l) { Platform.Post(() => l.OnInit(OperationResult.Success)); }
         public LanguageAvailableResult SetLanguage(Java.Util.Locale l) => LanguageAvailableResult.Available;
         public OperationResult Speak(string text, QueueMode m, IDictionary<string, string> p) { lock (Platform.Notes) Platform.Notes.Add("speak: " + text); return OperationResult.Success; }
+        public OperationResult Stop() => OperationResult.Success;
+        public void Shutdown() { }
     }
 }
 

@@ -66,6 +66,12 @@ namespace TelreRen
 		protected override void OnDestroy()
 		{
 			base.OnDestroy();
+			if (mTts != null)
+			{
+				mTts.Stop();
+				mTts.Shutdown();
+				mTts = null;
+			}
 			// The picture is only loaded when its file exists, so the drawable can be null.
 			// Recycling after base.OnDestroy frees the bitmap memory once the view is gone.
 			if (fragebild.Drawable != null)
