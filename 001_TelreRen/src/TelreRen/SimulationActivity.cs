@@ -106,7 +106,7 @@ namespace TelreRen
             base.OnSaveInstanceState(outState);
 
             // The state is kept in static application fields rather than in the Bundle. OnCreate
-            // reads it back whenever it gets a non-null bundle.
+            // reads it back when it gets a non-null bundle and the fields are still set.
             DalviNixApplication.simulation = simulation;
             DalviNixApplication.fragenlist = fragen;
             DalviNixApplication.fragenposition = tmpposition;
@@ -284,7 +284,7 @@ videofragetext = null;
                 amanager.GetMemoryInfo(memInfo);
                 long availMegs = memInfo.AvailMem / 1048576L;
 
-                if (bundle != null)
+                if (bundle != null && DalviNixApplication.simulation != null)
                 {
                     // The state restored here is what OnSaveInstanceState left in the application
                     // fields.
