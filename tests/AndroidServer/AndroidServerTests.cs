@@ -107,6 +107,7 @@ namespace TelreRen.Tests.AndroidServer
 		{
 			Settings("a10@example.org");
 			Assert.Contains("== SprachauswahlActivity", app.Do("pick 2"));
+			Assert.DoesNotContain("progress:", app.Do("pick 1")); // the footer row starts no sync
 			Assert.Contains("3: Sprachausgabe | (item_check)", app.Do("pick 3"));
 			Assert.Contains("6: Englisch | (item_check)", app.Do("pick 6"));
 			Assert.Equal(("EN", "EN"), (DBController.GetSchueler().Sprache, Sent().Sprache));

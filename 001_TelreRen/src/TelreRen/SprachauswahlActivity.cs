@@ -53,7 +53,7 @@ namespace TelreRen
         {
             try
             {
-                if (position == 0)
+                if (position == 0 || position == 1 || position == 2 || position == 4)
                 {
                     return;
                 }
@@ -254,7 +254,7 @@ namespace TelreRen
                 task.Wait();
 
                 // On a conflict, the progress dialog stays open behind the choice dialog. It is
-                // closed only on the non-conflict or exception path of a later call.
+                // closed by a later call of make_sync_now or after the server settings are loaded.
                 if (task.Result.Status == "Konflikt")
                 {
                     // Konflikt
@@ -318,10 +318,26 @@ namespace TelreRen
                                             // there are swallowed.
                                             var t1 = Sync.GetEinstellungen();
                                             t1.Wait();
+                                            schueler = DBController.GetSchueler();
+                                            uncheck_all();
+                                            int i = Array.IndexOf(new string[] { "DE", "EN", "FR", "GR", "IT", "KR", "PO", "PL", "RM", "RU", "SP", "TU" }, schueler.Sprache);
+                                            if (i >= 0)
+                                            {
+                                                itemdata[i].ischecked = true;
+                                            }
                                         }
                                         catch
                                         {
                                         }
+                                        RunOnUiThread(() =>
+                                        {
+                                            ListView.InvalidateViews();
+                                            if (progressdialog != null)
+                                            {
+                                                progressdialog.Dismiss();
+                                                progressdialog = null;
+                                            }
+                                        });
                                     });
                             });
                             alertDialog.Show();
