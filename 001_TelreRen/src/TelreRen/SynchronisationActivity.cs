@@ -51,29 +51,29 @@ namespace TelreRen
 			{
                 var pref = this.GetSharedPreferences("settings", FileCreationMode.Private);
                 var conntyp = pref.GetInt("connectiontyp", 0);
-				// This local hides the field. The rebuilt row's action opens the settings whatever
-				// the mode is, unlike the rows built in fill.
+				// This local hides the field. Like the rows built in fill, the rebuilt row's action
+				// does not open the settings in this mode.
 				var fahrschulmodus = pref.GetBoolean ("fahrschulmodus", false);
 				if(conntyp==0 || conntyp==1)
 				{
 					data [4]= 
 							(MyGenericView) new MyTextTextArrowItem(Tools.get_translation("Synchronisation"),
 					                                			  	Tools.get_translation("Nie"),
-                                                                    () => { this.StartActivity(typeof(SynchronisationEinstellungActivity)); });
+                                                                    () => { if(!fahrschulmodus) this.StartActivity(typeof(SynchronisationEinstellungActivity)); });
 				}
 				else if(conntyp==2)
 				{
 					data [4]= 
 							(MyGenericView) new MyTextTextArrowItem(Tools.get_translation("Synchronisation"),
                                                                     Tools.get_translation("nur wenn W-Lan verfügbar"),
-                                                                    () => { this.StartActivity(typeof(SynchronisationEinstellungActivity)); });
+                                                                    () => { if(!fahrschulmodus) this.StartActivity(typeof(SynchronisationEinstellungActivity)); });
 				}
 				else if(conntyp==3)
 				{
 					data [4]= 
 							(MyGenericView) new MyTextTextArrowItem(Tools.get_translation("Synchronisation"),
                                                                     Tools.get_translation("in jedem Netz"),
-                                                                    () => { this.StartActivity(typeof(SynchronisationEinstellungActivity)); });
+                                                                    () => { if(!fahrschulmodus) this.StartActivity(typeof(SynchronisationEinstellungActivity)); });
 				}
 				ListView.InvalidateViews ();
 			}
