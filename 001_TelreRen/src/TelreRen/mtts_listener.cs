@@ -54,7 +54,7 @@ namespace TelreRen
                 }
                 else if (s.Sprache == "GR")
                 {
-                    result = Tools.mTts.SetLanguage(new Java.Util.Locale("GR"));
+                    result = Tools.mTts.SetLanguage(new Java.Util.Locale("el"));
                 }
                 else if (s.Sprache == "IT")
                 {
