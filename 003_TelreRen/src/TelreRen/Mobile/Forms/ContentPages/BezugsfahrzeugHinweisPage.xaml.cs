@@ -91,6 +91,8 @@ namespace TelreRen.Mobile.Forms.ContentPages {
                             detailText = AppResources.BFHinweisAA2A1;
                             break;
                         case "Mofa":
+                            detailText = AppResources.BFHinweisGMofa;
+                            break;
                         case "AM":
                             detailText = AppResources.BFHinweisAM;
                             break;

@@ -24,7 +24,8 @@ namespace TelreRen.Mobile.Forms.ContentPages
                 case "A1":
                 case "A2": text = AppResources.BFHinweisAA2A1;
                     break;
-                case "Mofa":
+                case "Mofa": text = AppResources.BFHinweisGMofa;
+                    break;
                 case "AM": text = AppResources.BFHinweisAM;
                     break;
                 case "T": text = AppResources.BFHinweisT;
