@@ -712,9 +712,9 @@ namespace TelreRen.Mobile.Forms.ContentPages
             PagerView.FirstPage.PageIndex = goneToPageIndex - 1;
 
             var rect = PagerView.GetBoundsWithFactorX(goneToPageIndex - 1);
-            // This lays out LastPage before Pages.Move runs, so it is still the old last page and
-            // not the page just recycled.
-            PagerView.LastPage.Layout(rect);
+            // This lays out FirstPage before Pages.Move runs, so it is still the page just
+            // recycled and not the old last page.
+            PagerView.FirstPage.Layout(rect);
 
             PagerView.Pages.Move(0, PagerView.Pages.Count - 1);
         }
@@ -731,7 +731,7 @@ namespace TelreRen.Mobile.Forms.ContentPages
             PagerView.FirstPage.PageIndex = goneToPageIndex + 1;
 
             var rect = PagerView.GetBoundsWithFactorX(goneToPageIndex + 1);
-            PagerView.LastPage.Layout(rect);
+            PagerView.FirstPage.Layout(rect);
 
             PagerView.Pages.Move(0, PagerView.Pages.Count - 1);
         }
