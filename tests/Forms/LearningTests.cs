@@ -9,6 +9,19 @@ namespace TelreRen.Tests.Forms
 	public class LearningTests
 	{
 		[Fact]
+		public void F2_NoClassChosen_EveryTapAsksForOne()
+		{
+			var d = FormsLearner.Start();
+			using (var db = FormsLearner.Db()) db.Execute("delete from Ausbildungsklassen");
+			d.Tap("Lernen nach Themen");
+			Assert.Contains("Keine Klasse ausgewählt.", d.Print());
+			d.Answer("OK");
+			d.Back();
+			d.Tap("Lernen nach Themen");
+			Assert.Contains("Keine Klasse ausgewählt.", d.Print());
+		}
+
+		[Fact]
 		public void F2_Topic_AnswerCheckMark_StoredAndBoxMoved()
 		{
 			var d = FormsLearner.Start();

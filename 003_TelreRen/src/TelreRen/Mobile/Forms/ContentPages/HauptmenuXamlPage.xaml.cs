@@ -174,7 +174,7 @@ namespace TelreRen.Mobile.Forms.ContentPages
             // is still awaiting.
             if (this.AcquireTapLock())
             {   
-                if (!await checkSchuelerHatKlassen()) return;
+                if (!await checkSchuelerHatKlassen()) { this.ReleaseTapLock(); return; }
                 // When new files are pending, the download notice is shown instead of the feature.
                 // The student has to tap again after downloading.
                 if (Settings.NewFilesAvailable)
@@ -204,7 +204,7 @@ namespace TelreRen.Mobile.Forms.ContentPages
         {
             if (this.AcquireTapLock())
             {
-                if (!await checkSchuelerHatKlassen()) return;
+                if (!await checkSchuelerHatKlassen()) { this.ReleaseTapLock(); return; }
                 if (Settings.NewFilesAvailable)
                 {
                     await CheckFilesDownload();
@@ -221,7 +221,7 @@ namespace TelreRen.Mobile.Forms.ContentPages
         {
             if (this.AcquireTapLock())
             {
-                if (!await checkSchuelerHatKlassen()) return;
+                if (!await checkSchuelerHatKlassen()) { this.ReleaseTapLock(); return; }
                 if (Settings.NewFilesAvailable)
                 {
                     await CheckFilesDownload();
@@ -267,7 +267,7 @@ namespace TelreRen.Mobile.Forms.ContentPages
         {
             if (this.AcquireTapLock())
             {
-                if (!await checkSchuelerHatKlassen()) return;
+                if (!await checkSchuelerHatKlassen()) { this.ReleaseTapLock(); return; }
                 if (Settings.NewFilesAvailable)
                 {
                     await CheckFilesDownload();
@@ -298,7 +298,7 @@ namespace TelreRen.Mobile.Forms.ContentPages
         {
             if (this.AcquireTapLock())
             {
-                if (!await checkSchuelerHatKlassen()) return;
+                if (!await checkSchuelerHatKlassen()) { this.ReleaseTapLock(); return; }
                 if (Settings.NewFilesAvailable)
                 {
                     await CheckFilesDownload();
@@ -318,7 +318,7 @@ namespace TelreRen.Mobile.Forms.ContentPages
         {
             if (this.AcquireTapLock())
             {
-                if (!await checkSchuelerHatKlassen()) return;
+                if (!await checkSchuelerHatKlassen()) { this.ReleaseTapLock(); return; }
                 if (Settings.NewFilesAvailable)
                 {
                     await CheckFilesDownload();
@@ -337,7 +337,7 @@ namespace TelreRen.Mobile.Forms.ContentPages
         {
             if (this.AcquireTapLock())
             {
-                if (!await checkSchuelerHatKlassen()) return;
+                if (!await checkSchuelerHatKlassen()) { this.ReleaseTapLock(); return; }
                 if (Settings.NewFilesAvailable)
                 {
                     await CheckFilesDownload();
