@@ -39,7 +39,11 @@ namespace TelreRen.Mobile.Forms.ContentPages
             
             ersterwerbKlassen = ersterKlassen;
             erweiterungKlassen = erweiterungsKlassen;
+        }
 
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
             // Only the list on the visible tab is toggled. The subscription is removed in
             // OnDisappearing.
             MessagingCenter.Subscribe<KlassenView>(this, "KlasseChanged", (sender) =>
