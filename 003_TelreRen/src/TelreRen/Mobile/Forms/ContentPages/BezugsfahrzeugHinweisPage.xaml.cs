@@ -41,7 +41,7 @@ namespace TelreRen.Mobile.Forms.ContentPages {
             // The hint row is built in reverse for Arabic: the text is added first with
             // EndAndExpand and the dash last with End, so in a horizontal stack the dash lands at
             // the right edge and the text sits to its left.
-            if (Schueler.Instance.Sprache.Equals("AR")) {
+            if ("AR".Equals(Schueler.Instance.Sprache)) {
                 Label klasse = new Label() {
                     Text = AppResources.BFHinweisGMofa,
                     HorizontalOptions = LayoutOptions.EndAndExpand,
@@ -119,7 +119,7 @@ namespace TelreRen.Mobile.Forms.ContentPages {
                         Orientation = StackOrientation.Horizontal,
                         Padding = new Thickness(20, 0)
                     };
-                    if (Schueler.Instance.Sprache.Equals("AR")) {
+                    if ("AR".Equals(Schueler.Instance.Sprache)) {
                         Label detail1 = new Label() {
                             Text = detailText,
                             HorizontalOptions = LayoutOptions.EndAndExpand,

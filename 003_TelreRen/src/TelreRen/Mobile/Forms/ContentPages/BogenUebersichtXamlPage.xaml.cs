@@ -24,7 +24,7 @@ namespace TelreRen.Mobile.Forms.ContentPages
             InitializeComponent();
             // Arabic is right-to-left, so the left and right column styles swap and labels align
             // to the end. Other languages keep labelleftStyle as the XAML leaves it.
-            if (Schueler.Instance.Sprache.Equals("AR"))
+            if ("AR".Equals(Schueler.Instance.Sprache))
             {
                 // The template binds these keys as DynamicResource, so values set here after
                 // InitializeComponent still reach the cells.

@@ -26,7 +26,7 @@ namespace TelreRen.Mobile.Forms.ContentPages
             // For Arabic the two grid slots swap their styles, so the left/right layout mirrors;
             // labelleftStyle is only assigned here, so other languages keep whatever the XAML
             // defines.
-            if (Schueler.Instance.Sprache.Equals("AR"))
+            if ("AR".Equals(Schueler.Instance.Sprache))
             {
                 Resources["languagerightStyle"] = Resources["GridLeftStyle"];
                 Resources["languageleftStyle"] = Resources["GridRightStyle"];

@@ -21,7 +21,7 @@ namespace TelreRen.Mobile.Forms.ContentPages
             // The five Language* keys are aliases that the page's styles resolve through; both
             // branches must assign the same five keys, or a style reference is left without a
             // value.
-            if (Schueler.Instance.Sprache.Equals("AR"))
+            if ("AR".Equals(Schueler.Instance.Sprache))
             {
                 Resources["LanguageGridLeftStyle"] = Resources["ltrGridLeftStyle"];
                 Resources["LanguageGridMiddleStyle"] = Resources["ltrGridMiddleStyle"];

@@ -58,7 +58,7 @@ namespace TelreRen.Mobile.Forms.ContentPages
         {
             NavigationPage.SetBackButtonTitle(this, AppResources.BackButton);
 
-            if (Schueler.Instance.Sprache.Equals("AR"))
+            if ("AR".Equals(Schueler.Instance.Sprache))
             {
                 isRTL = true;
             }

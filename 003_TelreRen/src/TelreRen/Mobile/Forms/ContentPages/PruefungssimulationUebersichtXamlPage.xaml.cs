@@ -24,7 +24,7 @@ namespace TelreRen.Mobile.Forms.ContentPages
             InitializeComponent();
             // For Arabic the left and right grid styles trade places, so the status column 2 and
             // the class/date column 0 swap sides and the labels align to End.
-            if (Schueler.Instance.Sprache.Equals("AR"))
+            if ("AR".Equals(Schueler.Instance.Sprache))
             {
                 Resources["languagerightStyle"] = Resources["GridLeftStyle"];
                 Resources["languageleftStyle"] = Resources["GridRightStyle"];

@@ -42,7 +42,7 @@ namespace TelreRen.Mobile.Forms.ContentPages
             {
                 this.ToolbarItems.Remove(this.ToolbarItems[0]);
             }
-            if (Schueler.Instance.Sprache.Equals("AR"))
+            if ("AR".Equals(Schueler.Instance.Sprache))
                 this.isRTL = true;
         }
 

@@ -34,7 +34,7 @@ namespace TelreRen.Mobile.Forms.ContentViews
 			model.frage = frage;
 			// Arabic mirrors the layout: text aligns to the end and the media column moves to the
 			// right of the answers.
-			if (Schueler.Instance.Sprache.Equals("AR"))
+			if ("AR".Equals(Schueler.Instance.Sprache))
 			{
 				FrageText.HorizontalTextAlignment = TextAlignment.End;
 				VideoHinweisText.HorizontalTextAlignment = TextAlignment.End;
