@@ -384,11 +384,11 @@ namespace TelreRen.Mobile.Forms.ContentPages
         private async Task SetCurrentFrage(int fragenPosition)
         {
            
-            this.BindingContext = _fragen[fragenPosition];
             AnzFragen.Text = string.Format("{0} / {1}", fragenPosition + 1, _fragen.Count);
 
             var model = PagerView.CurrentPage.model;
             var frage = await LoadFrageAsync(fragenPosition);
+            this.BindingContext = _fragen[fragenPosition];
             model.frage = frage;
         }
 
@@ -668,7 +668,7 @@ namespace TelreRen.Mobile.Forms.ContentPages
             PagerView.FirstPage.PageIndex = pagenumber - 1;
 
             var rect = PagerView.GetBoundsWithFactorX(pagenumber - 1);
-            PagerView.LastPage.Layout(rect);
+            PagerView.FirstPage.Layout(rect);
 
             // Moving the item keeps Pages ordered by position, which FirstPage and LastPage rely
             // on in every later shift.
@@ -689,7 +689,7 @@ namespace TelreRen.Mobile.Forms.ContentPages
             PagerView.FirstPage.PageIndex = pagenumber + 1;
 
             var rect = PagerView.GetBoundsWithFactorX(pagenumber + 1);
-            PagerView.LastPage.Layout(rect);
+            PagerView.FirstPage.Layout(rect);
 
             PagerView.Pages.Move(0, PagerView.Pages.Count - 1);
         }
