@@ -98,6 +98,7 @@ namespace TelreRen.Mobile.Forms.ContentPages
         private async void SelectSprache(LocaleItemWithBrimeZaLanguageCode sprache)
         {
             if (this.AcquireTapLock()) {
+              try {
                 Schueler.Instance.Sprache = sprache.BrimeZaLangCode;
                 await DBController.UpdateSchueler(Schueler.Instance);
                 if (CrossConnectivity.Current.IsConnected)
@@ -118,9 +119,11 @@ namespace TelreRen.Mobile.Forms.ContentPages
                     }
                     counter++;
                 }
-                // Only reached when both awaits complete; the lock is released after the picker
+              } finally {
+                // Released even when an await throws; the lock is released after the picker
                 // update so that setting SelectedIndex here cannot start a second save.
                 this.ReleaseTapLock();
+              }
             }
         }
 
