@@ -45,5 +45,18 @@ namespace TelreRen.Tests.Forms
 			d.Back();
 			Assert.IsType<SimulationScrollerXamlPage>(d.CurrentPage);
 		}
+
+		[Fact]
+		public void F13_FilmStartsOnceDownloaded_AfterATapWhileMissing()
+		{
+			var d = FormsLearner.Start("A");
+			d.Tap("Fragenfilter");
+			d.Tap("Videofragen");
+			d.Tap("Film starten"); // not downloaded yet: nothing opens
+			Directory.CreateDirectory(Path.Combine(Xamarin.Forms.Stubs.DataFolder.Path, "Videos"));
+			File.WriteAllBytes(Path.Combine(Xamarin.Forms.Stubs.DataFolder.Path, "Videos", "1.1.03-001.mp4"), new byte[1]);
+			d.Tap("Film starten");
+			Assert.IsType<VideoViewXamlPage>(d.CurrentPage);
+		}
 	}
 }

@@ -163,10 +163,11 @@ namespace TelreRen.Mobile.Forms.ContentViews
 			var path = "";
 			var vidPath = FileSystem.Current.LocalStorage;
 			path = System.IO.Path.Combine("Videos", model.frage.SourceVideo + ".mp4");
-			// If the video file is missing the method returns without releasing the tap lock, so
-			// further taps on this view are ignored.
+			// If the video file is missing the method releases the tap lock and returns without
+			// navigating.
 			if (await vidPath.CheckExistsAsync(path) == ExistenceCheckResult.NotFound)
 			{
+				TapLockExtensions.ReleaseTapLock(this);
 				return;
 			} 
 
