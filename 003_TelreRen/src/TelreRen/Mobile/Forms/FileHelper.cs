@@ -17,8 +17,10 @@ namespace TelreRen.Mobile.Forms
         public async static Task CleanUpFile(Datei datei)
         {
             var rootFolder = FileSystem.Current.LocalStorage;
-            // GetFolderAsync is called without first checking that the folder exists, unlike
+            // The folder is checked for existence before GetFolderAsync is called, as in
             // CleanUpFolder.
+            if ((await rootFolder.CheckExistsAsync(datei.ContentTyp)) != ExistenceCheckResult.FolderExists)
+                return;
             var folder = await rootFolder.GetFolderAsync(datei.ContentTyp);
 			if((await folder.CheckExistsAsync(datei.Name.ToLower())) == ExistenceCheckResult.FileExists)
             {
