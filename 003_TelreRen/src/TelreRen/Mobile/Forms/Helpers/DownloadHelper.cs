@@ -201,6 +201,7 @@ namespace TelreRen.Mobile.Forms.Helpers
             }
             catch 
             {
+                UserDialogs.Instance.HideLoading();
                 UserDialogs.Instance.Alert(L10n.Localize("tryLater"), L10n.Localize("FehlerDatenverbindung"));
                 return;
             }
@@ -267,6 +268,10 @@ namespace TelreRen.Mobile.Forms.Helpers
                 {
                     await Task.Delay(1000);
                 }
+                MessagingCenter.Unsubscribe<ProgressMessage>(this, "DownloadFiles");
+                MessagingCenter.Unsubscribe<ProgressMessage>(this, "UnzipFiles");
+                MessagingCenter.Unsubscribe<CancelledMessage>(this, "DownloadCancelled");
+                MessagingCenter.Unsubscribe<DownloadFinishedMessage>(this, "DownloadAndUnzipFinished");
             }
         }
 
