@@ -762,8 +762,9 @@ namespace TelreRen.Mobile.Forms.Helpers
 
             return new SyncResult
             {
-                Status = "OK",
-                Title = "SavedSettings"
+                Status = "Fehler",
+                Title = "FehlerDatenverbindung",
+                Nachricht = "tryLater"
             };
         }
 
@@ -1683,6 +1684,7 @@ namespace TelreRen.Mobile.Forms.Helpers
             if (CrossConnectivity.Current.IsConnected)
             {
                 var res = await WechselKatalog(newkatalognr);
+                UserDialogs.Instance.HideLoading();
                 if (res.Status.Equals("OK"))
                 {
                     await SyncNow(new SyncResult { Status = "OK" });
