@@ -17,12 +17,12 @@ namespace TelreRen.Mobile.Forms.Helpers
         public static void SetupUITest()
         {
             Settings.NewFilesAvailable = false;
-            var task = Task.Factory.StartNew(() =>
+            var task = Task.Run(async () =>
             {
-                // Both calls return tasks that are not awaited, so Wait may return before they
+                // Both calls return tasks that are awaited, so Wait returns only after they
                 // finish.
-                CopyExampleFiles();
-                SetLastSyncDate();
+                await CopyExampleFiles();
+                await SetLastSyncDate();
             });
             task.Wait();
         }
