@@ -34,8 +34,8 @@ namespace TelreRen.Mobile.Forms
         }
 
         /// <summary>
-        /// Adds through Items directly, so this bypasses InsertItem: copied items do not get the
-        /// forwarding handler and no change events are raised.
+        /// Adds through Items directly, so this bypasses InsertItem: the forwarding handler is
+        /// attached here and no change events are raised.
         /// </summary>
         private void CopyFrom(IEnumerable<T> collection)
         {
@@ -46,7 +46,9 @@ namespace TelreRen.Mobile.Forms
                 {
                     while (enumerator.MoveNext())
                     {
-                        items.Add(enumerator.Current);
+                        T item = enumerator.Current;
+                        items.Add(item);
+                        item.PropertyChanged += item_PropertyChanged;
                     }
                 }
             }
