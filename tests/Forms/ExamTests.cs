@@ -44,6 +44,36 @@ namespace TelreRen.Tests.Forms
 		}
 	
 		[Fact]
+		public void F5_ExamListedAtTheTimeItWasTaken_OutsideUtc()
+		{
+			var tz = System.Environment.GetEnvironmentVariable("TZ");
+			System.Environment.SetEnvironmentVariable("TZ", "Europe/Berlin");
+			System.TimeZoneInfo.ClearCachedData();
+			try
+			{
+				var d = FormsLearner.Start();
+				d.Tap("Prüfungssimulation");
+				d.Tap("Weiter");
+				d.Menu();
+				var before = System.DateTime.Now.ToString("dd.MM.yyyy HH:mm");
+				d.Tap("Simulation beenden");
+				d.Answer("Bewerten");
+				d.Until("Simulationsbewertung");
+				var after = System.DateTime.Now.ToString("dd.MM.yyyy HH:mm");
+				d.Back();
+				d.Back();
+				d.Tap("Statistik");
+				d.Tap("Prüfung");
+				Assert.Matches("1. Klasse B \\| (" + before + "|" + after + ")", d.Print());
+			}
+			finally
+			{
+				System.Environment.SetEnvironmentVariable("TZ", tz);
+				System.TimeZoneInfo.ClearCachedData();
+			}
+		}
+
+		[Fact]
 		public void F6_Sheet_AnsweredEvaluatedShownInOverview()
 		{
 			var d = FormsLearner.Start();

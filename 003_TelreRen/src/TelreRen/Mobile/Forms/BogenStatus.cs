@@ -30,7 +30,7 @@ namespace TelreRen.Mobile.Forms
                 // Only a changed value is converted to local time.
                 if (value != datum)
                 {
-                    datum = value.ToLocalTime();
+                    datum = value.Kind == DateTimeKind.Unspecified ? DateTime.SpecifyKind(value, DateTimeKind.Local) : value.ToLocalTime();
                 }
                 else if (value == DateTime.MinValue)
                 {

@@ -20,11 +20,11 @@ namespace TelreRen.Mobile.Forms
             }
             set
             {
-                // Values are converted to local time; a value equal to the current one is skipped,
-                // so no conversion happens for it.
+                // Values are converted to local time; an unspecified one, as read back from the
+                // database, is taken as local. A value equal to the current one is skipped.
                 if (value != datum)
                 {
-                    datum = value.ToLocalTime();
+                    datum = value.Kind == DateTimeKind.Unspecified ? DateTime.SpecifyKind(value, DateTimeKind.Local) : value.ToLocalTime();
                 }
             }
         }

@@ -160,7 +160,7 @@ namespace TelreRen.Mobile.Forms
                     // The incoming value is stored converted to local time. A Utc value read back
                     // will therefore not equal what was assigned, and the next assignment of the
                     // same value raises a change again.
-                    lastsynceddate = value.ToLocalTime();
+                    lastsynceddate = value.Kind == DateTimeKind.Unspecified ? DateTime.SpecifyKind(value, DateTimeKind.Local) : value.ToLocalTime();
                     OnPropertyChanged("LastSyncedDate");
                 }
             }
