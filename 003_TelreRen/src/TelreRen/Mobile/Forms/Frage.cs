@@ -401,7 +401,7 @@ namespace TelreRen.Mobile.Forms
 
         /// <summary>
         /// For a video question this shows the start frame until the video has been played once,
-        /// and the end frame after that. It returns null until CheckFilePathsAsync has set the
+        /// and the end frame after that. It returns null until CheckFilePaths has set the
         /// paths or when there is no image.
         /// </summary>
         public string ImagePath
@@ -435,10 +435,10 @@ namespace TelreRen.Mobile.Forms
         private string _nonVideoBild;
 
         /// <summary>
-        /// This runs synchronously despite its name. It must run before ImagePath or VideoPath are
-        /// used, because they stay null until then.
+        /// This must run before ImagePath or VideoPath are used, because they stay null until
+        /// then.
         /// </summary>
-        public void CheckFilePathsAsync()
+        public void CheckFilePaths()
         {
             CheckAndSetImagePath();
             CheckAndSetVideoPath();

@@ -824,8 +824,8 @@ namespace TelreRen.Mobile.Forms.ContentPages
         }
 
         /// <summary>
-        /// Same lazy load as AddFrage. CheckFilePathsAsync isn't awaited, so the question is
-        /// returned before that check finishes.
+        /// Same lazy load as AddFrage. The file paths are checked before the question is
+        /// returned.
         /// </summary>
         private async Task<Frage> LoadFrageAsync(int fragenIndex)
         {
@@ -836,7 +836,7 @@ namespace TelreRen.Mobile.Forms.ContentPages
                 _fragen[fragenIndex].FrageIndex = fragenIndex;
             }
 
-            _fragen[fragenIndex].CheckFilePathsAsync();
+            _fragen[fragenIndex].CheckFilePaths();
 
             return _fragen[fragenIndex];
         }

@@ -768,7 +768,7 @@ namespace TelreRen.Mobile.Forms.ContentPages
             {
                 _fragen[fragenIndex] = DBController.GetFrage(_fragen[fragenIndex].Nr, _fragen[fragenIndex].Thema_ID);
 				_fragen[fragenIndex].CreateAntworten();
-                _fragen[fragenIndex].CheckFilePathsAsync();
+                _fragen[fragenIndex].CheckFilePaths();
 				_fragen[fragenIndex].FrageIndex = fragenIndex;
 				_fragen[fragenIndex].Antworten.ItemPropertyChanged += AntwortChanged;
 			}

@@ -163,9 +163,8 @@ namespace TelreRen.Mobile.Forms.ContentViews
         
         public void CheckFilePaths()
         {
-            // The notifications below are raised as soon as this call returns and do not wait for
-            // it to finish.
-            _frage.CheckFilePathsAsync();
+            // The check is synchronous, so the notifications below read the paths it set.
+            _frage.CheckFilePaths();
             OnPropertyChanged("ShowImage");
             OnPropertyChanged("ShowFrageText");
             OnPropertyChanged("ShowVideoHinweisText");
