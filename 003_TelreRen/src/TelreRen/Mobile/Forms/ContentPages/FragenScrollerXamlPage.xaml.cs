@@ -651,7 +651,7 @@ namespace TelreRen.Mobile.Forms.ContentPages
             BindingContext = _fragen[fragenPosition];
             CheckIstBeantwortet();
 
-            // The toggle icon shows the language the question is currently displayed in.
+            // The toggle icon shows the language a tap switches the question to.
             if (Schueler.Instance.Sprache != "DE")
                 if (_fragen[fragenPosition].translated)
                     ToolbarItems[0].Icon = Schueler.Instance.Sprache + ".png";
