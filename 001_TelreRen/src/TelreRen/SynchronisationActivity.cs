@@ -57,21 +57,21 @@ namespace TelreRen
 				if(conntyp==0 || conntyp==1)
 				{
 					data [4]= 
-							(MyGenericView) new MyTextTextArrowItem(Tools.get_translation("Synchronisation"),
+							new MyTextTextArrowItem(Tools.get_translation("Synchronisation"),
 					                                			  	Tools.get_translation("Nie"),
                                                                     () => { if(!fahrschulmodus) this.StartActivity(typeof(SynchronisationEinstellungActivity)); });
 				}
 				else if(conntyp==2)
 				{
 					data [4]= 
-							(MyGenericView) new MyTextTextArrowItem(Tools.get_translation("Synchronisation"),
+							new MyTextTextArrowItem(Tools.get_translation("Synchronisation"),
                                                                     Tools.get_translation("nur wenn W-Lan verfügbar"),
                                                                     () => { if(!fahrschulmodus) this.StartActivity(typeof(SynchronisationEinstellungActivity)); });
 				}
 				else if(conntyp==3)
 				{
 					data [4]= 
-							(MyGenericView) new MyTextTextArrowItem(Tools.get_translation("Synchronisation"),
+							new MyTextTextArrowItem(Tools.get_translation("Synchronisation"),
                                                                     Tools.get_translation("in jedem Netz"),
                                                                     () => { if(!fahrschulmodus) this.StartActivity(typeof(SynchronisationEinstellungActivity)); });
 				}
@@ -133,11 +133,11 @@ namespace TelreRen
 
 			// Row 0 is kept in syncitem so that make_sync_now can change its date text.
 			syncitem = new MyColoredTextItem(Tools.get_translation("Letzte Synchronisation am:")+" ",schueler.LastSyncedDate.ToString("dd.MM.yyyy HH:mm"),false,false,()=>{});
-			data.Add((MyGenericView) syncitem);
-			data.Add((MyGenericView) new MyColoredTextItem(Tools.get_translation("Manuelle Synchronisation"),"",false,true,()=>{}));
-			data.Add((MyGenericView) new MyTextArrowItem(Tools.get_translation("Jetzt synchronisieren"),()=>{synchronisiere();
+			data.Add(syncitem);
+			data.Add(new MyColoredTextItem(Tools.get_translation("Manuelle Synchronisation"),"",false,true,()=>{}));
+			data.Add(new MyTextArrowItem(Tools.get_translation("Jetzt synchronisieren"),()=>{synchronisiere();
 			}));
-			data.Add((MyGenericView) new MyColoredTextItem(Tools.get_translation("Automatische Synchronisation"),"",false,true,()=>{}));
+			data.Add(new MyColoredTextItem(Tools.get_translation("Automatische Synchronisation"),"",false,true,()=>{}));
 
 			var pref = this.GetSharedPreferences("settings", FileCreationMode.Private);
 			var conntyp = pref.GetInt("connectiontyp", 0);
@@ -147,7 +147,7 @@ namespace TelreRen
 			{
                 string title = Tools.get_translation ("Synchronisation");
                 string content = Tools.get_translation ("Nie");
-                data.Add ((MyGenericView)new MyTextTextArrowItem (title, content,
+                data.Add (new MyTextTextArrowItem (title, content,
                                                                   () => {
 					// In the fahrschulmodus saved in preferences, the setting row cannot be
 					// opened.
@@ -158,7 +158,7 @@ namespace TelreRen
 			{
                 string title = Tools.get_translation ("Synchronisation");
                 string content = Tools.get_translation ("nur wenn W-Lan verfügbar");
-                data.Add ((MyGenericView)new MyTextTextArrowItem (title, content,
+                data.Add (new MyTextTextArrowItem (title, content,
                                                                   () => {
 					if(!fahrschulmodus) this.StartActivity(typeof(SynchronisationEinstellungActivity));
 				}));
@@ -167,7 +167,7 @@ namespace TelreRen
 			{
                 string title = Tools.get_translation ("Synchronisation");
                 string content = Tools.get_translation ("in jedem Netz");
-                data.Add ((MyGenericView)new MyTextTextArrowItem (title, content,
+                data.Add (new MyTextTextArrowItem (title, content,
                                                                   () => {
 					if(!fahrschulmodus) this.StartActivity(typeof(SynchronisationEinstellungActivity));
 				}));

@@ -86,19 +86,19 @@ namespace TelreRen
                 // The value 0 means nothing has been saved yet and is shown as Nie, the same as 1.
                 // Values above 3 leave every row unchecked.
                 if (conntyp == 0 || conntyp == 1) {
-                    data.Add ((MyGenericView)new MyTextCheckItem (Tools.get_translation("Nie"), true));
+                    data.Add (new MyTextCheckItem (Tools.get_translation("Nie"), true));
                 } else {
-                    data.Add ((MyGenericView)new MyTextCheckItem (Tools.get_translation("Nie"), false));
+                    data.Add (new MyTextCheckItem (Tools.get_translation("Nie"), false));
                 }
                 if (conntyp == 2) {
-                    data.Add ((MyGenericView)new MyTextCheckItem (Tools.get_translation("nur wenn W-Lan verfügbar"), true));
+                    data.Add (new MyTextCheckItem (Tools.get_translation("nur wenn W-Lan verfügbar"), true));
                 } else {
-                    data.Add ((MyGenericView)new MyTextCheckItem (Tools.get_translation("nur wenn W-Lan verfügbar"), false));
+                    data.Add (new MyTextCheckItem (Tools.get_translation("nur wenn W-Lan verfügbar"), false));
                 }
                 if (conntyp == 3) {
-                    data.Add ((MyGenericView)new MyTextCheckItem (Tools.get_translation("in jedem Netz"), true));
+                    data.Add (new MyTextCheckItem (Tools.get_translation("in jedem Netz"), true));
                 } else {
-                    data.Add ((MyGenericView)new MyTextCheckItem (Tools.get_translation("in jedem Netz"), false));
+                    data.Add (new MyTextCheckItem (Tools.get_translation("in jedem Netz"), false));
                 }
                 ListAdapter = new MyGenericAdapter<MyGenericView> (false, this, data);
 			}
