@@ -197,7 +197,7 @@ namespace TelreRen
                                     RunOnUiThread(
                                         () =>
                                         {
-                                            ((Dialog)progressdialog).Dismiss();
+                                            progressdialog.Dismiss();
                                             // Paths are set again before touching the database
                                             // after a failed sync.
                                             BribeVo.DBController.SetupDatabasePaths(ApplicationContext.FilesDir + "/fenvizaschueler.sqlite", ApplicationContext.FilesDir + "/Katalog_042018v2.sqlite");
@@ -223,7 +223,7 @@ namespace TelreRen
                                 {
                                     RunOnUiThread(() =>
                                     {
-                                        ((Dialog)progressdialog).Dismiss();
+                                        progressdialog.Dismiss();
                                         DalviNixApplication.SendException(ex, "LernenNachThemenActivity", this, "Unbekannter Fehler. Der Vorgang konnte nicht ausgeführt werden", true);
                                     });
                                     return;
@@ -231,7 +231,7 @@ namespace TelreRen
 
                                 RunOnUiThread(() =>
                                 {
-                                    ((Dialog)progressdialog).Dismiss();
+                                    progressdialog.Dismiss();
                                     // After a successful sync, a student with no driving school is
                                     // asked whether to link one; null and empty both count as
                                     // none.
