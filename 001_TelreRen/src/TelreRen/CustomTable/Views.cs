@@ -188,8 +188,7 @@ namespace TelreRen.CustomTable
 
         public override View GetView(View convertView)
         {
-            // The resource id is given as a literal, so it must match the id in Table_HeaderRow.
-            var text = convertView.FindViewById<TextView>(2131296326);
+            var text = convertView.FindViewById<TextView>(Resource.Id.list_header_title);
             text.SetText(title, TextView.BufferType.Normal);
             return convertView;
         }
