@@ -37,23 +37,9 @@ namespace BribeVo
         /// </summary>
         public static void SetupDatabase(string schuelerDB, string katalogDB)
         {
-            // The catalogue is attached to this connection, so it is detached before closing.
-            // Resetting conn to null makes the next GetConnection open a connection with the new
-            // paths.
-            if (conn != null)
-            {
-                try
-                {
-                    conn.Execute("detach database fenvizakatalog");
-                }
-                catch (SQLiteException)
-                {
-                    // The catalogue was not attached when this connection was opened.
-                }
-                conn.Close();
-                conn.Dispose();
-                conn = null;
-            }
+            // CloseConnection detaches the catalogue and resets conn, so the next GetConnection
+            // opens a connection with the new paths.
+            CloseConnection();
             _schuelerDb = schuelerDB;
             _katalogDb = katalogDB;
         }
