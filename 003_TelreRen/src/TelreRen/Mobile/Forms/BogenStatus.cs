@@ -27,7 +27,7 @@ namespace TelreRen.Mobile.Forms
             get { return datum; }
             set
             {
-                // Only a changed value is converted to local time.
+                // Only a changed value is converted to local time; an unspecified one is taken as local.
                 if (value != datum)
                 {
                     datum = value.Kind == DateTimeKind.Unspecified ? DateTime.SpecifyKind(value, DateTimeKind.Local) : value.ToLocalTime();

@@ -157,9 +157,10 @@ namespace TelreRen.Mobile.Forms
             {
                 if (value != lastsynceddate)
                 {
-                    // The incoming value is stored converted to local time. A Utc value read back
-                    // will therefore not equal what was assigned, and the next assignment of the
-                    // same value raises a change again.
+                    // The incoming value is stored converted to local time; an unspecified one, as
+                    // read back from the database, is taken as local. A Utc value read back will
+                    // therefore not equal what was assigned, and the next assignment of the same
+                    // value raises a change again.
                     lastsynceddate = value.Kind == DateTimeKind.Unspecified ? DateTime.SpecifyKind(value, DateTimeKind.Local) : value.ToLocalTime();
                     OnPropertyChanged("LastSyncedDate");
                 }
